@@ -1,0 +1,38 @@
+using UnityEngine;
+using DebugExtension;
+using Engine.Utility;
+using TaltaDor;
+using TaltaDor.Config;
+using TaltaDor.DataModel;
+using TaltaDor.Profile;
+using TaltaDor.Utils;
+using Holoville.HOTween;
+using Obfuscation;
+
+public class LoginSceneController : SceneControllerBase 
+{
+	
+	/// <summary>
+	/// These buttons and handlers are scene hooks; the handlers do nothing yet.
+	/// </summary>
+	public ButtonController facebookButton;
+	public ButtonController skipButton;
+	public ButtonController mobageButton;
+
+	public void OnFacebookLogin() {
+
+	}
+
+	public void OnSkipLogin()
+	{
+	}
+
+	public void OnMobageLogin()
+	{
+	}
+
+	private void SetButtonsEnabled(bool enabled) {
+		
+	}
+
+}

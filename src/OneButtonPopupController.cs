@@ -1,0 +1,12 @@
+using UnityEngine;
+using Tweaker.Core;
+
+/// <summary>
+/// Holds only the shared standard popup model with no fields added.
+/// </summary>
+public class OneButtonPopupController : MyStandardPopup
+{
+	public class Model : StandardPopupDataModel
+	{
+	}
+}

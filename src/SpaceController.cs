@@ -1,0 +1,24 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Engine.Utility;
+using EngineExtensions;
+using TaltaDor;
+using TaltaDor.Config;
+using TaltaDor.DataModel;
+using TaltaDor.Game;
+using Holoville.HOTween;
+using UnityObject = UnityEngine.Object;
+
+public class SpaceController : MySubscreen<SpaceController> {
+	public static System.Collections.IEnumerator Load() {
+		return MySubscreen<SpaceController>.Load(SceneRegistry.Scene.SpaceSubscreen);
+	}
+	
+	/// <summary>
+	/// Keeps this subscreen alive across scene transitions.
+	/// </summary>
+	public override bool DestroyDuringTransition() {
+		return false;
+	}
+}
