@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using MarvelGame;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
 using TaltaDor.Game;

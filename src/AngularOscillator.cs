@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 /// <summary>
 /// Oscillates the local transform rotation between a max and min

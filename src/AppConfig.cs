@@ -5,7 +5,6 @@ using UnityEngine;
 using LitJson;
 
 using TaltaDor.Protocol;
-using TaltaDor.Matchmake;
 
 using Debug = UnityEngine.Debug;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using TaltaDor.DataModel;
-using MarvelTimeUtility;
 using TaltaDor.Profile;
 
 public class BEDisplay : MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DebugExtension;
 
 public class CameraProperties : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TaltaDor.DataModel;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using TaltaDor.Game;
 using Event = TaltaDor.Game.Event;
 using EventType = TaltaDor.Game.EventType;

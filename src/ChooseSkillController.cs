@@ -8,7 +8,6 @@ using UnityEngine;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
 
-using ICSharpCode.SharpZipLib.Zip;
 
 using DataModel=TaltaDor.DataModel;
 

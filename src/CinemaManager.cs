@@ -1,12 +1,5 @@
-using AssetSystem;
-using Foundation.Tasks;
-using Foundation.Timer;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
-using ModalSystem;
-using NetStatsPlugin;
-using nz.co.bralelor.gamutil3d;
-using SyreNex;
 using System;
 using System.Collections.Generic;
 using System.Linq;

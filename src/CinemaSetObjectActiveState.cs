@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 
 /// <summary>
 /// Enables or disables a game object.

@@ -1,12 +1,10 @@
 using System;
 using UnityEngine;
-using InControl;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TaltaDor.Core.Http;
 using SolmeLia;
-using TaltaDor.Core.Serialization;
 using TaltaDor.Core.Events;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Fabric;
 
 public abstract class DebugBaseController : PopupController
 {

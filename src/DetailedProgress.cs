@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TaltaDor.Config.DataTable;
 using TaltaDor.DataModel;
 using TaltaDor.Game;
 using UnityEngine;

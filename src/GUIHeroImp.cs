@@ -2,9 +2,6 @@ using TaltaDor.Game;
 using System.Collections;
 using Holoville.HOTween;
 using UnityEngine;
-using ADP.Util;
-using Marvel.HUD;
-using Marvel.Audio;
 
 /// <summary>
 /// Hero proxy.

@@ -4,7 +4,6 @@ using System;
 using Holoville.HOTween;
 using UnityEngine;
 
-using ADP.Util;
 
 /// <summary>
 /// Overlay controller.

@@ -2,7 +2,6 @@ using TaltaDor.Game;
 using System.Collections;
 using Holoville.HOTween;
 using UnityEngine;
-using ADP.Util;
 
 /// <summary>
 /// Skill proxy.

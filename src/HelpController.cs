@@ -1,5 +1,4 @@
 using UnityEngine;
-using TaltaDor.Api;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
 

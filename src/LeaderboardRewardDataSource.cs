@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using TaltaDor.Api;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
 

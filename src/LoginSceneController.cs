@@ -1,13 +1,8 @@
 using UnityEngine;
-using DebugExtension;
-using Engine.Utility;
 using TaltaDor;
-using TaltaDor.Config;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
-using TaltaDor.Utils;
 using Holoville.HOTween;
-using Obfuscation;
 
 public class LoginSceneController : SceneControllerBase 
 {

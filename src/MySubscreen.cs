@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BestHTTP;
 
 /// <summary>
 /// Adds functionality for scene-specific subscreen bundles to the normal subscreen paradigm.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Holoville.HOTween.Core;
-using MarvelTimeUtility;
 
 public class InstantGrid : UIGrid {
 	[ContextMenu("Execute")]

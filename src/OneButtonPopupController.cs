@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tweaker.Core;
 
 /// <summary>
 /// Holds only the shared standard popup model with no fields added.

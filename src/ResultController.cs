@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using TaltaDor.DataModel;
 using TaltaDor.Game;
 using UnityEngine;

@@ -3,11 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DebugExtension;
 using TaltaDor;
 using TaltaDor.Game;
 using TaltaDor.Profile;
-using TaltaDor.Utils;
 using Holoville.HOTween;
 
 public partial class RewardsInboxController : Subscreen<RewardsInboxController> {

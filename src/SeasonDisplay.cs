@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
-using MarvelTimeUtility;
 
 [RequireComponent(typeof(UILabel))]
 public class SeasonDisplay : MonoBehaviour {

@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using fastJSON;
 using LCD.Bank;
 using TaltaDor.Profile;
-using TaltaDor.Pvp;
-using TaltaDor.Store;
 using UnityEngine;
-using TaltaDor.Arena;
 using LCD;
 using TaltaDor.DataModel;
-using TaltaDor.Pve;
 using TaltaDor.Gacha;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 public class SiteController : MySubscreen<SiteController>
 {

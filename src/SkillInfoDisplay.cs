@@ -1,11 +1,8 @@
 using UnityEngine;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
-using TaltaDor.Net;
-using TaltaDor.Net.Response;
 using TaltaDor.Core.Http;
 using TaltaDor.Core.Events;
-using TaltaDor.Core.Serialization;
 
 public class SkillInfoDisplay : MonoBehaviour {
 	[System.Serializable]

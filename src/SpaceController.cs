@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Engine.Utility;
-using EngineExtensions;
 using TaltaDor;
-using TaltaDor.Config;
 using TaltaDor.DataModel;
 using TaltaDor.Game;
 using Holoville.HOTween;

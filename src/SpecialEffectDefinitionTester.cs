@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using ICSharpCode.SharpZipLib.Zip;
 
 public class SpecialEffectDefinitionTester : MonoBehaviour
 {

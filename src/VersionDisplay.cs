@@ -1,12 +1,7 @@
 using System;
-using Holoville.HOTween.Core;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
-using MarvelTimeUtility;
-using UnityExtension;
 using UnityEngine;
-using Soomla;
-using Soomla.Store;
 using DataModelConstants=TaltaDor.DataModel.DataModelConstants;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using TaltaDor.DataModel;
 using TaltaDor.Game;
-using TaltaDor.Presentation;
 
 public class WaveMessageController : PerSceneSingleton<WaveMessageController>
 {
