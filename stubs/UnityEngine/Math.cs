@@ -55,6 +55,8 @@ namespace UnityEngine {
 
         public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 
+        public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
+
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
@@ -345,10 +347,29 @@ namespace UnityEngine {
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
         public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
-        public float xMin { get { return m_XMin; } }
-        public float yMin { get { return m_YMin; } }
-        public float xMax { get { return m_XMin + m_Width; } }
-        public float yMax { get { return m_YMin + m_Height; } }
+        public Vector2 center { get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } }
+
+        // Moving one edge keeps the opposite edge where it is.
+        public float xMin {
+            get { return m_XMin; }
+            set { float xMax = this.xMax; m_XMin = value; m_Width = xMax - m_XMin; }
+        }
+        public float yMin {
+            get { return m_YMin; }
+            set { float yMax = this.yMax; m_YMin = value; m_Height = yMax - m_YMin; }
+        }
+        public float xMax {
+            get { return m_XMin + m_Width; }
+            set { m_Width = value - m_XMin; }
+        }
+        public float yMax {
+            get { return m_YMin + m_Height; }
+            set { m_Height = value - m_YMin; }
+        }
+
+        public void Set(float x, float y, float width, float height) {
+            m_XMin = x; m_YMin = y; m_Width = width; m_Height = height;
+        }
 
         public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }
@@ -362,6 +383,8 @@ namespace UnityEngine {
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
         public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
     }
 
     public struct Ray {

@@ -14,6 +14,7 @@ namespace UnityEngine {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        readonly HashSet<string> keywords = new HashSet<string>();
 
         public Material(Shader shader) {
             this.shader = shader;
@@ -27,6 +28,7 @@ namespace UnityEngine {
             floats = new Dictionary<string, float>(source.floats);
             colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
+            keywords = new HashSet<string>(source.keywords);
         }
 
         public Shader shader { get; set; }
@@ -42,6 +44,12 @@ namespace UnityEngine {
             get { Texture t; return textures.TryGetValue("_MainTex", out t) ? t : null; }
             set { textures["_MainTex"] = value; }
         }
+
+        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+
+        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+
+        public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 
         public Color GetColor(string propertyName) {
             Color c;
@@ -140,6 +148,9 @@ namespace UnityEngine {
 
         public int lightmapIndex { get; set; } = -1;
 
+        // Nothing is drawn, so no camera sees it.
+        public bool isVisible { get { return false; } }
+
         public Material sharedMaterial {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
             set { m_Materials = new Material[] { value }; }
@@ -230,6 +241,15 @@ namespace UnityEngine {
             HalfExtents(position.z, out halfWidth, out halfHeight);
             Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfWidth, (position.y - 0.5f) * 2f * halfHeight, position.z);
             return transform.position + transform.rotation * local;
+        }
+
+        // The ray from the camera through a viewport point (x and y from 0 to 1).
+        public Ray ViewportPointToRay(Vector3 position) {
+            if (isOrthoGraphic) {
+                Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, 0f));
+                return new Ray(origin, transform.rotation * Vector3.forward);
+            }
+            return new Ray(transform.position, ViewportToWorldPoint(new Vector3(position.x, position.y, 1f)) - transform.position);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position) {

@@ -39,7 +39,10 @@ namespace UnityEngine {
             get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 forward {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
+        }
 
         public Matrix4x4 localToWorldMatrix {
             get {
@@ -67,6 +70,11 @@ namespace UnityEngine {
             Vector3 p = (object)m_Parent == null ? point : m_Parent.InverseTransformPoint(point);
             p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
             return new Vector3(p.x / m_LocalScale.x, p.y / m_LocalScale.y, p.z / m_LocalScale.z);
+        }
+
+        // A direction in world space turned into local space; scale doesn't apply.
+        public Vector3 InverseTransformDirection(Vector3 direction) {
+            return Quaternion.Inverse(rotation) * direction;
         }
 
         // Turns about the axis, given in the transform's own space.
