@@ -6,15 +6,12 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public enum WrapMode {
         Default = 0,
-        Once = 1,
         Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
+        PingPong = 4
     }
 
     public enum PlayMode {
-        StopSameLayer = 0,
-        StopAll = 4
+        StopSameLayer = 0
     }
 
     public enum AnimatorCullingMode {
@@ -77,7 +74,7 @@ namespace UnityEngine {
         internal bool playing {
             get {
                 if (!m_Enabled) return false;
-                if (Wrap == WrapMode.Loop || Wrap == WrapMode.PingPong || Wrap == WrapMode.ClampForever) return true;
+                if (Wrap == WrapMode.Loop || Wrap == WrapMode.PingPong) return true;
                 float t = time;
                 return m_Speed >= 0f ? t < clip.length : t > 0f;
             }
@@ -161,8 +158,6 @@ namespace UnityEngine {
         string state = "";
 
         public AnimatorCullingMode cullingMode { get; set; }
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void Play(string stateName, int layer, float normalizedTime) {
             state = stateName;

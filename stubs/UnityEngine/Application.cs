@@ -42,8 +42,6 @@ namespace UnityEngine {
 
         public static string loadedLevelName { get; internal set; } = "";
 
-        public static int loadedLevel { get; internal set; }
-
         // A folder of its own under the temporary folder, made on first use.
         public static string persistentDataPath {
             get {
@@ -80,7 +78,6 @@ namespace UnityEngine {
 
         internal static void Reset() {
             loadedLevelName = "";
-            loadedLevel = 0;
             targetFrameRate = -1;
         }
     }
@@ -120,7 +117,7 @@ namespace UnityEngine {
 
     public static class SleepTimeout {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
+        internal const int SystemSetting = -2;
     }
 
     public static class Screen {

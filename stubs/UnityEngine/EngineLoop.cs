@@ -505,7 +505,6 @@ namespace UnityEngine {
                     }
                 }
                 Application.loadedLevelName = load.name;
-                Application.loadedLevel = load.index;
                 load.operation.done = true;
                 foreach (MonoBehaviour script in Running()) Call(script, "OnLevelWasLoaded", load.index);
             }

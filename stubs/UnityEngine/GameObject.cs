@@ -5,12 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum PrimitiveType {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
+        Capsule = 1,
+        Cube = 3
     }
 
     public enum SendMessageOptions {

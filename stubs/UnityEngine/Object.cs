@@ -41,11 +41,6 @@ namespace UnityEngine {
             Engine.QueueDestroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj) {
-            if ((object)obj == null || obj.destroyed) return;
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target as GameObject;
             if ((object)go == null && target is Component) go = ((Component)target).gameObject;

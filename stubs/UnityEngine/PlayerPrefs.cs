@@ -9,7 +9,7 @@ namespace UnityEngine {
 
         public static void DeleteKey(string key) { values.Remove(key); }
 
-        public static void DeleteAll() { values.Clear(); }
+        internal static void DeleteAll() { values.Clear(); }
 
         public static void Save() { }
 

@@ -67,9 +67,9 @@ namespace UnityEngine {
     }
 
     public class Texture : Object {
-        public virtual int width { get; set; }
+        public int width { get; internal set; }
 
-        public virtual int height { get; set; }
+        public int height { get; internal set; }
     }
 
     public class Texture2D : Texture {

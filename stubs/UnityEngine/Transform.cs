@@ -15,11 +15,6 @@ namespace UnityEngine {
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
-        public Vector3 localEulerAngles {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position {
             get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
             set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
@@ -42,13 +37,6 @@ namespace UnityEngine {
         public Vector3 forward {
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Matrix4x4 localToWorldMatrix {
-            get {
-                Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-                return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
-            }
         }
 
         public Matrix4x4 worldToLocalMatrix {
@@ -93,7 +81,7 @@ namespace UnityEngine {
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform parent, bool worldPositionStays) {
+        void SetParent(Transform parent, bool worldPositionStays) {
             if ((object)parent == (object)m_Parent) return;
             for (Transform t = parent; (object)t != null; t = t.m_Parent) {
                 if ((object)t == this) {
