@@ -129,8 +129,15 @@ namespace UnityEngine {
 
         internal static void Reset() {
             inFrame = false;
-            foreach (GameObject go in scene.ToArray()) {
-                if ((object)go.transform.parent == null) DestroyNow(go);
+            // OnDestroy may make new objects; what is still left after a few rounds is dropped.
+            for (int round = 0; round < 5 && scene.Count > 0; round++) {
+                foreach (GameObject go in scene.ToArray()) {
+                    if ((object)go.transform.parent == null) DestroyNow(go);
+                }
+            }
+            foreach (GameObject go in scene) {
+                foreach (Component c in go.components) c.destroyed = true;
+                go.destroyed = true;
             }
             scene.Clear();
             scripts.Clear();
