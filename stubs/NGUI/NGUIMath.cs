@@ -16,15 +16,8 @@ static public class NGUIMath
 	/// </summary>
 	static public Rect ConvertToTexCoords (Rect rect, int width, int height)
 	{
-		Rect final = rect;
-		if (width != 0 && height != 0)
-		{
-			final.xMin = rect.xMin / width;
-			final.xMax = rect.xMax / width;
-			final.yMin = 1f - rect.yMax / height;
-			final.yMax = 1f - rect.yMin / height;
-		}
-		return final;
+		if (width == 0 || height == 0) return rect;
+		return new Rect(rect.xMin / width, 1f - rect.yMax / height, rect.width / width, rect.height / height);
 	}
 
 	/// <summary>
@@ -80,8 +73,8 @@ static public class NGUIMath
 			{
 				Vector3 v = trans.InverseTransformPoint(corner);
 				if (!found) { min = v; max = v; found = true; continue; }
-				min = Vector3.Min(min, v);
-				max = Vector3.Max(max, v);
+				min = new Vector3(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y), Mathf.Min(min.z, v.z));
+				max = new Vector3(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y), Mathf.Max(max.z, v.z));
 			}
 		}
 		return new Bounds((min + max) * 0.5f, max - min);

@@ -55,8 +55,8 @@ public class UITable : UIWidgetContainer
 				if (i >= children.Count) break;
 				Transform t = children[i];
 				Vector3 pos = t.localPosition;
-				pos.x = left + padding.x - bounds[i].min.x;
-				pos.y = -(top + padding.y) - bounds[i].max.y;
+				pos.x = left + padding.x - (bounds[i].center.x - bounds[i].extents.x);
+				pos.y = -(top + padding.y) - (bounds[i].center.y + bounds[i].extents.y);
 				t.localPosition = pos;
 				left += colWidth[c] + padding.x * 2f;
 			}

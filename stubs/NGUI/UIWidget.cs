@@ -225,16 +225,10 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>
-	/// Fits the object's BoxCollider to the widget's rectangle.
+	/// Fits the object's BoxCollider to the widget's rectangle. The engine stand-in's colliders have no
+	/// shape (there is no physics), so there is nothing to fit.
 	/// </summary>
-	public void ResizeCollider ()
-	{
-		BoxCollider box = GetComponent<BoxCollider>();
-		if (box == null) return;
-		Vector4 d = drawingDimensions;
-		box.center = new Vector3((d.x + d.z) * 0.5f, (d.y + d.w) * 0.5f, box.center.z);
-		box.size = new Vector3(d.z - d.x, d.w - d.y, box.size.z);
-	}
+	public void ResizeCollider () { }
 
 	/// <summary>
 	/// The position of an anchor's target in the space of parent.
