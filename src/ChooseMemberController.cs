@@ -97,7 +97,7 @@ public class ChooseMemberController : MonoBehaviour
 
 		// The anchor is dropped so the computed size is not overwritten, then the resize event
 		// lets NGUI relayout before cells are made.
-		frameOfScroller.SetAnchor(null);
+		frameOfScroller.SetAnchor((Transform)null);
 		frameOfScroller.width = Mathf.RoundToInt(listing.maxPerLine * listing.cellWidth);
 		frameOfScroller.height = Mathf.RoundToInt(scroller.pageAt);
 
