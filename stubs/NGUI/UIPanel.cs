@@ -6,9 +6,18 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	/// <summary>
-	/// The enabled widgets that belong to this panel.
+	/// The enabled widgets that belong to this panel (those under it with no nearer panel).
 	/// </summary>
-	public List<UIWidget> widgets = new List<UIWidget>();
+	public List<UIWidget> widgets
+	{
+		get
+		{
+			List<UIWidget> list = new List<UIWidget>();
+			foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
+				if (w.enabled && w.panel == this) list.Add(w);
+			return list;
+		}
+	}
 
 	[SerializeField] float mAlpha = 1f;
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
@@ -48,6 +57,6 @@ public class UIPanel : UIRect
 	/// </summary>
 	public void Refresh ()
 	{
-		for (int i = 0; i < widgets.Count; ++i) widgets[i].MarkAsChanged();
+		foreach (UIWidget w in widgets) w.MarkAsChanged();
 	}
 }

@@ -42,8 +42,6 @@ public class UIWidget : UIRect
 	[SerializeField] protected int mDepth = 0;
 	protected Vector4 mDrawRegion = new Vector4(0f, 0f, 1f, 1f);
 
-	UIPanel mPanel;
-
 	public Color color
 	{
 		get { return mColor; }
@@ -144,14 +142,7 @@ public class UIWidget : UIRect
 	/// <summary>
 	/// The UIPanel that the widget belongs to (the nearest one above it).
 	/// </summary>
-	public UIPanel panel
-	{
-		get
-		{
-			if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-			return mPanel;
-		}
-	}
+	public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
 
 	/// <summary>
 	/// Corners in the widget's own space: bottom-left, top-left, top-right, bottom-right.
@@ -299,17 +290,4 @@ public class UIWidget : UIRect
 	/// Adds the widget's geometry to the buffers; a plain widget has none.
 	/// </summary>
 	public virtual void OnFill (BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols) { }
-
-	protected override void OnEnable ()
-	{
-		base.OnEnable();
-		mPanel = null;
-		if (panel != null && !panel.widgets.Contains(this)) panel.widgets.Add(this);
-	}
-
-	protected override void OnDisable ()
-	{
-		if (mPanel != null) mPanel.widgets.Remove(this);
-		base.OnDisable();
-	}
 }
