@@ -42,12 +42,12 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint bottomAnchor = new AnchorPoint();
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 
-	protected bool mStarted = false;
+	bool mStarted = false;
 	UIRoot mRoot;
 
 	public Transform cachedTransform { get { return transform; } }
 
-	public bool isAnchored
+	bool isAnchored
 	{
 		get { return leftAnchor.target != null || rightAnchor.target != null || topAnchor.target != null || bottomAnchor.target != null; }
 	}

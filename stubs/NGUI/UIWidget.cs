@@ -35,11 +35,11 @@ public class UIWidget : UIRect
 
 	[System.NonSerialized] public bool mChanged = true;
 
-	[SerializeField] protected Color mColor = Color.white;
-	[SerializeField] protected Pivot mPivot = Pivot.Center;
+	[SerializeField] Color mColor = Color.white;
+	[SerializeField] Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth = 0;
+	[SerializeField] int mDepth = 0;
 	protected Vector4 mDrawRegion = new Vector4(0f, 0f, 1f, 1f);
 
 	public Color color
@@ -147,7 +147,7 @@ public class UIWidget : UIRect
 	/// <summary>
 	/// Corners in the widget's own space: bottom-left, top-left, top-right, bottom-right.
 	/// </summary>
-	public Vector3[] localCorners
+	Vector3[] localCorners
 	{
 		get
 		{
