@@ -153,7 +153,7 @@ public class CurrencyStoreDisplay : MonoBehaviour
                 Singleton<AnalyticsReporting>.Instance.ASCPurchaseOppActEvent(purchaseTracker.specificId, "confirm");
 				Singleton<AnalyticsReporting>.Instance.ASCPurchaseConfirmEvent(purchaseTracker.specificId);
 			}
-			else if (error.errorType == LCD.LCDError.ErrorType.Cancelled)
+			else if (error.errorType == LCD.LCDError.ErrorType.CANCEL)
 			{
 				Singleton<AnalyticsReporting>.Instance.ASCPurchaseOppActEvent(purchaseTracker.specificId, "cancel");
 			}

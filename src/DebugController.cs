@@ -6,11 +6,6 @@ using TaltaDor.DataModel;
 using TaltaDor.Extensions;
 using UnityEngine;
 using LCD;
-using LCD.Achievements;
-using LCD.Input;
-using LCD.Network;
-using LCD.Notifications;
-using LCD.Payment;
 using LCD.User;
 
 /// <summary>
