@@ -1,0 +1,20 @@
+// Stand-in for the Apache Thrift runtime: bytes that don't make a valid struct.
+namespace Thrift.Protocol
+{
+	public class TProtocolException : TException
+	{
+		public const int UNKNOWN = 0;
+		public const int INVALID_DATA = 1;
+
+		public TProtocolException(int type) : this(type, type == INVALID_DATA ? "Invalid data" : "Protocol error")
+		{
+		}
+
+		public TProtocolException(int type, string message) : base(message)
+		{
+			Type = type;
+		}
+
+		public int Type { get; private set; }
+	}
+}
