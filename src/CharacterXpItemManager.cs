@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TaltaDor.XpRewards;
 using TaltaDor.DataModel;
+using MessageType = TaltaDor.XpRewards.MessageType;
 
 /// <summary>
 /// Keeps the player's XP item counts, keyed by item id, in step with the lobby server and exposes

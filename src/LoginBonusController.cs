@@ -4,6 +4,7 @@ using TaltaDor.DataModel;
 using TaltaDor.DailyLoginBonus;
 using TaltaDor.Profile;
 using TaltaDor.Common;
+using MessageType = TaltaDor.DailyLoginBonus.MessageType;
 using System.Collections.Generic;
 
 public class LoginBonusController : MyStandardPopup {

@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using TaltaDor.FriendsMatchmaking;
 using TaltaDor.Profile;
+using MessageType = TaltaDor.FriendsMatchmaking.MessageType;
 
 
 /// <summary>

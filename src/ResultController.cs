@@ -250,7 +250,7 @@ public class ResultController : MySubscreen<ResultController>
             slot.Name.text = ally.name.ToUpper();
 
         CharacterSkin skin;
-        if (slot.PreviewProxy != null && Model.Instance.Skins.TryGetValue((CharacterSkinId) ally.skinId, out skin))
+        if (slot.PreviewProxy != null && Model.Instance.Skins.TryGetValue(ally.skinId.Value, out skin))
         {
             slot.PreviewProxy.allowAsync = UISpriteProxy.AllowAsync.Always;
             slot.PreviewProxy.ChangeAsset(skin.IconSprite, (AssetId) skin.IconAtlas);
@@ -389,7 +389,7 @@ public class ResultController : MySubscreen<ResultController>
                 {
                     // Without per-player rewards, event points fall back to the last bracket's
                     // per-rank table, using the same rank index as the sprite.
-                    MissionBracket lastBracket = Singleton<GameManager>.Instance.lastMissionBracket;
+                    MissionRewardBracket lastBracket = Singleton<GameManager>.Instance.lastMissionBracket;
                     if (lastBracket != null)
                     {
                         slot.eP.text = lastBracket.RankEP[(rankVals.Count - 1) - (rankVals.IndexOf(slot.value))].ToString() + " " + eP;

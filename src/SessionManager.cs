@@ -583,7 +583,7 @@ public class SessionManager : Singleton<SessionManager>
         DataModel.MessageTransportRules.TryGetValue(m.GetType().Name, out rule);
 
         // We send with a retry mechanism if the rule tells us
-        if (UdpGameServerConnection.Available && rule != null && rule.ClientToServer == RouteType.RouteLocal)
+        if (UdpGameServerConnection.Available && rule != null && rule.ClientToServer == ChannelType.RouteLocal)
         {
             UdpGameServerConnection.RepeatSendUntilAcknowledgedOrSuperceded(m);
         }

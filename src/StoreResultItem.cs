@@ -1,5 +1,6 @@
 using TaltaDor;
 using TaltaDor.DataModel;
+using Profile = TaltaDor.Profile;
 using UnityEngine;
 
 /// <summary>

@@ -136,14 +136,14 @@ namespace TaltaDor.Gacha
 				}
 
 				Profile.CharacterState state;
-				// Characters are keyed by the int form of CharacterId, so this lookup and the
-				// insert below must use the same cast.
-				if (profile.Characters.TryGetValue ((int)skin.CharacterId, out state)) {
+				// Characters are keyed by CharacterId, so this lookup and the insert below use the
+				// same key.
+				if (profile.Characters.TryGetValue (skin.CharacterId, out state)) {
 					continue;
 				}
 
 				var newState = Profile.CharacterState.Alloc((DataModel.CharacterId)skin.CharacterId);
-				profile.Characters [(int)skin.CharacterId] = newState;
+				profile.Characters [skin.CharacterId] = newState;
 				state = newState;
 				// The new character's active skin is the suit that produced it; when two suits
 				// share a character, the first one in the array wins.

@@ -211,6 +211,11 @@ namespace Thrift.Protocol
 			}
 		}
 
+		public override void WriteI16(short i16)
+		{
+			WriteVarint64(ZigZag(i16));
+		}
+
 		public override void WriteI32(int i32)
 		{
 			WriteVarint64(ZigZag(i32));

@@ -27,6 +27,7 @@ namespace Thrift.Protocol
 		public abstract void WriteListBegin(TList list);
 		public abstract void WriteListEnd();
 		public abstract void WriteBool(bool b);
+		public abstract void WriteI16(short i16);
 		public abstract void WriteI32(int i32);
 		public abstract void WriteI64(long i64);
 		public abstract void WriteDouble(double d);

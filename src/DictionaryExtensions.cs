@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+/// Helpers on dictionaries.
+/// </summary>
+public static class DictionaryExtensions
+{
+	/// <summary>
+	/// The entries written out, e.g. "{1: 20, 2: 35}"; "&lt;null&gt;" for a null dictionary.
+	/// </summary>
+	public static string ToDebugString<TKey, TValue>(this Dictionary<TKey, TValue> dictionary)
+	{
+		if (dictionary == null)
+		{
+			return "<null>";
+		}
+		StringBuilder sb = new StringBuilder("{");
+		foreach (KeyValuePair<TKey, TValue> pair in dictionary)
+		{
+			if (sb.Length > 1)
+			{
+				sb.Append(", ");
+			}
+			sb.Append(pair.Key).Append(": ").Append(pair.Value);
+		}
+		return sb.Append("}").ToString();
+	}
+}

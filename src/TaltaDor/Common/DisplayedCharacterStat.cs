@@ -1,0 +1,15 @@
+namespace TaltaDor.Common
+{
+  public enum DisplayedCharacterStat
+  {
+    Level = 1,
+    Experience = 2,
+    MaxLevel = 3,
+    ProgressToNextLevel = 4,
+    Rarity = 5,
+    Stamina = 6,
+    Attack = 7,
+    Speed = 8,
+    DuplicateSkins = 9
+  }
+}

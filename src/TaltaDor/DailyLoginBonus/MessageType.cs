@@ -1,0 +1,13 @@
+namespace TaltaDor.DailyLoginBonus
+{
+  /// <summary>
+  /// The messages of the module: each name is the name of its message class, each value its
+  /// type id within the module (MessageRegistry pairs them).
+  /// </summary>
+  public enum MessageType
+  {
+    QueryLoginBonus = 1,
+    LoginBonusResponse = 2,
+    ClaimLoginBonusRequest = 3
+  }
+}

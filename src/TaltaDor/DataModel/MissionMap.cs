@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.DataModel {
+  [Serializable]
+  public class MissionMap : TAbstractBase, TBase {
+
+    public string MapId { get; set; }
+
+    public string MapAsset { get; set; }
+
+    public MissionMap() {
+    }
+
+    public MissionMap(string mapId, string mapAsset) : this() {
+      this.MapId = mapId;
+      this.MapAsset = mapAsset;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_mapId = false;
+      bool isset_mapAsset = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.String) {
+              MapId = iprot.ReadString();
+              isset_mapId = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 2:
+            if (field.Type == TType.String) {
+              MapAsset = iprot.ReadString();
+              isset_mapAsset = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_mapId)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_mapAsset)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("MissionMap");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "mapId";
+      field.Type = TType.String;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(MapId);
+      oprot.WriteFieldEnd();
+      field.Name = "mapAsset";
+      field.Type = TType.String;
+      field.ID = 2;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(MapAsset);
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("MissionMap(");
+      __sb.Append("MapId: ");
+      __sb.Append(this.MapId);
+      __sb.Append(",MapAsset: ");
+      __sb.Append(this.MapAsset);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

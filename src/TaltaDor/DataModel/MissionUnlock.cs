@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.DataModel {
+  [Serializable]
+  public class MissionUnlock : TAbstractBase, TBase {
+
+    public string SeasonId { get; set; }
+
+    public int MasteryLevel { get; set; }
+
+    public List<string> PlanetIds { get; set; }
+
+    public string BossPlanetId { get; set; }
+
+    public int WinsRequired { get; set; }
+
+    public double EpMultiplier { get; set; }
+
+    public MissionUnlock() {
+    }
+
+    public MissionUnlock(string seasonId, int masteryLevel, List<string> planetIds, string bossPlanetId, int winsRequired, double epMultiplier) : this() {
+      this.SeasonId = seasonId;
+      this.MasteryLevel = masteryLevel;
+      this.PlanetIds = planetIds;
+      this.BossPlanetId = bossPlanetId;
+      this.WinsRequired = winsRequired;
+      this.EpMultiplier = epMultiplier;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_seasonId = false;
+      bool isset_masteryLevel = false;
+      bool isset_planetIds = false;
+      bool isset_bossPlanetId = false;
+      bool isset_winsRequired = false;
+      bool isset_epMultiplier = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.String) {
+              SeasonId = iprot.ReadString();
+              isset_seasonId = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 2:
+            if (field.Type == TType.I32) {
+              MasteryLevel = iprot.ReadI32();
+              isset_masteryLevel = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 3:
+            if (field.Type == TType.List) {
+              {
+                PlanetIds = new List<string>();
+                TList _list0 = iprot.ReadListBegin();
+                for( int _i1 = 0; _i1 < _list0.Count; ++_i1)
+                {
+                  string _elem2 = null;
+                  _elem2 = iprot.ReadString();
+                  PlanetIds.Add(_elem2);
+                }
+                iprot.ReadListEnd();
+              }
+              isset_planetIds = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 4:
+            if (field.Type == TType.String) {
+              BossPlanetId = iprot.ReadString();
+              isset_bossPlanetId = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 5:
+            if (field.Type == TType.I32) {
+              WinsRequired = iprot.ReadI32();
+              isset_winsRequired = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 6:
+            if (field.Type == TType.Double) {
+              EpMultiplier = iprot.ReadDouble();
+              isset_epMultiplier = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_seasonId)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_masteryLevel)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_planetIds)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_bossPlanetId)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_winsRequired)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_epMultiplier)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("MissionUnlock");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "seasonId";
+      field.Type = TType.String;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(SeasonId);
+      oprot.WriteFieldEnd();
+      field.Name = "masteryLevel";
+      field.Type = TType.I32;
+      field.ID = 2;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteI32(MasteryLevel);
+      oprot.WriteFieldEnd();
+      field.Name = "planetIds";
+      field.Type = TType.List;
+      field.ID = 3;
+      oprot.WriteFieldBegin(field);
+      {
+        oprot.WriteListBegin(new TList(TType.String, PlanetIds.Count));
+        foreach (string _iter0 in PlanetIds)
+        {
+          oprot.WriteString(_iter0);
+        }
+        oprot.WriteListEnd();
+      }
+      oprot.WriteFieldEnd();
+      field.Name = "bossPlanetId";
+      field.Type = TType.String;
+      field.ID = 4;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(BossPlanetId);
+      oprot.WriteFieldEnd();
+      field.Name = "winsRequired";
+      field.Type = TType.I32;
+      field.ID = 5;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteI32(WinsRequired);
+      oprot.WriteFieldEnd();
+      field.Name = "epMultiplier";
+      field.Type = TType.Double;
+      field.ID = 6;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteDouble(EpMultiplier);
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("MissionUnlock(");
+      __sb.Append("SeasonId: ");
+      __sb.Append(this.SeasonId);
+      __sb.Append(",MasteryLevel: ");
+      __sb.Append(this.MasteryLevel);
+      __sb.Append(",PlanetIds: ");
+      __sb.Append(this.PlanetIds);
+      __sb.Append(",BossPlanetId: ");
+      __sb.Append(this.BossPlanetId);
+      __sb.Append(",WinsRequired: ");
+      __sb.Append(this.WinsRequired);
+      __sb.Append(",EpMultiplier: ");
+      __sb.Append(this.EpMultiplier);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace TaltaDor.DataModel
+{
+  public enum PersistType
+  {
+    Normal = 1,
+    Aura = 2,
+    Glyph = 3,
+    Trap = 4
+  }
+}

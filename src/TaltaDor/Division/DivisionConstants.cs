@@ -1,0 +1,10 @@
+namespace TaltaDor.Division
+{
+  /// <summary>
+  /// moduleId is the upper 16 bits of the type id of every message of the module.
+  /// </summary>
+  public static class DivisionConstants
+  {
+    public static int moduleId = 1003;
+  }
+}

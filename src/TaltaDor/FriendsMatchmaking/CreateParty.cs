@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.FriendsMatchmaking {
+  [Serializable]
+  public class CreateParty : TAbstractBase, TBase {
+
+    public string PlanetId { get; set; }
+
+    public CreateParty() {
+    }
+
+    public CreateParty(string planetId) : this() {
+      this.PlanetId = planetId;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_planetId = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.String) {
+              PlanetId = iprot.ReadString();
+              isset_planetId = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_planetId)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("CreateParty");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "planetId";
+      field.Type = TType.String;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(PlanetId);
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("CreateParty(");
+      __sb.Append("PlanetId: ");
+      __sb.Append(this.PlanetId);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

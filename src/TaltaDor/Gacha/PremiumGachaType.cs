@@ -1,0 +1,7 @@
+namespace TaltaDor.Gacha
+{
+  public enum PremiumGachaType
+  {
+    stepup = 1
+  }
+}

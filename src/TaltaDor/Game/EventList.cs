@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.Game {
+  [Serializable]
+  public class EventList : TAbstractBase, TBase {
+
+    public List<Event> Events { get; set; }
+
+    private int _sequenceNumber;
+    public int SequenceNumber {
+      get {
+        return _sequenceNumber;
+      }
+      set {
+        __isset.sequenceNumber = true;
+        this._sequenceNumber = value;
+      }
+    }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset {
+      public bool sequenceNumber;
+    }
+
+    public EventList() {
+    }
+
+    public EventList(List<Event> events) : this() {
+      this.Events = events;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_events = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.List) {
+              {
+                Events = new List<Event>();
+                TList _list0 = iprot.ReadListBegin();
+                for( int _i1 = 0; _i1 < _list0.Count; ++_i1)
+                {
+                  Event _elem2 = new Event();
+                  _elem2 = new Event();
+                  _elem2.Read(iprot);
+                  Events.Add(_elem2);
+                }
+                iprot.ReadListEnd();
+              }
+              isset_events = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 2:
+            if (field.Type == TType.I32) {
+              SequenceNumber = iprot.ReadI32();
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_events)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("EventList");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "events";
+      field.Type = TType.List;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      {
+        oprot.WriteListBegin(new TList(TType.Struct, Events.Count));
+        foreach (Event _iter0 in Events)
+        {
+          _iter0.Write(oprot);
+        }
+        oprot.WriteListEnd();
+      }
+      oprot.WriteFieldEnd();
+      if (__isset.sequenceNumber) {
+        field.Name = "sequenceNumber";
+        field.Type = TType.I32;
+        field.ID = 2;
+        oprot.WriteFieldBegin(field);
+        oprot.WriteI32(SequenceNumber);
+        oprot.WriteFieldEnd();
+      }
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("EventList(");
+      __sb.Append("Events: ");
+      __sb.Append(this.Events);
+      __sb.Append(",SequenceNumber: ");
+      __sb.Append(this.SequenceNumber);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

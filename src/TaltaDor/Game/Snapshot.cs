@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.Game {
+  [Serializable]
+  public class Snapshot : TAbstractBase, TBase {
+
+    public List<Entity> Entities { get; set; }
+
+    public Snapshot() {
+    }
+
+    public Snapshot(List<Entity> entities) : this() {
+      this.Entities = entities;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_entities = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.List) {
+              {
+                Entities = new List<Entity>();
+                TList _list0 = iprot.ReadListBegin();
+                for( int _i1 = 0; _i1 < _list0.Count; ++_i1)
+                {
+                  Entity _elem2 = new Entity();
+                  _elem2 = new Entity();
+                  _elem2.Read(iprot);
+                  Entities.Add(_elem2);
+                }
+                iprot.ReadListEnd();
+              }
+              isset_entities = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_entities)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("Snapshot");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "entities";
+      field.Type = TType.List;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      {
+        oprot.WriteListBegin(new TList(TType.Struct, Entities.Count));
+        foreach (Entity _iter0 in Entities)
+        {
+          _iter0.Write(oprot);
+        }
+        oprot.WriteListEnd();
+      }
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("Snapshot(");
+      __sb.Append("Entities: ");
+      __sb.Append(this.Entities);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace TaltaDor.Lobby
+{
+  /// <summary>
+  /// The messages of the module: each name is the name of its message class, each value its
+  /// type id within the module (MessageRegistry pairs them).
+  /// </summary>
+  public enum MessageType
+  {
+    JoinLobbyRequest = 1,
+    JoinLobbyResponse = 2
+  }
+}

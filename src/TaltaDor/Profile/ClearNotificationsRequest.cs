@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.Profile {
+  [Serializable]
+  public class ClearNotificationsRequest : TAbstractBase, TBase {
+
+    public List<string> Ids { get; set; }
+
+    public ClearNotificationsRequest() {
+    }
+
+    public ClearNotificationsRequest(List<string> ids) : this() {
+      this.Ids = ids;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_ids = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.List) {
+              {
+                Ids = new List<string>();
+                TList _list0 = iprot.ReadListBegin();
+                for( int _i1 = 0; _i1 < _list0.Count; ++_i1)
+                {
+                  string _elem2 = null;
+                  _elem2 = iprot.ReadString();
+                  Ids.Add(_elem2);
+                }
+                iprot.ReadListEnd();
+              }
+              isset_ids = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_ids)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("ClearNotificationsRequest");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "ids";
+      field.Type = TType.List;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      {
+        oprot.WriteListBegin(new TList(TType.String, Ids.Count));
+        foreach (string _iter0 in Ids)
+        {
+          oprot.WriteString(_iter0);
+        }
+        oprot.WriteListEnd();
+      }
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("ClearNotificationsRequest(");
+      __sb.Append("Ids: ");
+      __sb.Append(this.Ids);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.Profile {
+  [Serializable]
+  public class UpdateCharacterRequest : TAbstractBase, TBase {
+
+    public List<CharacterState> Characters { get; set; }
+
+    public UpdateCharacterRequest() {
+    }
+
+    public UpdateCharacterRequest(List<CharacterState> characters) : this() {
+      this.Characters = characters;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_characters = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.List) {
+              {
+                Characters = new List<CharacterState>();
+                TList _list0 = iprot.ReadListBegin();
+                for( int _i1 = 0; _i1 < _list0.Count; ++_i1)
+                {
+                  CharacterState _elem2 = new CharacterState();
+                  _elem2 = new CharacterState();
+                  _elem2.Read(iprot);
+                  Characters.Add(_elem2);
+                }
+                iprot.ReadListEnd();
+              }
+              isset_characters = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_characters)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("UpdateCharacterRequest");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "characters";
+      field.Type = TType.List;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      {
+        oprot.WriteListBegin(new TList(TType.Struct, Characters.Count));
+        foreach (CharacterState _iter0 in Characters)
+        {
+          _iter0.Write(oprot);
+        }
+        oprot.WriteListEnd();
+      }
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("UpdateCharacterRequest(");
+      __sb.Append("Characters: ");
+      __sb.Append(this.Characters);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

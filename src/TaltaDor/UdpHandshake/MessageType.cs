@@ -1,0 +1,13 @@
+namespace TaltaDor.UdpHandshake
+{
+  /// <summary>
+  /// The messages of the module: each name is the name of its message class, each value its
+  /// type id within the module (MessageRegistry pairs them).
+  /// </summary>
+  public enum MessageType
+  {
+    UdpHello = 1,
+    UdpReceived = 2,
+    UdpFail = 3
+  }
+}

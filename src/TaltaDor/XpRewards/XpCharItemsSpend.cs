@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Thrift;
+using Thrift.Protocol;
+
+namespace TaltaDor.XpRewards {
+  [Serializable]
+  public class XpCharItemsSpend : TAbstractBase, TBase {
+
+    public string CharacterId { get; set; }
+
+    public string XpItemId { get; set; }
+
+    public XpCharItemsSpend() {
+    }
+
+    public XpCharItemsSpend(string characterId, string xpItemId) : this() {
+      this.CharacterId = characterId;
+      this.XpItemId = xpItemId;
+    }
+
+    public void Read (TProtocol iprot) {
+      bool isset_characterId = false;
+      bool isset_xpItemId = false;
+      TField field;
+      iprot.ReadStructBegin();
+      while (true) {
+        field = iprot.ReadFieldBegin();
+        if (field.Type == TType.Stop) {
+          break;
+        }
+        switch (field.ID) {
+          case 1:
+            if (field.Type == TType.String) {
+              CharacterId = iprot.ReadString();
+              isset_characterId = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          case 2:
+            if (field.Type == TType.String) {
+              XpItemId = iprot.ReadString();
+              isset_xpItemId = true;
+            } else {
+              TProtocolUtil.Skip(iprot, field.Type);
+            }
+            break;
+          default:
+            TProtocolUtil.Skip(iprot, field.Type);
+            break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+      if (!isset_characterId)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+      if (!isset_xpItemId)
+        throw new TProtocolException(TProtocolException.INVALID_DATA);
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("XpCharItemsSpend");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      field.Name = "characterId";
+      field.Type = TType.String;
+      field.ID = 1;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(CharacterId);
+      oprot.WriteFieldEnd();
+      field.Name = "xpItemId";
+      field.Type = TType.String;
+      field.ID = 2;
+      oprot.WriteFieldBegin(field);
+      oprot.WriteString(XpItemId);
+      oprot.WriteFieldEnd();
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("XpCharItemsSpend(");
+      __sb.Append("CharacterId: ");
+      __sb.Append(this.CharacterId);
+      __sb.Append(",XpItemId: ");
+      __sb.Append(this.XpItemId);
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}
