@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using TaltaDor.Protocol;
-using TaltaDor.PB;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
 

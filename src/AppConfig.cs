@@ -4,7 +4,6 @@ using UnityEngine;
 
 using LitJson;
 
-using TaltaDor.Protocol;
 
 using Debug = UnityEngine.Debug;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using TaltaDor.Common;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
-using TaltaDor.Extensions;
 
 public class CharacterDiffDisplay : MonoBehaviour
 {

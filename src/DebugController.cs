@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TaltaDor;
 using TaltaDor.Debug;
 using TaltaDor.DataModel;
-using TaltaDor.Extensions;
+using System.Linq;
 using UnityEngine;
 using LCD;
 using LCD.Achievements;
