@@ -24,10 +24,10 @@ public class DataModelTests
     static Model LoadedModel()
     {
         var model = WithEmptyCollections<Model>();
-        model.Characters["hulk"] = new Character("hulk", CharacterClass.Bruiser, CharacterType.Hero, DamageAffinity.Physical, 10, 100, 5, 0, new List<string>());
+        model.Characters["hulk"] = new Character { CharacterId = "hulk", AutoAttackSkills = new List<string>() };
         model.Skins["hulk1"] = new CharacterSkin("hulk1", "hulk", "hulk_prefab", Rarity.R3, 0, EnemyTargetType.Enemy, new List<string> { "smash_lv1" });
         model.Skills["smash_lv2"] = new Skill { SkillId = "smash_lv2", ModelAnim = "smash" };
-        model.SkillUpgradeList.Add(new SkillUpgrade("smash_lv1", new List<string> { "smash_lv1", "smash_lv2", "smash_lv3" }, new List<int> { 0, 100, 250 }));
+        model.SkillUpgradeList.Add(new SkillUpgrade { FeederSkillId = "smash_lv1", SkillProgression = new List<string> { "smash_lv1", "smash_lv2", "smash_lv3" }, Iso8Cost = new List<int> { 0, 100, 250 } });
         model.MissionUnlockRewardList.Add(new MissionUnlockReward { MissionUnlockId = "planet1", RewardType = RewardType.Currency, RewardId = "iso8", RewardValue = 50 });
         model.MissionUnlockRewardList.Add(new MissionUnlockReward { MissionUnlockId = "planet1", RewardType = RewardType.Suit, RewardId = "hulk1", RewardValue = 1 });
         model.NumericalSettings["numBlurbs"] = 3;

@@ -13,10 +13,6 @@ namespace TaltaDor.Clock {
     public HeartbeatRequest() {
     }
 
-    public HeartbeatRequest(long clientTime) : this() {
-      this.ClientTime = clientTime;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_clientTime = false;
       TField field;

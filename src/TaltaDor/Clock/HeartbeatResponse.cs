@@ -15,11 +15,6 @@ namespace TaltaDor.Clock {
     public HeartbeatResponse() {
     }
 
-    public HeartbeatResponse(long clientTime, long serverTime) : this() {
-      this.ClientTime = clientTime;
-      this.ServerTime = serverTime;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_clientTime = false;
       bool isset_serverTime = false;

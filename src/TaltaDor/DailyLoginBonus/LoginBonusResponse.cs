@@ -32,11 +32,6 @@ namespace TaltaDor.DailyLoginBonus {
     public LoginBonusResponse() {
     }
 
-    public LoginBonusResponse(bool success, int loginNumber) : this() {
-      this.Success = success;
-      this.LoginNumber = loginNumber;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       bool isset_loginNumber = false;

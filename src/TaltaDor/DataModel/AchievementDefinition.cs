@@ -37,16 +37,6 @@ namespace TaltaDor.DataModel {
     public AchievementDefinition() {
     }
 
-    public AchievementDefinition(string achievementId, string groupId, string trackedStat, int value, AchievementRewardType rewardType, string rewardId, int rewardValue) : this() {
-      this.AchievementId = achievementId;
-      this.GroupId = groupId;
-      this.TrackedStat = trackedStat;
-      this.Value = value;
-      this.RewardType = rewardType;
-      this.RewardId = rewardId;
-      this.RewardValue = rewardValue;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_achievementId = false;
       bool isset_groupId = false;

@@ -17,12 +17,6 @@ namespace TaltaDor.DataModel {
     public AffinityRelationship() {
     }
 
-    public AffinityRelationship(CharacterClass sourceAffinity, CharacterClass targetAffinity, double damageMultiplier) : this() {
-      this.SourceAffinity = sourceAffinity;
-      this.TargetAffinity = targetAffinity;
-      this.DamageMultiplier = damageMultiplier;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_sourceAffinity = false;
       bool isset_targetAffinity = false;

@@ -15,11 +15,6 @@ namespace TaltaDor.DataModel {
     public AnnounceDataModel() {
     }
 
-    public AnnounceDataModel(string url, string serverVersion) : this() {
-      this.Url = url;
-      this.ServerVersion = serverVersion;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_url = false;
       bool isset_serverVersion = false;

@@ -85,18 +85,6 @@ namespace TaltaDor.DataModel {
     public Character() {
     }
 
-    public Character(string characterId, CharacterClass characterClass, CharacterType characterType, DamageAffinity affinity, double baseDamage, double baseStamina, double speed, double knockbackResistance, List<string> autoAttackSkills) : this() {
-      this.CharacterId = characterId;
-      this.CharacterClass = characterClass;
-      this.CharacterType = characterType;
-      this.Affinity = affinity;
-      this.BaseDamage = baseDamage;
-      this.BaseStamina = baseStamina;
-      this.Speed = speed;
-      this.KnockbackResistance = knockbackResistance;
-      this.AutoAttackSkills = autoAttackSkills;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_characterId = false;
       bool isset_characterClass = false;

@@ -36,14 +36,6 @@ namespace TaltaDor.DataModel {
     public CharacterXpItem() {
     }
 
-    public CharacterXpItem(string xpItemId, CharacterClass characterClass, int amt, string iconAtlas, string iconSpriteName) : this() {
-      this.XpItemId = xpItemId;
-      this.CharacterClass = characterClass;
-      this.Amt = amt;
-      this.IconAtlas = iconAtlas;
-      this.IconSpriteName = iconSpriteName;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_xpItemId = false;
       bool isset_characterClass = false;

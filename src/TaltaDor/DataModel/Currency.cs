@@ -82,12 +82,6 @@ namespace TaltaDor.DataModel {
     public Currency() {
     }
 
-    public Currency(string currencyId, string iconAtlas, string iconSprite) : this() {
-      this.CurrencyId = currencyId;
-      this.IconAtlas = iconAtlas;
-      this.IconSprite = iconSprite;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_currencyId = false;
       bool isset_iconAtlas = false;

@@ -31,13 +31,6 @@ namespace TaltaDor.DataModel {
     public CurrencyItem() {
     }
 
-    public CurrencyItem(string currencyItemId, string currencyId, string iconAtlas, string iconSprite) : this() {
-      this.CurrencyItemId = currencyItemId;
-      this.CurrencyId = currencyId;
-      this.IconAtlas = iconAtlas;
-      this.IconSprite = iconSprite;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_currencyItemId = false;
       bool isset_currencyId = false;

@@ -42,13 +42,6 @@ namespace TaltaDor.DataModel {
     public Destructible() {
     }
 
-    public Destructible(string destructibleId, string modelAsset, AllyType allyType, string destroyedSkillId) : this() {
-      this.DestructibleId = destructibleId;
-      this.ModelAsset = modelAsset;
-      this.AllyType = allyType;
-      this.DestroyedSkillId = destroyedSkillId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_destructibleId = false;
       bool isset_modelAsset = false;

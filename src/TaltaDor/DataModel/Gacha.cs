@@ -17,12 +17,6 @@ namespace TaltaDor.DataModel {
     public Gacha() {
     }
 
-    public Gacha(string gachaId, int displayOrder, long endAt) : this() {
-      this.GachaId = gachaId;
-      this.DisplayOrder = displayOrder;
-      this.EndAt = endAt;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_gachaId = false;
       bool isset_displayOrder = false;

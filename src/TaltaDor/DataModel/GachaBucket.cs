@@ -17,12 +17,6 @@ namespace TaltaDor.DataModel {
     public GachaBucket() {
     }
 
-    public GachaBucket(string gachaBucketId, string productType, List<string> productIds) : this() {
-      this.GachaBucketId = gachaBucketId;
-      this.ProductType = productType;
-      this.ProductIds = productIds;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_gachaBucketId = false;
       bool isset_productType = false;

@@ -15,11 +15,6 @@ namespace TaltaDor.DataModel {
     public GachaGuarantee() {
     }
 
-    public GachaGuarantee(string offerId, string gachaBucketId) : this() {
-      this.OfferId = offerId;
-      this.GachaBucketId = gachaBucketId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_offerId = false;
       bool isset_gachaBucketId = false;

@@ -34,12 +34,6 @@ namespace TaltaDor.DataModel {
     public GachaOffer() {
     }
 
-    public GachaOffer(string gachaOfferId, string gachaId, FirstGachaOffer startItem) : this() {
-      this.GachaOfferId = gachaOfferId;
-      this.GachaId = gachaId;
-      this.StartItem = startItem;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_gachaOfferId = false;
       bool isset_gachaId = false;

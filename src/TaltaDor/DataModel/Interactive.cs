@@ -42,13 +42,6 @@ namespace TaltaDor.DataModel {
     public Interactive() {
     }
 
-    public Interactive(string interactiveId, string modelAsset, string interactSkill, string exhaustedSkill) : this() {
-      this.InteractiveId = interactiveId;
-      this.ModelAsset = modelAsset;
-      this.InteractSkill = interactSkill;
-      this.ExhaustedSkill = exhaustedSkill;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_interactiveId = false;
       bool isset_modelAsset = false;

@@ -15,11 +15,6 @@ namespace TaltaDor.DataModel {
     public MissionMap() {
     }
 
-    public MissionMap(string mapId, string mapAsset) : this() {
-      this.MapId = mapId;
-      this.MapAsset = mapAsset;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_mapId = false;
       bool isset_mapAsset = false;

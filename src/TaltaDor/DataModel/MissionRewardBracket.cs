@@ -15,11 +15,6 @@ namespace TaltaDor.DataModel {
     public MissionRewardBracket() {
     }
 
-    public MissionRewardBracket(string bucketLevel, List<int> rankEP) : this() {
-      this.BucketLevel = bucketLevel;
-      this.RankEP = rankEP;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_bucketLevel = false;
       bool isset_rankEP = false;

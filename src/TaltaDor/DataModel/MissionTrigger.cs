@@ -17,12 +17,6 @@ namespace TaltaDor.DataModel {
     public MissionTrigger() {
     }
 
-    public MissionTrigger(string waveGroupId, TriggerTargetType targetType, string triggerValue) : this() {
-      this.WaveGroupId = waveGroupId;
-      this.TargetType = targetType;
-      this.TriggerValue = triggerValue;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_waveGroupId = false;
       bool isset_targetType = false;

@@ -23,15 +23,6 @@ namespace TaltaDor.DataModel {
     public MissionUnlock() {
     }
 
-    public MissionUnlock(string seasonId, int masteryLevel, List<string> planetIds, string bossPlanetId, int winsRequired, double epMultiplier) : this() {
-      this.SeasonId = seasonId;
-      this.MasteryLevel = masteryLevel;
-      this.PlanetIds = planetIds;
-      this.BossPlanetId = bossPlanetId;
-      this.WinsRequired = winsRequired;
-      this.EpMultiplier = epMultiplier;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_seasonId = false;
       bool isset_masteryLevel = false;

@@ -279,50 +279,6 @@ namespace TaltaDor.DataModel {
     public Model() {
     }
 
-    public Model(int version, Dictionary<string, Character> characters, Dictionary<string, CharacterSkin> skins, Dictionary<string, Skill> skills, List<SkillUpgrade> skillUpgradeList, Dictionary<string, Mission> missions, List<MissionUnlock> missionUnlocks, List<MissionUnlockReward> missionUnlockRewardList, List<MissionWave> missionWaveList, List<MissionTrigger> missionTriggerList, Dictionary<string, MissionMap> maps, Dictionary<string, MissionRewardBracket> missionRewardBrackets, Dictionary<string, Planet> planets, Dictionary<string, Season> seasons, Dictionary<string, Tier> tiers, List<LevelEntry> levelList, List<RarityEntry> rarityList, Dictionary<string, Currency> currencies, Dictionary<string, CurrencyItem> currencyItems, Dictionary<string, CharacterXpItem> characterXpItems, Dictionary<string, StoreItem> storeItems, Dictionary<string, Gacha> gacha, Dictionary<string, GachaOffer> gachaOffers, Dictionary<string, GachaGuarantee> gachaGuarantee, Dictionary<string, GachaBucket> gachaBuckets, Dictionary<string, DailyLoginBonus> dailyLoginBonuses, List<EventReward> eventRewardList, List<EventLeaderboardReward> eventLeaderboardRewardList, List<AchievementDefinition> achievementList, Dictionary<string, MessageTransportRule> messageTransportRules, List<AffinityRelationship> affinityRelationshipList, Dictionary<string, Interactive> interactives, Dictionary<string, Destructible> destructibles, List<Loot> lootList, List<BlurbImageAsset> blurbImageList, Dictionary<string, CharacterDefault> characterDefaults, Dictionary<string, SuitAdvertisingStats> suitAdvertisingStats, Dictionary<string, double> numericalSettings, Dictionary<string, string> stringSettings, Dictionary<string, List<string>> arraySettings, List<MissionVolume> missionVolumeList) : this() {
-      this.Version = version;
-      this.Characters = characters;
-      this.Skins = skins;
-      this.Skills = skills;
-      this.SkillUpgradeList = skillUpgradeList;
-      this.Missions = missions;
-      this.MissionUnlocks = missionUnlocks;
-      this.MissionUnlockRewardList = missionUnlockRewardList;
-      this.MissionWaveList = missionWaveList;
-      this.MissionTriggerList = missionTriggerList;
-      this.Maps = maps;
-      this.MissionRewardBrackets = missionRewardBrackets;
-      this.Planets = planets;
-      this.Seasons = seasons;
-      this.Tiers = tiers;
-      this.LevelList = levelList;
-      this.RarityList = rarityList;
-      this.Currencies = currencies;
-      this.CurrencyItems = currencyItems;
-      this.CharacterXpItems = characterXpItems;
-      this.StoreItems = storeItems;
-      this.Gacha = gacha;
-      this.GachaOffers = gachaOffers;
-      this.GachaGuarantee = gachaGuarantee;
-      this.GachaBuckets = gachaBuckets;
-      this.DailyLoginBonuses = dailyLoginBonuses;
-      this.EventRewardList = eventRewardList;
-      this.EventLeaderboardRewardList = eventLeaderboardRewardList;
-      this.AchievementList = achievementList;
-      this.MessageTransportRules = messageTransportRules;
-      this.AffinityRelationshipList = affinityRelationshipList;
-      this.Interactives = interactives;
-      this.Destructibles = destructibles;
-      this.LootList = lootList;
-      this.BlurbImageList = blurbImageList;
-      this.CharacterDefaults = characterDefaults;
-      this.SuitAdvertisingStats = suitAdvertisingStats;
-      this.NumericalSettings = numericalSettings;
-      this.StringSettings = stringSettings;
-      this.ArraySettings = arraySettings;
-      this.MissionVolumeList = missionVolumeList;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_version = false;
       bool isset_characters = false;

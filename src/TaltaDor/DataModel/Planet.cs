@@ -25,16 +25,6 @@ namespace TaltaDor.DataModel {
     public Planet() {
     }
 
-    public Planet(string planetId, string planetName, string name, string description, string iconAtlas, string iconSprite, CharacterClass preferCharacterClass) : this() {
-      this.PlanetId = planetId;
-      this.PlanetName = planetName;
-      this.Name = name;
-      this.Description = description;
-      this.IconAtlas = iconAtlas;
-      this.IconSprite = iconSprite;
-      this.PreferCharacterClass = preferCharacterClass;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_planetId = false;
       bool isset_planetName = false;

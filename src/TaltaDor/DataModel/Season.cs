@@ -147,12 +147,6 @@ namespace TaltaDor.DataModel {
     public Season() {
     }
 
-    public Season(string seasonId, long startTime, long endTime) : this() {
-      this.SeasonId = seasonId;
-      this.StartTime = startTime;
-      this.EndTime = endTime;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_seasonId = false;
       bool isset_startTime = false;

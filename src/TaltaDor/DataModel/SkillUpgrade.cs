@@ -17,12 +17,6 @@ namespace TaltaDor.DataModel {
     public SkillUpgrade() {
     }
 
-    public SkillUpgrade(string feederSkillId, List<string> skillProgression, List<int> iso8Cost) : this() {
-      this.FeederSkillId = feederSkillId;
-      this.SkillProgression = skillProgression;
-      this.Iso8Cost = iso8Cost;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_feederSkillId = false;
       bool isset_skillProgression = false;

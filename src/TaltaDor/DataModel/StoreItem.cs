@@ -68,14 +68,6 @@ namespace TaltaDor.DataModel {
     public StoreItem() {
     }
 
-    public StoreItem(string itemId, int value, RewardType rewardType, string rewardId, int rewardValue) : this() {
-      this.ItemId = itemId;
-      this.Value = value;
-      this.RewardType = rewardType;
-      this.RewardId = rewardId;
-      this.RewardValue = rewardValue;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_itemId = false;
       bool isset_value = false;

@@ -22,11 +22,6 @@ namespace TaltaDor.DataModel {
     public SuitAdvertisingStats() {
     }
 
-    public SuitAdvertisingStats(string skinId, Dictionary<TaltaDor.Common.DisplayedCharacterStat, double> stats) : this() {
-      this.SkinId = skinId;
-      this.Stats = stats;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_skinId = false;
       bool isset_stats = false;

@@ -17,12 +17,6 @@ namespace TaltaDor.DataModel {
     public Tier() {
     }
 
-    public Tier(string tierId, string tierName, int tierRank) : this() {
-      this.TierId = tierId;
-      this.TierName = tierName;
-      this.TierRank = tierRank;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_tierId = false;
       bool isset_tierName = false;

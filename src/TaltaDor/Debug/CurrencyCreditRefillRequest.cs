@@ -15,11 +15,6 @@ namespace TaltaDor.Debug {
     public CurrencyCreditRefillRequest() {
     }
 
-    public CurrencyCreditRefillRequest(string currencyId, int amount) : this() {
-      this.CurrencyId = currencyId;
-      this.Amount = amount;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_currencyId = false;
       bool isset_amount = false;

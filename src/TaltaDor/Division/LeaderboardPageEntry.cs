@@ -31,13 +31,6 @@ namespace TaltaDor.Division {
     public LeaderboardPageEntry() {
     }
 
-    public LeaderboardPageEntry(string name, int rank, double score, PromotionStatus promotionStatus) : this() {
-      this.Name = name;
-      this.Rank = rank;
-      this.Score = score;
-      this.PromotionStatus = promotionStatus;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_name = false;
       bool isset_rank = false;

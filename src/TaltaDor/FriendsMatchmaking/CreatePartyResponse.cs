@@ -13,10 +13,6 @@ namespace TaltaDor.FriendsMatchmaking {
     public CreatePartyResponse() {
     }
 
-    public CreatePartyResponse(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

@@ -15,11 +15,6 @@ namespace TaltaDor.FriendsMatchmaking {
     public FriendStatus() {
     }
 
-    public FriendStatus(TaltaDor.Profile.PlayerDetails player, Status.StatusValue status) : this() {
-      this.Player = player;
-      this.Status = status;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_player = false;
       bool isset_status = false;

@@ -32,11 +32,6 @@ namespace TaltaDor.FriendsMatchmaking {
     public Invite() {
     }
 
-    public Invite(string planetId, long leaderId) : this() {
-      this.PlanetId = planetId;
-      this.LeaderId = leaderId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_planetId = false;
       bool isset_leaderId = false;

@@ -13,10 +13,6 @@ namespace TaltaDor.FriendsMatchmaking {
     public PartyDestroyed() {
     }
 
-    public PartyDestroyed(long leaderId) : this() {
-      this.LeaderId = leaderId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_leaderId = false;
       TField field;

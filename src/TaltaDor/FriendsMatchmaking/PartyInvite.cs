@@ -15,11 +15,6 @@ namespace TaltaDor.FriendsMatchmaking {
     public PartyInvite() {
     }
 
-    public PartyInvite(string planetId, long leaderId) : this() {
-      this.PlanetId = planetId;
-      this.LeaderId = leaderId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_planetId = false;
       bool isset_leaderId = false;

@@ -38,10 +38,6 @@ namespace TaltaDor.FriendsMatchmaking {
     public Status() {
     }
 
-    public Status(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

@@ -19,13 +19,6 @@ namespace TaltaDor.Gacha {
     public BasicGachaOffer() {
     }
 
-    public BasicGachaOffer(GeneralOfferDisplay basics, long freeAvailable, OfferCurrencyOption smallOption, OfferCurrencyOption largeOption) : this() {
-      this.Basics = basics;
-      this.FreeAvailable = freeAvailable;
-      this.SmallOption = smallOption;
-      this.LargeOption = largeOption;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_basics = false;
       bool isset_freeAvailable = false;

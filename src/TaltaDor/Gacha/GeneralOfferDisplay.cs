@@ -50,14 +50,6 @@ namespace TaltaDor.Gacha {
     public GeneralOfferDisplay() {
     }
 
-    public GeneralOfferDisplay(string gachaId, string prefabAsset, string title, string description, List<string> skins) : this() {
-      this.GachaId = gachaId;
-      this.PrefabAsset = prefabAsset;
-      this.Title = title;
-      this.Description = description;
-      this.Skins = skins;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_gachaId = false;
       bool isset_prefabAsset = false;

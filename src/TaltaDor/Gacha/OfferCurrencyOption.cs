@@ -34,12 +34,6 @@ namespace TaltaDor.Gacha {
     public OfferCurrencyOption() {
     }
 
-    public OfferCurrencyOption(string currencyId, int cost, int numGiven) : this() {
-      this.CurrencyId = currencyId;
-      this.Cost = cost;
-      this.NumGiven = numGiven;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_currencyId = false;
       bool isset_cost = false;

@@ -36,13 +36,6 @@ namespace TaltaDor.Gacha {
     public PremiumGachaOffer() {
     }
 
-    public PremiumGachaOffer(string offerId, GeneralOfferDisplay basics, OfferCurrencyOption ccyOption, bool isActive) : this() {
-      this.OfferId = offerId;
-      this.Basics = basics;
-      this.CcyOption = ccyOption;
-      this.IsActive = isActive;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_offerId = false;
       bool isset_basics = false;

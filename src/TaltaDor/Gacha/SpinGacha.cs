@@ -15,11 +15,6 @@ namespace TaltaDor.Gacha {
     public SpinGacha() {
     }
 
-    public SpinGacha(string gachaId, BasicGachaType gachaType) : this() {
-      this.GachaId = gachaId;
-      this.GachaType = gachaType;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_gachaId = false;
       bool isset_gachaType = false;

@@ -15,11 +15,6 @@ namespace TaltaDor.Gacha {
     public SpinPremiumGacha() {
     }
 
-    public SpinPremiumGacha(string offerId, PremiumGachaType gachaType) : this() {
-      this.OfferId = offerId;
-      this.GachaType = gachaType;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_offerId = false;
       bool isset_gachaType = false;

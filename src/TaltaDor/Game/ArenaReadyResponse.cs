@@ -13,10 +13,6 @@ namespace TaltaDor.Game {
     public ArenaReadyResponse() {
     }
 
-    public ArenaReadyResponse(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

@@ -19,13 +19,6 @@ namespace TaltaDor.Game {
     public Entity() {
     }
 
-    public Entity(short id, string skinId, int stamina, Position position) : this() {
-      this.Id = id;
-      this.SkinId = skinId;
-      this.Stamina = stamina;
-      this.Position = position;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_id = false;
       bool isset_skinId = false;

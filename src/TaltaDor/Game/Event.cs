@@ -152,11 +152,6 @@ namespace TaltaDor.Game {
     public Event() {
     }
 
-    public Event(EventType type, short entityId) : this() {
-      this.Type = type;
-      this.EntityId = entityId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_type = false;
       bool isset_entityId = false;

@@ -30,10 +30,6 @@ namespace TaltaDor.Game {
     public EventList() {
     }
 
-    public EventList(List<Event> events) : this() {
-      this.Events = events;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_events = false;
       TField field;

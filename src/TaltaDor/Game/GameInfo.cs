@@ -36,13 +36,6 @@ namespace TaltaDor.Game {
     public GameInfo() {
     }
 
-    public GameInfo(string missionId, long startTime, long endTime, int progressPercent) : this() {
-      this.MissionId = missionId;
-      this.StartTime = startTime;
-      this.EndTime = endTime;
-      this.ProgressPercent = progressPercent;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_missionId = false;
       bool isset_startTime = false;

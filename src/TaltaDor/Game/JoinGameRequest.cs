@@ -17,12 +17,6 @@ namespace TaltaDor.Game {
     public JoinGameRequest() {
     }
 
-    public JoinGameRequest(long playerId, long gameId, string token) : this() {
-      this.PlayerId = playerId;
-      this.GameId = gameId;
-      this.Token = token;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_playerId = false;
       bool isset_gameId = false;

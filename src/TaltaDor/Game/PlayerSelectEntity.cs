@@ -13,10 +13,6 @@ namespace TaltaDor.Game {
     public PlayerSelectEntity() {
     }
 
-    public PlayerSelectEntity(short entityId) : this() {
-      this.EntityId = entityId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_entityId = false;
       TField field;

@@ -25,16 +25,6 @@ namespace TaltaDor.Game {
     public PlayerStatus() {
     }
 
-    public PlayerStatus(long playerId, PlayerState state, List<Entity> squad, short activeMember, int damageDone, int skillDamageDone, int autoDamageDone) : this() {
-      this.PlayerId = playerId;
-      this.State = state;
-      this.Squad = squad;
-      this.ActiveMember = activeMember;
-      this.DamageDone = damageDone;
-      this.SkillDamageDone = skillDamageDone;
-      this.AutoDamageDone = autoDamageDone;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_playerId = false;
       bool isset_state = false;

@@ -15,11 +15,6 @@ namespace TaltaDor.Game {
     public Position() {
     }
 
-    public Position(short x, short y) : this() {
-      this.X = x;
-      this.Y = y;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_x = false;
       bool isset_y = false;

@@ -13,10 +13,6 @@ namespace TaltaDor.Game {
     public ReviveSquadRequest() {
     }
 
-    public ReviveSquadRequest(short battleEnergy) : this() {
-      this.BattleEnergy = battleEnergy;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_battleEnergy = false;
       TField field;

@@ -13,10 +13,6 @@ namespace TaltaDor.Game {
     public Snapshot() {
     }
 
-    public Snapshot(List<Entity> entities) : this() {
-      this.Entities = entities;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_entities = false;
       TField field;

@@ -13,10 +13,6 @@ namespace TaltaDor.Game {
     public WaveAnnounce() {
     }
 
-    public WaveAnnounce(string waveId) : this() {
-      this.WaveId = waveId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_waveId = false;
       TField field;

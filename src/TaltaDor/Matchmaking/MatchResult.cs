@@ -175,10 +175,6 @@ namespace TaltaDor.Matchmaking {
     public MatchResult() {
     }
 
-    public MatchResult(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

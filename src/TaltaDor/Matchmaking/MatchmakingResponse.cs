@@ -13,10 +13,6 @@ namespace TaltaDor.Matchmaking {
     public MatchmakingResponse() {
     }
 
-    public MatchmakingResponse(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

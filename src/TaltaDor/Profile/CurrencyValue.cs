@@ -44,11 +44,6 @@ namespace TaltaDor.Profile {
     public CurrencyValue() {
     }
 
-    public CurrencyValue(string currencyId, int value) : this() {
-      this.CurrencyId = currencyId;
-      this.Value = value;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_currencyId = false;
       bool isset_value = false;

@@ -17,12 +17,6 @@ namespace TaltaDor.Profile {
     public DivisionInfo() {
     }
 
-    public DivisionInfo(string seasonId, string tierId, string divisionId) : this() {
-      this.SeasonId = seasonId;
-      this.TierId = tierId;
-      this.DivisionId = divisionId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_seasonId = false;
       bool isset_tierId = false;

@@ -17,12 +17,6 @@ namespace TaltaDor.Profile {
     public GamerTagSetRequest() {
     }
 
-    public GamerTagSetRequest(string text, string lang, bool validateOnly) : this() {
-      this.Text = text;
-      this.Lang = lang;
-      this.ValidateOnly = validateOnly;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_text = false;
       bool isset_lang = false;

@@ -54,10 +54,6 @@ namespace TaltaDor.Profile {
     public GamerTagSetResponse() {
     }
 
-    public GamerTagSetResponse(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

@@ -27,17 +27,6 @@ namespace TaltaDor.Profile {
     public MissionProgress() {
     }
 
-    public MissionProgress(string planetId, string seasonId, int masteryLevel, int playerWins, int winsRequired, bool locked, bool isBossPlanet, double epMultiplier) : this() {
-      this.PlanetId = planetId;
-      this.SeasonId = seasonId;
-      this.MasteryLevel = masteryLevel;
-      this.PlayerWins = playerWins;
-      this.WinsRequired = winsRequired;
-      this.Locked = locked;
-      this.IsBossPlanet = isBossPlanet;
-      this.EpMultiplier = epMultiplier;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_planetId = false;
       bool isset_seasonId = false;

@@ -24,15 +24,6 @@ namespace TaltaDor.Profile {
     public PlayerDetails() {
     }
 
-    public PlayerDetails(long playerId, string gamerTag, List<string> squad, List<string> activeSkinIds, List<int> experience, List<Rarity> maxSkinRarities) : this() {
-      this.PlayerId = playerId;
-      this.GamerTag = gamerTag;
-      this.Squad = squad;
-      this.ActiveSkinIds = activeSkinIds;
-      this.Experience = experience;
-      this.MaxSkinRarities = maxSkinRarities;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_playerId = false;
       bool isset_gamerTag = false;

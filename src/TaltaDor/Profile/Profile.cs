@@ -205,19 +205,6 @@ namespace TaltaDor.Profile {
     public Profile() {
     }
 
-    public Profile(long playerId, long registrationDate, Dictionary<string, CharacterState> characters, List<string> squad, Dictionary<string, CurrencyValue> currencies, int eventPoints, double handicap, int missionMasteryLevel, List<string> achievementProgress, Dictionary<string, int> trackedStats) : this() {
-      this.PlayerId = playerId;
-      this.RegistrationDate = registrationDate;
-      this.Characters = characters;
-      this.Squad = squad;
-      this.Currencies = currencies;
-      this.EventPoints = eventPoints;
-      this.Handicap = handicap;
-      this.MissionMasteryLevel = missionMasteryLevel;
-      this.AchievementProgress = achievementProgress;
-      this.TrackedStats = trackedStats;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_playerId = false;
       bool isset_registrationDate = false;

@@ -13,10 +13,6 @@ namespace TaltaDor.Profile {
     public ProfileSubscriptionRequest() {
     }
 
-    public ProfileSubscriptionRequest(long playerId) : this() {
-      this.PlayerId = playerId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_playerId = false;
       TField field;

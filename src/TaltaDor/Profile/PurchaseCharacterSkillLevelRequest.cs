@@ -15,11 +15,6 @@ namespace TaltaDor.Profile {
     public PurchaseCharacterSkillLevelRequest() {
     }
 
-    public PurchaseCharacterSkillLevelRequest(string characterId, string skillId) : this() {
-      this.CharacterId = characterId;
-      this.SkillId = skillId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_characterId = false;
       bool isset_skillId = false;

@@ -30,10 +30,6 @@ namespace TaltaDor.Profile {
     public PurchaseCharacterSkillLevelResponse() {
     }
 
-    public PurchaseCharacterSkillLevelResponse(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;

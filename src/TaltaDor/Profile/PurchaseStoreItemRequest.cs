@@ -15,11 +15,6 @@ namespace TaltaDor.Profile {
     public PurchaseStoreItemRequest() {
     }
 
-    public PurchaseStoreItemRequest(string storeItemId, int amount) : this() {
-      this.StoreItemId = storeItemId;
-      this.Amount = amount;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_storeItemId = false;
       bool isset_amount = false;

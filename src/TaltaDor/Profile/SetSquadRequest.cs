@@ -13,10 +13,6 @@ namespace TaltaDor.Profile {
     public SetSquadRequest() {
     }
 
-    public SetSquadRequest(List<string> squad) : this() {
-      this.Squad = squad;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_squad = false;
       TField field;

@@ -13,10 +13,6 @@ namespace TaltaDor.Profile {
     public UpdateCharacterRequest() {
     }
 
-    public UpdateCharacterRequest(List<CharacterState> characters) : this() {
-      this.Characters = characters;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_characters = false;
       TField field;

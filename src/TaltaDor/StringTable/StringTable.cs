@@ -13,10 +13,6 @@ namespace TaltaDor.StringTable {
     public StringTable() {
     }
 
-    public StringTable(Dictionary<string, string> table) : this() {
-      this.Table = table;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_table = false;
       TField field;

@@ -13,10 +13,6 @@ namespace TaltaDor.XpRewards {
     public XpCharItemsResponse() {
     }
 
-    public XpCharItemsResponse(Dictionary<string, int> xpItems) : this() {
-      this.XpItems = xpItems;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_xpItems = false;
       TField field;

@@ -15,11 +15,6 @@ namespace TaltaDor.XpRewards {
     public XpCharItemsSpend() {
     }
 
-    public XpCharItemsSpend(string characterId, string xpItemId) : this() {
-      this.CharacterId = characterId;
-      this.XpItemId = xpItemId;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_characterId = false;
       bool isset_xpItemId = false;

@@ -42,10 +42,6 @@ namespace TaltaDor.XpRewards {
     public XpCharItemsSpendResult() {
     }
 
-    public XpCharItemsSpendResult(bool success) : this() {
-      this.Success = success;
-    }
-
     public void Read (TProtocol iprot) {
       bool isset_success = false;
       TField field;
