@@ -11,8 +11,8 @@ using Thrift.Transport;
 public static class ThriftUtility
 {
 	/// <summary>
-	/// None: the bytes are the struct alone. Default: a SHA-256 digest of them follows, and Load
-	/// refuses bytes whose digest doesn't match.
+	/// None: the bytes are the struct alone, as downloaded files are. Default: a SHA-256 digest of
+	/// them follows, and Load refuses bytes whose digest doesn't match.
 	/// </summary>
 	public enum SecureMode
 	{
@@ -25,7 +25,7 @@ public static class ThriftUtility
 	/// <summary>
 	/// Null when the bytes held a whole struct; otherwise what went wrong, and result is null.
 	/// </summary>
-	public static string Load<T>(byte[] bytes, string name, out T result, SecureMode mode = SecureMode.Default) where T : TBase, new()
+	public static string Load<T>(byte[] bytes, string name, out T result, SecureMode mode = SecureMode.None) where T : TBase, new()
 	{
 		result = default(T);
 		if (bytes == null)
@@ -60,7 +60,7 @@ public static class ThriftUtility
 	/// <summary>
 	/// Null when the struct was written; otherwise what went wrong, and bytes is null.
 	/// </summary>
-	public static string Save<T>(T value, string name, out byte[] bytes, SecureMode mode = SecureMode.Default) where T : TBase
+	public static string Save<T>(T value, string name, out byte[] bytes, SecureMode mode) where T : TBase
 	{
 		bytes = null;
 		try
