@@ -12,11 +12,6 @@ namespace Thrift.Protocol
 			this.trans = trans;
 		}
 
-		public TTransport Transport
-		{
-			get { return trans; }
-		}
-
 		public abstract void WriteStructBegin(TStruct struc);
 		public abstract void WriteStructEnd();
 		public abstract void WriteFieldBegin(TField field);

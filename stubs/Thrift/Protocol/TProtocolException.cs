@@ -3,18 +3,14 @@ namespace Thrift.Protocol
 {
 	public class TProtocolException : TException
 	{
-		public const int UNKNOWN = 0;
 		public const int INVALID_DATA = 1;
 
-		public TProtocolException(int type) : this(type, type == INVALID_DATA ? "Invalid data" : "Protocol error")
+		public TProtocolException(int type) : this(type, "Invalid data")
 		{
 		}
 
 		public TProtocolException(int type, string message) : base(message)
 		{
-			Type = type;
 		}
-
-		public int Type { get; private set; }
 	}
 }
