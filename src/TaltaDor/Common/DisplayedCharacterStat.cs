@@ -1,5 +1,8 @@
 namespace TaltaDor.Common
 {
+  /// <summary>
+  /// Character stats as shown on screen, shared by the data model and the profile.
+  /// </summary>
   public enum DisplayedCharacterStat
   {
     Level = 1,

@@ -6,6 +6,10 @@ using Thrift.Protocol;
 using System.Linq;
 
 namespace TaltaDor.DataModel {
+  /// <summary>
+  /// The master data model, downloaded as compact-protocol bytes. Tables keyed by their own id
+  /// come as maps; grouped and derived tables come as lists, which Decorate turns into lookups.
+  /// </summary>
   [Serializable]
   public class Model : TAbstractBase, TBase {
 

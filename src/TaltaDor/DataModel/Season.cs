@@ -5,6 +5,9 @@ using Thrift;
 using Thrift.Protocol;
 
 namespace TaltaDor.DataModel {
+  /// <summary>
+  /// An event season; its times are server timestamps in milliseconds.
+  /// </summary>
   [Serializable]
   public class Season : TAbstractBase, TBase {
 

@@ -6,6 +6,10 @@ using Thrift.Protocol;
 using TaltaDor.DataModel;
 
 namespace TaltaDor.Profile {
+  /// <summary>
+  /// The player's profile as the lobby sends it: characters and squad, currencies, division,
+  /// notifications, mission progress and achievements.
+  /// </summary>
   [Serializable]
   public class Profile : TAbstractBase, TBase {
 
