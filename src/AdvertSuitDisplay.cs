@@ -1,5 +1,5 @@
 using TaltaDor.DataModel;
-using Debug = BridaFen.BelriRix.Log;
+using Debug = Log;
 using UnityEngine;
 /// <summary>
 /// Displays information about a specific character suit in a character full art gacha banner.

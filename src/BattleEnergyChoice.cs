@@ -55,7 +55,7 @@ public class BattleEnergyChoice:MonoBehaviour
 				if (FindObjectOfType<HomeController>() != null) {
 					// Show go-to-store popup
 					string _body = string.Format( PerSceneSingleton<TranslateScene>.Instance.Get( "not_enough_be_store_message" ), requestAmount, have);
-					PopupManager.Show(Modals.NoYes("not_enough_be", () => NavStack.RequestPush(new StoreController.NavEntry() { tab = StoreController.Tab.Items }), message: _body));
+					PopupManager.Show(Modals.NoYes("not_enough_be", () => NavStack.RequestPush(new StoreController.NavEntry() { tab = StoreController.Tab.Items }), customMessage: _body));
 				} else {
 					//Show buy be popup
 					PopupManager.Show(
@@ -70,7 +70,7 @@ public class BattleEnergyChoice:MonoBehaviour
 				
 				string _body = body;
 				// Choosing yes runs succeedCallback, so the caller must use up the items.
-				PopupManager.Show(Modals.NoYes("use_be_item", () => succeedCallback(), message: _body));
+				PopupManager.Show(Modals.NoYes("use_be_item", () => succeedCallback(), customMessage: _body));
 			}
 		} else {
 			succeedCallback();

@@ -158,7 +158,7 @@ public class ChooseMemberController : MonoBehaviour
 		selected = (CharacterId)player.Squad[model.target];
 		Sort();
 		charInfo.SetCharacter(selected, player);
-		scroller.SetPage();
+		scroller.SetPage(0);
 		charXpItem.SetCharacter(selected);
 	}
 

@@ -257,9 +257,9 @@ public class DeathUIController : MySubscreen<DeathUIController>
         }
 
         Action onChoice = () => {
-            // Choices are 1-based and map onto consecutive enum values starting at BattleEnergy1,
-            // so choice 2 yields BattleEnergy1 + 1.
-            response.Succeed((GUIGameInterface.LocalPlayerAnswer)(GUIGameInterface.LocalPlayerAnswer.BattleEnergy1 + (choice-1)));
+            // Choices are 1-based and map onto consecutive enum values starting at Revive1BE,
+            // so choice 2 yields Revive1BE + 1.
+            response.Succeed((GUIGameInterface.LocalPlayerAnswer)(GUIGameInterface.LocalPlayerAnswer.Revive1BE + (choice-1)));
             Close();
         };
         // The answer is only sent if the popup helper invokes onChoice, which lets it intercept
@@ -308,7 +308,7 @@ public class DeathUIController : MySubscreen<DeathUIController>
         Log.Info("DoSpectate( wasTimeout:{0} )", wasTimeout);
         // The timeout and a manual choice can both call this; each resolves the same promise and
         // closes the screen.
-        response.Succeed(wasTimeout ? GUIGameInterface.LocalPlayerAnswer.Timeout : GUIGameInterface.LocalPlayerAnswer.Spectate);
+        response.Succeed(wasTimeout ? GUIGameInterface.LocalPlayerAnswer.Timeout : GUIGameInterface.LocalPlayerAnswer.Observe);
         Close ();
     }
 }

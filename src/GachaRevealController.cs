@@ -425,7 +425,7 @@ public class GachaRevealController : MySubscreen<GachaRevealController>
         LineUpPage(leftPage, controller.left.overlay);
         LineUpPage(rightPage, controller.right.overlay);
 
-        controller.SetReward(response, response.Rewards[curContentIndex]);
+        controller.SetReward(response, response.Rewards[curContentIndex], true);
 
         // Waits for every sprite and effect proxy to load so the render camera captures finished
         // content.

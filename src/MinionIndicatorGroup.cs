@@ -109,7 +109,7 @@ public class MinionIndicatorGroup : TargetIndicatorGroup
             }
             else
             {
-                HideIndicator(i);
+                HideIndicator(i, false);
             }
         }
     }

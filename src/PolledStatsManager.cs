@@ -112,9 +112,9 @@ public class PolledStatsManager : Singleton<PolledStatsManager>
 		
 		while( true )
 		{
-			// Polls only while the status reads Offline; in any other status the loop just sleeps
+			// Polls only while no game is joined (Uninitialized); in any other status the loop just sleeps
 			// and checks again.
-			if( Singleton<GameManager>.Instance.CurrentGameStatus == GameManager.GameStatus.Offline )
+			if( Singleton<GameManager>.Instance.CurrentGameStatus == GameManager.GameStatus.Uninitialized )
 			{
 				// Awaiting MakeRequests keeps the polls in sequence, so the next wait starts only
 				// after both lobby messages are sent and the second LCD call has been queued.

@@ -43,7 +43,7 @@ public class RateUsController : MyStandardPopup
     /// </summary>
     public static void ShowRateUsPopup()
     {
-        int playCountMax = Model.Instance.GetIntSetting(Model.Setting.rateUsTriggerCount, 0);
+        int playCountMax = TaltaDor.DataModel.Model.Instance.GetIntSetting(TaltaDor.DataModel.Model.Setting.rateUsTriggerCount, 0);
         
         string questionMessage = PerSceneSingleton<TranslateScene>.Instance.Get("rate_us_popup_message_1", null);
 
@@ -80,7 +80,7 @@ public class RateUsController : MyStandardPopup
     {
         string linkAndroid = string.Empty;
 
-        linkAndroid = Model.Instance.GetStringSetting(Model.Setting.rateUsLinkAndroid, string.Empty);
+        linkAndroid = TaltaDor.DataModel.Model.Instance.GetStringSetting(TaltaDor.DataModel.Model.Setting.rateUsLinkAndroid, string.Empty);
 
         // An empty setting opens nothing, so the dialog simply closes.
         if (linkAndroid != string.Empty)
@@ -93,7 +93,7 @@ public class RateUsController : MyStandardPopup
     {
         string linkAndroid = string.Empty;
         
-        linkAndroid = Model.Instance.GetStringSetting(Model.Setting.rateUsLinkiOS, string.Empty);
+        linkAndroid = TaltaDor.DataModel.Model.Instance.GetStringSetting(TaltaDor.DataModel.Model.Setting.rateUsLinkiOS, string.Empty);
 
         if (linkAndroid != string.Empty)
         {

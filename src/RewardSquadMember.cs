@@ -82,7 +82,7 @@ public class RewardSquadMember : MonoBehaviour {
 				AnimPlaybackState levelPlayer = null;
 				if(levelUpAnim != null) {
 					if ((levelUpSound != null) && (AudioManager.Instance != null)) {
-						AudioManager.Instance.PlaySoundPositional(levelUpSoundId);
+						AudioManager.Instance.PlaySoundPositional(levelUpSoundId, null);
 					}
 					levelPlayer = AnimPlaybackHandler.Play(this, levelUpAnim, levelUpAnim.clip, waitLevelUpAnim);
 					yield return StartCoroutine(levelPlayer.WaitForContinue());
@@ -145,7 +145,7 @@ public class RewardSquadMember : MonoBehaviour {
 
 	public void OnStatAppear() {
 		if ((infoSound != null) && (AudioManager.Instance != null)) {
-			AudioManager.Instance.PlaySoundPositional(infoSoundId);
+			AudioManager.Instance.PlaySoundPositional(infoSoundId, null);
 		}
 	}
 }

@@ -211,7 +211,7 @@ public class SessionManager : Singleton<SessionManager>
 
         LCDLoggedIn = true;
 
-        MajorErrorManager.SetValue(StartupManager.SharedDataKey.UserID, LCDManager.Instance.User.userId.ToString());
+        MajorErrorManager.SetValue(StartupManager.SharedDataKey.UserId, LCDManager.Instance.User.userId.ToString());
     }
 
 
