@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -25,5 +26,24 @@ public static class DictionaryExtensions
 			sb.Append(pair.Key).Append(": ").Append(pair.Value);
 		}
 		return sb.Append("}").ToString();
+	}
+
+	/// <summary>
+	/// Removes every entry that the predicate picks.
+	/// </summary>
+	public static void RemoveIf<TKey, TValue>(this Dictionary<TKey, TValue> map, Func<KeyValuePair<TKey, TValue>, bool> predicate)
+	{
+		List<TKey> picked = new List<TKey>();
+		foreach (KeyValuePair<TKey, TValue> entry in map)
+		{
+			if (predicate(entry))
+			{
+				picked.Add(entry.Key);
+			}
+		}
+		foreach (TKey key in picked)
+		{
+			map.Remove(key);
+		}
 	}
 }

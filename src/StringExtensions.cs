@@ -1,5 +1,9 @@
+using System.Text;
+using System.Text.RegularExpressions;
+
 /// <summary>
-/// Helpers on strings.
+/// Helpers on strings: case changes (names into localization keys), parts of paths, and whether a
+/// text has a format item ("{0}") to fill.
 /// </summary>
 public static class StringExtensions
 {
@@ -21,5 +25,40 @@ public static class StringExtensions
 	public static string Filename(this string path)
 	{
 		return path.Substring(path.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
+	}
+
+	/// <summary>
+	/// "EventDetail" gives "event_detail".
+	/// </summary>
+	public static string CamelCaseToUnderscore(this string name)
+	{
+		StringBuilder result = new StringBuilder(name.Length + 4);
+		for (int i = 0; i < name.Length; i++)
+		{
+			char c = name[i];
+			if (char.IsUpper(c))
+			{
+				if (i > 0 && name[i - 1] != '_')
+				{
+					result.Append('_');
+				}
+				result.Append(char.ToLowerInvariant(c));
+			}
+			else
+			{
+				result.Append(c);
+			}
+		}
+		return result.ToString();
+	}
+
+	public static string NoTrailingSlash(this string path)
+	{
+		return path.TrimEnd('/');
+	}
+
+	public static bool HasFormatSpecifier(this string text)
+	{
+		return text != null && Regex.IsMatch(text, @"\{\d+(,-?\d+)?(:[^}]*)?\}");
 	}
 }
