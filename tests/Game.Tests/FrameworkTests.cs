@@ -5,7 +5,7 @@ using Xunit;
 
 // The game's core framework joined with the first commit's code, on the engine stand-in's frame
 // loop.
-public class FrameworkTests : IDisposable
+public partial class FrameworkTests : IDisposable
 {
 	class Screen : NavStack.Handler
 	{
@@ -21,8 +21,11 @@ public class FrameworkTests : IDisposable
 
 	public void Dispose()
 	{
+		CleanUp();
 		EngineLoop.Reset();
 	}
+
+	partial void CleanUp();
 
 	[Fact]
 	public void NavStackPushHidesTheTopAndPopRevealsIt()

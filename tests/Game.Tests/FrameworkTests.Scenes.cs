@@ -1,0 +1,90 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Scene moves, popups and major errors, through SceneTransitionManager, the popup models and the
+// error scene controllers of the first commit.
+public partial class FrameworkTests
+{
+	public FrameworkTests()
+	{
+		HideAllPopups();
+	}
+
+	partial void CleanUp()
+	{
+		HideAllPopups();
+	}
+
+	static void HideAllPopups()
+	{
+		while (PopupManager.CurrentPopupDM != null)
+		{
+			PopupManager.Hide(PopupManager.CurrentPopupDM);
+		}
+	}
+
+	[Fact]
+	public void ASceneTransitionManagerPushLoadsTheLevel()
+	{
+		SceneHelper.PushToScene(SceneRegistry.Scene.StoreSubscreen);
+		Assert.True(SceneTransitionManager.IsTransitioning());
+
+		Assert.True(EngineLoop.RunUntil(() => !SceneTransitionManager.IsTransitioning(), 5f));
+
+		Assert.Equal("StoreSubscreen", Application.loadedLevelName);
+		Assert.Equal(SceneRegistry.Scene.StoreSubscreen, SceneTransitionManager.GetNavigationStack()[0]);
+	}
+
+	[Fact]
+	public void APushWaitsWhileAPopupIsUp()
+	{
+		PopupManager.Show(StandardPopupDataModel.One("title", "message", "ok", null));
+		SceneHelper.PushToScene(SceneRegistry.Scene.QuestsScene);
+		Assert.False(SceneTransitionManager.IsTransitioning());
+
+		PopupManager.Hide(PopupManager.CurrentPopupDM);
+
+		Assert.True(SceneTransitionManager.IsTransitioning());
+		Assert.True(EngineLoop.RunUntil(() => !SceneTransitionManager.IsTransitioning(), 5f));
+		Assert.Equal("QuestsScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AMajorErrorReachesTheLocalizedErrorSceneAndItsRetryRunsTheDoneAction()
+	{
+		Action<MajorErrorManager.Situation, Action, string, string> handler = Singleton<LocalizedMajorErrorSceneController>.Instance.Handler;
+		MajorErrorManager.Handlers += handler;
+		try
+		{
+			int retries = 0;
+			MajorErrorManager.Show(MajorErrorManager.Situation.Retry, delegate { retries++; }, "Network", "no connection\n  at Server.Connect()");
+			StandardPopupDataModel retry = (StandardPopupDataModel)PopupManager.CurrentPopupDM;
+			EngineLoop.RunFrame();
+
+			Assert.Equal("StandardPopupScene", Application.loadedLevelName);
+			Assert.Equal("no connection", retry.message);
+			// The retry button: the popup closes, then its action runs.
+			PopupManager.Hide(retry);
+			retry.leftAction();
+			Assert.Equal(1, retries);
+
+			// A newer error replaces the popup still up; a fatal one's only button quits.
+			MajorErrorManager.Show(MajorErrorManager.Situation.Retry, delegate { retries++; }, "Network", "no connection");
+			MajorErrorManager.Show(MajorErrorManager.Situation.Fatal, "Kaboom", "need {0}mb", 22);
+			StandardPopupDataModel fatal = (StandardPopupDataModel)PopupManager.CurrentPopupDM;
+			Assert.Equal(1, PopupManager.PopupCount);
+			Assert.Equal("need 22mb", fatal.message);
+			Assert.Null(fatal.leftLabel);
+			PopupManager.Hide(fatal);
+			fatal.rightAction();
+			EngineLoop.RunFrame();
+			Assert.True(EngineLoop.IsQuitting);
+			Assert.Equal(1, retries);
+		}
+		finally
+		{
+			MajorErrorManager.Handlers -= handler;
+		}
+	}
+}
