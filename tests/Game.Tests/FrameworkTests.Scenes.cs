@@ -87,4 +87,23 @@ public partial class FrameworkTests
 			MajorErrorManager.Handlers -= handler;
 		}
 	}
+
+	[Fact]
+	public void ANewSceneRootPlaysItsTransitionInBeforeTheMoveEnds()
+	{
+		GameObject root = new GameObject("scene");
+		GameObject panel = new GameObject("panel");
+		panel.transform.parent = root.transform;
+		SceneTransitionTranslate slide = panel.AddComponent<SceneTransitionTranslate>();
+		slide.amount = new Vector3(0, 100, 0);
+		slide.duration = 0.5f;
+
+		root.AddComponent<SceneControllerBase>();
+		EngineLoop.RunFrames(2);
+		Assert.True(SceneTransitionManager.IsTransitioning());
+		Assert.True(panel.transform.localPosition.y < 100);
+
+		Assert.True(EngineLoop.RunUntil(() => !SceneTransitionManager.IsTransitioning(), 5f));
+		Assert.Equal(new Vector3(0, 100, 0), panel.transform.localPosition);
+	}
 }
