@@ -15,11 +15,6 @@ namespace UnityEngine {
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
-        public Vector3 localEulerAngles {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position {
             get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
             set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
@@ -39,13 +34,9 @@ namespace UnityEngine {
             get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
-        public Matrix4x4 localToWorldMatrix {
-            get {
-                Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-                return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
-            }
+        public Vector3 forward {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Matrix4x4 worldToLocalMatrix {
@@ -69,6 +60,11 @@ namespace UnityEngine {
             return new Vector3(p.x / m_LocalScale.x, p.y / m_LocalScale.y, p.z / m_LocalScale.z);
         }
 
+        // A direction in world space turned into local space; scale doesn't apply.
+        public Vector3 InverseTransformDirection(Vector3 direction) {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
         // Turns about the axis, given in the transform's own space.
         public void Rotate(Vector3 axis, float angle) {
             m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
@@ -85,7 +81,7 @@ namespace UnityEngine {
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform parent, bool worldPositionStays) {
+        void SetParent(Transform parent, bool worldPositionStays) {
             if ((object)parent == (object)m_Parent) return;
             for (Transform t = parent; (object)t != null; t = t.m_Parent) {
                 if ((object)t == this) {
