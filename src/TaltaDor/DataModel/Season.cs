@@ -5,6 +5,9 @@ using Thrift;
 using Thrift.Protocol;
 
 namespace TaltaDor.DataModel {
+  /// <summary>
+  /// An event season; its times are server timestamps in milliseconds.
+  /// </summary>
   [Serializable]
   public class Season : TAbstractBase, TBase {
 
@@ -145,12 +148,6 @@ namespace TaltaDor.DataModel {
     }
 
     public Season() {
-    }
-
-    public Season(string seasonId, long startTime, long endTime) : this() {
-      this.SeasonId = seasonId;
-      this.StartTime = startTime;
-      this.EndTime = endTime;
     }
 
     public void Read (TProtocol iprot) {
