@@ -46,4 +46,16 @@ public static class DictionaryExtensions
 			map.Remove(key);
 		}
 	}
+
+	/// <summary>
+	/// The first key in the dictionary's order.
+	/// </summary>
+	public static TKey FirstKey<TKey, TValue>(this Dictionary<TKey, TValue> map)
+	{
+		foreach (TKey key in map.Keys)
+		{
+			return key;
+		}
+		throw new InvalidOperationException("FirstKey of an empty dictionary");
+	}
 }

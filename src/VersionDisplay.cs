@@ -9,7 +9,7 @@ using DataModelConstants=TaltaDor.DataModel.DataModelConstants;
 /// AppConfig.displayVersionInfo is set.
 /// </summary>
 public class VersionDisplay : PerSceneSingleton<VersionDisplay> {
-	public GUIText[] versionTextArray;
+	public GUIText[] versionTextArray = new GUIText[0];
 	Camera versionCamera;
 
 	/// <summary>
@@ -31,7 +31,7 @@ public class VersionDisplay : PerSceneSingleton<VersionDisplay> {
 	public void UpdateDisplay() {
 		// Only the first entry is null-checked; the loops below use every entry, so a null entry
 		// after the first will throw.
-		if (versionTextArray[0] == null || versionCamera == null) {
+		if (versionCamera == null || versionTextArray[0] == null) {
 			return;
         }
 

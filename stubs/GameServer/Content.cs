@@ -1,0 +1,230 @@
+// Game server stand-in: the files that the client downloads, made in code. The data model (a
+// small Model: three characters with two skins and three skills each, two planets with two
+// missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
+// gacha and the settings the client reads), the string table, and the warehouse of that data
+// model's version (its index, the bundle dependency tree and one bundle per skin model).
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+using Galdeza.AssetBundles;
+using TaltaDor.DataModel;
+using TaltaDor.StringTable;
+
+namespace GameServer
+{
+	public class Content
+	{
+		public readonly int version;
+		public readonly Model model;
+		public readonly byte[] dataModelFile;
+		public readonly byte[] stringsFile;
+		// Warehouse files of the model's version by warehouse name; the index lists their names.
+		public readonly Dictionary<string, byte[]> warehouse = new Dictionary<string, byte[]>();
+
+		public Content(int version)
+		{
+			this.version = version;
+			model = BuildModel(version);
+			dataModelFile = Save(model, "data model");
+			stringsFile = Save(new StringTable { Table = Strings() }, "strings");
+
+			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
+			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
+			foreach (CharacterSkin skin in model.Skins.Values)
+			{
+				string name = AssetId.MakeWarehouseName(skin.GameModelPath);
+				warehouse[name] = Encoding.UTF8.GetBytes(skin.GameModelPath);
+				dependencies.Tree[name] = new List<string>();
+			}
+			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
+		}
+
+		public byte[] WarehouseIndex()
+		{
+			return Encoding.UTF8.GetBytes(string.Join("\n", warehouse.Keys) + "\n");
+		}
+
+		private static byte[] Save<T>(T value, string name) where T : Thrift.Protocol.TBase
+		{
+			byte[] bytes;
+			string error = ThriftUtility.Save(value, name, out bytes, ThriftUtility.SecureMode.None);
+			if (error != null)
+			{
+				throw new InvalidOperationException(error);
+			}
+			return bytes;
+		}
+
+		private static Dictionary<string, string> Strings()
+		{
+			return new Dictionary<string, string>
+			{
+				{ "quit_app_button", "Quit" },
+				{ "quit_app_message", "Leave the game now?" },
+				{ "default_ok_label", "OK" },
+				{ "ok_label", "OK" },
+				{ "network_error_title", "Network Error" },
+				{ "network_error_message", "The server can't be reached." },
+				{ "server_unavailable_title", "Server Unavailable" },
+				{ "server_unavailable_message", "The server can't be reached. Try again later." },
+				{ "reconnecting", "Reconnecting ..." },
+				{ "gamertag_hero_prefix", "Hero " },
+				{ "gamertag_bot_prefix", "Bot " },
+				{ "planet_rocky_name", "Rocky" },
+				{ "planet_frozen_name", "Frozen" },
+			};
+		}
+
+		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
+		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
+
+		private static Model BuildModel(int version)
+		{
+			Model m = new Model
+			{
+				Version = version,
+				Characters = new Dictionary<string, Character>(),
+				Skins = new Dictionary<string, CharacterSkin>(),
+				Skills = new Dictionary<string, Skill>(),
+				SkillUpgradeList = new List<SkillUpgrade>(),
+				Missions = new Dictionary<string, Mission>(),
+				MissionUnlocks = new List<MissionUnlock>(),
+				MissionUnlockRewardList = new List<MissionUnlockReward>(),
+				MissionWaveList = new List<MissionWave>(),
+				MissionTriggerList = new List<MissionTrigger>(),
+				Maps = new Dictionary<string, MissionMap>(),
+				MissionRewardBrackets = new Dictionary<string, MissionRewardBracket>(),
+				Planets = new Dictionary<string, Planet>(),
+				Seasons = new Dictionary<string, Season>(),
+				Tiers = new Dictionary<string, Tier>(),
+				LevelList = new List<LevelEntry>(),
+				RarityList = new List<RarityEntry>(),
+				Currencies = new Dictionary<string, Currency>(),
+				CurrencyItems = new Dictionary<string, CurrencyItem>(),
+				CharacterXpItems = new Dictionary<string, CharacterXpItem>(),
+				StoreItems = new Dictionary<string, StoreItem>(),
+				Gacha = new Dictionary<string, Gacha>(),
+				GachaOffers = new Dictionary<string, GachaOffer>(),
+				GachaGuarantee = new Dictionary<string, GachaGuarantee>(),
+				GachaBuckets = new Dictionary<string, GachaBucket>(),
+				DailyLoginBonuses = new Dictionary<string, DailyLoginBonus>(),
+				EventRewardList = new List<EventReward>(),
+				EventLeaderboardRewardList = new List<EventLeaderboardReward>(),
+				AchievementList = new List<AchievementDefinition>(),
+				MessageTransportRules = new Dictionary<string, MessageTransportRule>(),
+				AffinityRelationshipList = new List<AffinityRelationship>(),
+				Interactives = new Dictionary<string, Interactive>(),
+				Destructibles = new Dictionary<string, Destructible>(),
+				LootList = new List<Loot>(),
+				BlurbImageList = new List<BlurbImageAsset>(),
+				CharacterDefaults = new Dictionary<string, CharacterDefault>(),
+				SuitAdvertisingStats = new Dictionary<string, SuitAdvertisingStats>(),
+				NumericalSettings = new Dictionary<string, double>(),
+				StringSettings = new Dictionary<string, string>(),
+				ArraySettings = new Dictionary<string, List<string>>(),
+				MissionVolumeList = new List<MissionVolume>(),
+			};
+
+			for (int c = 0; c < characterIds.Length; c++)
+			{
+				string id = characterIds[c];
+				List<string> skills = new List<string>();
+				for (int s = 1; s <= 3; s++)
+				{
+					Skill skill = new Skill
+					{
+						SkillId = id + "_skill" + s, KnockbackDistance = s == 3 ? 2 : 0, ReadyTime = 100 * s, ActivationTime = 200,
+						CastDuration = 300 * s, StepInDistance = 0, DamageMultiplier = s, EffectType = EffectType.None, EffectDuration = 0,
+						EffectRadius = s, EffectOffset = 0, EffectDistance = 2 * s, CooldownTime = 2000 * (s - 1), TargetRadius = s,
+						TargetOffset = 0, TargetDistance = 4 * s, ModelAnim = "attack" + s, FollowthroughDistance = 0, FollowthroughSpeed = 1,
+						TargetType = TargetType.Enemy, EffectValue = 0, PersistType = PersistType.Normal,
+					};
+					m.Skills[skill.SkillId] = skill;
+					skills.Add(skill.SkillId);
+				}
+				m.Characters[id] = new Character
+				{
+					CharacterId = id, CharacterClass = classes[c], CharacterType = CharacterType.Hero, Affinity = (DamageAffinity)(c + 1),
+					BaseDamage = 10 + 5 * c, BaseStamina = 100 - 10 * c, Speed = 4 + c, KnockbackResistance = 0.1 * c,
+					AutoAttackSkills = new List<string> { skills[0] }, DodgeSkill = skills[1],
+				};
+				for (int k = 1; k <= 2; k++)
+				{
+					CharacterSkin skin = new CharacterSkin(id + k, id, "Heroes/" + id + k, (Rarity)k, 0.5, EnemyTargetType.Enemy, skills);
+					skin.ModelAsset = "Heroes/" + id + k + "/" + id + k;
+					m.Skins[skin.SkinId] = skin;
+				}
+				m.CharacterDefaults[id] = new CharacterDefault
+				{
+					CharacterId = id, ActiveSkillIds = new List<string> { skills[2] }, Skills = new List<string>(skills),
+				};
+			}
+
+			string[] planetIds = { "rocky", "frozen" };
+			foreach (string planet in planetIds)
+			{
+				m.Planets[planet] = new Planet
+				{
+					PlanetId = planet, PlanetName = planet, Name = "planet_" + planet + "_name", Description = "planet_" + planet + "_description",
+					IconAtlas = "Planets", IconSprite = planet, PreferCharacterClass = CharacterClass.Any,
+				};
+				for (int i = 1; i <= 2; i++)
+				{
+					Mission mission = new Mission
+					{
+						MissionId = planet + "_mission" + i, PlanetId = planet, Name = planet + "_mission" + i + "_name",
+						WaveGroupId = planet + "_waves" + i, SpawnGroupId = planet + "_spawns", MapId = planet + "_map", Path = "Missions/" + planet,
+						Sprite = planet + "_mission" + i, MaximumBots = 2,
+					};
+					m.Missions[mission.MissionId] = mission;
+				}
+			}
+
+			m.Currencies[DataModelConstants.Iso8] = new Currency { CurrencyId = DataModelConstants.Iso8, IconAtlas = "Currency", IconSprite = "iso8" };
+			m.Currencies[DataModelConstants.Asc] = new Currency { CurrencyId = DataModelConstants.Asc, IconAtlas = "Currency", IconSprite = "asc" };
+			m.Currencies[DataModelConstants.BattleEnergy] = new Currency
+			{
+				CurrencyId = DataModelConstants.BattleEnergy, IconAtlas = "Currency", IconSprite = "be", MaxRecharge = 10, RechargeRate = 300,
+			};
+
+			for (int level = 1; level <= 5; level++)
+			{
+				m.LevelList.Add(new LevelEntry { Level = level, XpMax = 100 * level * level, PlayerDmgGrowth = 1, PlayerStamGrowth = 1, EnemyDmgGrowth = 1, EnemyStamGrowth = 1 });
+			}
+			foreach (Rarity rarity in Enum.GetValues(typeof(Rarity)))
+			{
+				m.RarityList.Add(new RarityEntry { Rarity = rarity, MaxLevel = 5 });
+			}
+			m.Seasons["default"] = new Season { SeasonId = "default", StartTime = 0, EndTime = 4102444800, PlanetIds = new List<string>(planetIds) };
+			m.Tiers["bronze"] = new Tier { TierId = "bronze", TierName = "tier_bronze_name", TierRank = 1 };
+			for (int day = 1; day <= 5; day++)
+			{
+				m.DailyLoginBonuses[day.ToString()] = new DailyLoginBonus(day.ToString(), RewardType.Currency, day == 5 ? DataModelConstants.Asc : DataModelConstants.Iso8, day == 5 ? 10 : 100 * day);
+			}
+			m.AchievementList.Add(new AchievementDefinition
+			{
+				AchievementId = "first_wins", GroupId = "wins", TrackedStat = "wins", Value = 1,
+				RewardType = AchievementRewardType.CURRENCY, RewardId = DataModelConstants.Asc, RewardValue = 5,
+			});
+			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = 4102444800 };
+
+			m.NumericalSettings["assetsVersion"] = version;
+			m.NumericalSettings["useUdpTransport"] = 0;
+			m.NumericalSettings["gamerTagMinLength"] = 3;
+			m.NumericalSettings["gamerTagMaxLength"] = 16;
+			m.NumericalSettings["squadSize"] = 3;
+			m.NumericalSettings["startingCurrency_" + DataModelConstants.Iso8] = 500;
+			m.NumericalSettings["startingCurrency_" + DataModelConstants.Asc] = 20;
+			m.NumericalSettings["startingCurrency_" + DataModelConstants.BattleEnergy] = 10;
+			m.NumericalSettings["freeGachaCooldown"] = 4 * 3600;
+			m.NumericalSettings["gachaSmallCost"] = 10;
+			m.NumericalSettings["gachaLargeCost"] = 90;
+			m.StringSettings["minimumClientVersion"] = "1.0.0";
+			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
+			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
+			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };
+			return m;
+		}
+	}
+}

@@ -1,0 +1,497 @@
+// Game server stand-in: the lobby port. It keeps a profile per player (made from the data model's
+// starting skins, character defaults and starting currencies on the first join) and answers the
+// boot's and the screens' requests from each request and that profile.
+using System;
+using System.Collections.Generic;
+
+using Thrift.Protocol;
+
+using TaltaDor.Clock;
+using TaltaDor.DailyLoginBonus;
+using TaltaDor.DataModel;
+using TaltaDor.Division;
+using TaltaDor.Gacha;
+using TaltaDor.Lobby;
+using TaltaDor.Matchmaking;
+using TaltaDor.Profile;
+using TaltaDor.XpRewards;
+
+namespace GameServer
+{
+	public class LobbyPort
+	{
+		private class Player
+		{
+			public Profile profile;
+			public int logins;
+			public DateTime lastLoginBonus;
+			public Dictionary<string, DateTime> lastFreeSpin = new Dictionary<string, DateTime>();
+		}
+
+		private readonly Server server;
+		private readonly Model model;
+		private readonly Dictionary<long, Player> players = new Dictionary<long, Player>();
+		private readonly List<Connection> connections = new List<Connection>();
+		private readonly Dictionary<long, int> joins = new Dictionary<long, int>();
+		private long nextGameId = 1;
+
+		public LobbyPort(Server server)
+		{
+			this.server = server;
+			model = server.content.model;
+		}
+
+		/// <summary>
+		/// The players whose lobby connection is open now.
+		/// </summary>
+		public int ConnectedCount
+		{
+			get { lock (connections) { return connections.Count; } }
+		}
+
+		/// <summary>
+		/// How often the player has joined the lobby.
+		/// </summary>
+		public int JoinCount(long playerId)
+		{
+			lock (players)
+			{
+				int count;
+				joins.TryGetValue(playerId, out count);
+				return count;
+			}
+		}
+
+		public void Serve(Connection connection)
+		{
+			lock (connections)
+			{
+				connections.Add(connection);
+			}
+			TBase message;
+			while (connection.Receive(out message))
+			{
+				if (message == null)
+				{
+					Server.Log("lobby: unknown message from player {0}", connection.playerId);
+					continue;
+				}
+				try
+				{
+					Handle(connection, message);
+				}
+				catch (Exception e)
+				{
+					Server.Log("lobby: {0} from player {1} failed: {2}", message.GetType().Name, connection.playerId, e);
+				}
+			}
+			lock (connections)
+			{
+				connections.Remove(connection);
+			}
+			connection.Close();
+			Server.Log("lobby: player {0} left", connection.playerId);
+		}
+
+		/// <summary>
+		/// Drops every lobby connection, as a server that goes away would.
+		/// </summary>
+		public void CloseAll()
+		{
+			lock (connections)
+			{
+				foreach (Connection connection in connections)
+				{
+					connection.Close();
+				}
+			}
+		}
+
+		private void Handle(Connection c, TBase message)
+		{
+			if (message is JoinLobbyRequest)
+			{
+				Join(c, (JoinLobbyRequest)message);
+				return;
+			}
+			if (message is HeartbeatRequest)
+			{
+				c.Send(new HeartbeatResponse { ClientTime = ((HeartbeatRequest)message).ClientTime, ServerTime = GamePort.Now() });
+				return;
+			}
+			Player player;
+			lock (players)
+			{
+				players.TryGetValue(c.playerId, out player);
+			}
+			if (player == null)
+			{
+				Server.Log("lobby: {0} before a join, dropped", message.GetType().Name);
+				return;
+			}
+			lock (player)
+			{
+				Handle(c, player, message);
+			}
+		}
+
+		private void Handle(Connection c, Player player, TBase message)
+		{
+			Profile profile = player.profile;
+			switch (message)
+			{
+				case ProfileSubscriptionRequest request:
+					Profile asked = ProfileOf(request.PlayerId == 0 ? c.playerId : request.PlayerId);
+					c.Send(new ProfileSubscriptionResponse { Success = asked != null, Profile = asked });
+					break;
+				case SetSquadRequest request:
+					c.Send(new SetSquadResponse { Success = SetSquad(profile, request.Squad), Profile = profile });
+					break;
+				case UpdateCharacterRequest request:
+					List<CharacterState> updated = UpdateCharacters(profile, request.Characters);
+					c.Send(new UpdateCharacterResponse { Success = updated != null, Characters = updated ?? new List<CharacterState>() });
+					break;
+				case MatchmakingRequest request:
+					Match(c, profile, request.PlanetId, null);
+					break;
+				case ForcedMatchRequest request:
+					Match(c, profile, request.PlanetId, request.MissionId);
+					break;
+				case SinglePlayerMatch request:
+					Match(c, profile, null, request.MissionId);
+					break;
+				case GetStoreOffers request:
+					c.Send(StoreOffers(player));
+					break;
+				case QueryLoginBonus request:
+					c.Send(LoginBonus(player));
+					break;
+				case ClaimLoginBonusRequest request:
+					LoginBonusResponse due = LoginBonus(player);
+					if (due.Success)
+					{
+						DailyLoginBonus bonus = model.DailyLoginBonuses[due.LoginNumber.ToString()];
+						Grant(profile, bonus.RewardType == RewardType.Currency, bonus.RewardId, bonus.RewardValue);
+						player.logins++;
+						player.lastLoginBonus = DateTime.Now;
+						c.Send(profile);
+					}
+					else
+					{
+						c.Send(due);
+					}
+					break;
+				case ClaimAchievementRewardRequest request:
+					c.Send(new ClaimAchievementRewardResponse { Success = ClaimAchievement(profile, request.GroupId, request.AchievementId), Profile = profile });
+					break;
+				case GamerTagSetRequest request:
+					c.Send(SetGamerTag(profile, request));
+					break;
+				case ClearNotificationsRequest request:
+					if (profile.Notifications != null)
+					{
+						foreach (string id in request.Ids)
+						{
+							profile.Notifications.Remove(id);
+						}
+					}
+					c.Send(profile);
+					break;
+				case GetLeaderboardPageEntryRequest request:
+					c.Send(LeaderboardEntry(request.PlayerId == 0 ? c.playerId : request.PlayerId));
+					break;
+				case XpCharItemsRequest request:
+					c.Send(new XpCharItemsResponse { XpItems = profile.XpCharItems ?? new Dictionary<string, int>() });
+					break;
+				default:
+					Server.Log("lobby: no answer to {0}", message);
+					break;
+			}
+		}
+
+		private void Join(Connection c, JoinLobbyRequest request)
+		{
+			bool success = request.PlayerId > 0 && !string.IsNullOrEmpty(request.Token);
+			Server.Log("lobby: player {0} joins ({1} store): {2}", request.PlayerId, request.StoreType, success ? "accepted" : "refused");
+			if (success)
+			{
+				c.playerId = request.PlayerId;
+				lock (players)
+				{
+					if (!players.ContainsKey(request.PlayerId))
+					{
+						players[request.PlayerId] = new Player { profile = NewProfile(request.PlayerId) };
+					}
+					int count;
+					joins.TryGetValue(request.PlayerId, out count);
+					joins[request.PlayerId] = count + 1;
+				}
+			}
+			c.Send(new JoinLobbyResponse { Success = success });
+			if (success)
+			{
+				c.Send(new AnnounceDataModel { Url = server.DataModelUrl, ServerVersion = "stand-in " + server.content.version });
+			}
+		}
+
+		private Profile ProfileOf(long playerId)
+		{
+			lock (players)
+			{
+				Player player;
+				return players.TryGetValue(playerId, out player) ? player.profile : null;
+			}
+		}
+
+		private Profile NewProfile(long playerId)
+		{
+			Profile profile = new Profile
+			{
+				PlayerId = playerId, RegistrationDate = GamePort.Now() / 1000, Characters = new Dictionary<string, CharacterState>(),
+				Squad = new List<string>(), Currencies = new Dictionary<string, CurrencyValue>(), EventPoints = 0, Handicap = 1,
+				MissionMasteryLevel = 1, AchievementProgress = new List<string>(), TrackedStats = new Dictionary<string, int>(),
+				Notifications = new Dictionary<string, Notification>(), MissionProgress = new Dictionary<string, MissionProgress>(),
+				XpCharItems = new Dictionary<string, int>(),
+				DivisionInfo = new DivisionInfo { SeasonId = "default", TierId = "bronze", DivisionId = "bronze-1" },
+			};
+			List<string> open = model.ArraySettings["defaultPlanets"];
+			foreach (string planet in model.Seasons["default"].PlanetIds)
+			{
+				profile.MissionProgress[planet] = new MissionProgress
+				{
+					PlanetId = planet, SeasonId = "default", MasteryLevel = 1, PlayerWins = 0, WinsRequired = 3,
+					Locked = !open.Contains(planet), IsBossPlanet = false, EpMultiplier = 1,
+				};
+			}
+			foreach (string skinId in model.ArraySettings["startingSkins"])
+			{
+				CharacterSkin skin = model.Skins[skinId];
+				CharacterDefault defaults = model.CharacterDefaults[skin.CharacterId];
+				profile.Characters[skin.CharacterId] = new CharacterState(skin.CharacterId, skinId, new List<string>(defaults.ActiveSkillIds))
+				{
+					Skins = new List<string> { skinId }, Skills = new List<string>(defaults.Skills), Experience = 0,
+				};
+				if (profile.Squad.Count < model.NumericalSettings["squadSize"])
+				{
+					profile.Squad.Add(skin.CharacterId);
+				}
+			}
+			foreach (string currency in model.Currencies.Keys)
+			{
+				double start;
+				model.NumericalSettings.TryGetValue("startingCurrency_" + currency, out start);
+				profile.Currencies[currency] = new CurrencyValue { CurrencyId = currency, Value = (int)start, LastUpdate = GamePort.Now() };
+			}
+			return profile;
+		}
+
+		/// <summary>
+		/// A squad is one to squadSize characters that the player has, each once.
+		/// </summary>
+		private bool SetSquad(Profile profile, List<string> squad)
+		{
+			if (squad.Count == 0 || squad.Count > model.NumericalSettings["squadSize"] || new HashSet<string>(squad).Count != squad.Count
+				|| !squad.TrueForAll(profile.Characters.ContainsKey))
+			{
+				return false;
+			}
+			profile.Squad = new List<string>(squad);
+			return true;
+		}
+
+		/// <summary>
+		/// Each character's active skin and skills change to the ones asked for, if the player has
+		/// them all; null (and nothing changes) otherwise.
+		/// </summary>
+		private List<CharacterState> UpdateCharacters(Profile profile, List<CharacterState> asked)
+		{
+			foreach (CharacterState state in asked)
+			{
+				CharacterState owned;
+				if (!profile.Characters.TryGetValue(state.CharacterId, out owned) || !owned.Skins.Contains(state.ActiveSkinId)
+					|| !state.ActiveSkillIds.TrueForAll(owned.Skills.Contains))
+				{
+					return null;
+				}
+			}
+			List<CharacterState> updated = new List<CharacterState>();
+			foreach (CharacterState state in asked)
+			{
+				CharacterState owned = profile.Characters[state.CharacterId];
+				owned.ActiveSkinId = state.ActiveSkinId;
+				owned.ActiveSkillIds = new List<string>(state.ActiveSkillIds);
+				updated.Add(owned);
+			}
+			return updated;
+		}
+
+		/// <summary>
+		/// The asked mission, or else the planet's mission after the ones the player has won there;
+		/// the match waits on the game port for the player's squad.
+		/// </summary>
+		private void Match(Connection c, Profile profile, string planetId, string missionId)
+		{
+			Mission mission = null;
+			if (missionId != null)
+			{
+				model.Missions.TryGetValue(missionId, out mission);
+				if (mission != null && planetId != null && mission.PlanetId != planetId)
+				{
+					mission = null;
+				}
+			}
+			else
+			{
+				List<Mission> onPlanet = new List<Mission>(model.Missions.Values).FindAll(it => it.PlanetId == planetId);
+				onPlanet.Sort((x, y) => string.CompareOrdinal(x.MissionId, y.MissionId));
+				MissionProgress progress = null;
+				if (profile.MissionProgress != null)
+				{
+					profile.MissionProgress.TryGetValue(planetId, out progress);
+				}
+				mission = onPlanet.Count == 0 ? null : onPlanet[(progress == null ? 0 : progress.PlayerWins) % onPlanet.Count];
+			}
+
+			c.Send(new MatchmakingResponse { Success = mission != null });
+			if (mission == null)
+			{
+				return;
+			}
+			List<CharacterState> squad = profile.Squad.ConvertAll(id => profile.Characters[id]);
+			MatchResult match = new MatchResult
+			{
+				Success = true, Token = Guid.NewGuid().ToString("N"), ServerAddress = Server.host, MissionId = mission.MissionId,
+				MissionLevel = profile.MissionMasteryLevel, Players = new List<long> { profile.PlayerId },
+				Squads = new Dictionary<long, List<CharacterState>> { { profile.PlayerId, squad } },
+				Names = new Dictionary<long, string> { { profile.PlayerId, profile.GamerTag ?? string.Empty } },
+			};
+			lock (server.matches)
+			{
+				match.GameId = nextGameId++;
+				server.matches[match.GameId] = match;
+			}
+			Server.Log("lobby: player {0} matched to {1}, game {2}", profile.PlayerId, mission.MissionId, match.GameId);
+			c.Send(match);
+		}
+
+		private StoreOffersResponse StoreOffers(Player player)
+		{
+			List<Gacha> gachas = new List<Gacha>(model.Gacha.Values);
+			gachas.Sort((x, y) => x.DisplayOrder.CompareTo(y.DisplayOrder));
+			StoreOffersResponse response = new StoreOffersResponse { Success = true, BasicOffers = new List<BasicGachaOffer>(), PremiumOffers = new List<PremiumGachaOffer>() };
+			foreach (Gacha gacha in gachas)
+			{
+				DateTime last;
+				long wait = player.lastFreeSpin.TryGetValue(gacha.GachaId, out last)
+					? Math.Max(0, (long)(last.AddSeconds(model.NumericalSettings["freeGachaCooldown"]) - DateTime.Now).TotalSeconds) : 0;
+				response.BasicOffers.Add(new BasicGachaOffer
+				{
+					Basics = new GeneralOfferDisplay
+					{
+						GachaId = gacha.GachaId, PrefabAsset = "Store/" + gacha.GachaId, Title = "gacha_" + gacha.GachaId + "_title",
+						Description = "gacha_" + gacha.GachaId + "_description", Skins = new List<string>(model.Skins.Keys),
+					},
+					FreeAvailable = wait,
+					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
+					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
+				});
+				response.GachaTimeLeft = Math.Max(response.GachaTimeLeft, gacha.EndAt - GamePort.Now() / 1000);
+			}
+			return response;
+		}
+
+		/// <summary>
+		/// One bonus a day, the days counting through the data model's bonuses.
+		/// </summary>
+		private LoginBonusResponse LoginBonus(Player player)
+		{
+			if (player.lastLoginBonus.Date == DateTime.Now.Date)
+			{
+				return new LoginBonusResponse { Success = false, LoginNumber = player.logins, Loc_message = "login_bonus_none" };
+			}
+			return new LoginBonusResponse { Success = true, LoginNumber = player.logins % model.DailyLoginBonuses.Count + 1 };
+		}
+
+		private void Grant(Profile profile, bool currency, string id, int amount)
+		{
+			CurrencyValue value;
+			if (currency && profile.Currencies.TryGetValue(id, out value))
+			{
+				value.Value += amount;
+				value.LastUpdate = GamePort.Now();
+			}
+		}
+
+		/// <summary>
+		/// An achievement is claimed once, when its tracked stat has reached its value.
+		/// </summary>
+		private bool ClaimAchievement(Profile profile, string groupId, string achievementId)
+		{
+			AchievementDefinition achievement = model.AchievementList.Find(it => it.GroupId == groupId && it.AchievementId == achievementId);
+			int reached;
+			if (achievement == null || profile.AchievementProgress.Contains(achievementId)
+				|| !profile.TrackedStats.TryGetValue(achievement.TrackedStat, out reached) || reached < achievement.Value)
+			{
+				return false;
+			}
+			Grant(profile, achievement.RewardType == AchievementRewardType.CURRENCY, achievement.RewardId, achievement.RewardValue);
+			profile.AchievementProgress.Add(achievementId);
+			return true;
+		}
+
+		/// <summary>
+		/// A gamer tag is letters and digits, as long as the data model allows; with ValidateOnly
+		/// it is only checked.
+		/// </summary>
+		private GamerTagSetResponse SetGamerTag(Profile profile, GamerTagSetRequest request)
+		{
+			int min = (int)model.NumericalSettings["gamerTagMinLength"], max = (int)model.NumericalSettings["gamerTagMaxLength"];
+			string text = request.Text.Trim();
+			if (text.Length < min)
+			{
+				return new GamerTagSetResponse { Success = false, MsgCode = "gamer_tag_too_short", MsgParameter = min.ToString() };
+			}
+			if (text.Length > max)
+			{
+				return new GamerTagSetResponse { Success = false, MsgCode = "gamer_tag_too_long", MsgParameter = max.ToString() };
+			}
+			if (!Array.TrueForAll(text.ToCharArray(), char.IsLetterOrDigit))
+			{
+				return new GamerTagSetResponse { Success = false, MsgCode = "gamer_tag_invalid" };
+			}
+			if (!request.ValidateOnly)
+			{
+				profile.GamerTag = text;
+			}
+			return new GamerTagSetResponse { Success = true, GamerTag = text };
+		}
+
+		/// <summary>
+		/// The player's place among all players by event points.
+		/// </summary>
+		private GetLeaderboardPageEntryResponse LeaderboardEntry(long playerId)
+		{
+			Profile profile = ProfileOf(playerId);
+			if (profile == null)
+			{
+				return new GetLeaderboardPageEntryResponse { Success = false };
+			}
+			int rank = 1;
+			lock (players)
+			{
+				foreach (Player other in players.Values)
+				{
+					if (other.profile.EventPoints > profile.EventPoints)
+					{
+						rank++;
+					}
+				}
+			}
+			return new GetLeaderboardPageEntryResponse
+			{
+				Success = true,
+				PageEntry = new LeaderboardPageEntry { Name = profile.GamerTag ?? playerId.ToString(), Rank = rank, Score = profile.EventPoints, PromotionStatus = PromotionStatus.None },
+			};
+		}
+	}
+}
