@@ -1,0 +1,159 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using LitJson;
+using TaltaDor.Clock;
+using TaltaDor.Lobby;
+using UnityEngine;
+using Xunit;
+
+// The start: the boot from StartupManager to a joined lobby, in this process, against the game
+// server stand-in on free ports.
+public class StartTests : IDisposable
+{
+	GameServer.Server server;
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		if (server != null)
+		{
+			server.Stop();
+		}
+	}
+
+	SessionManager Boot()
+	{
+		EngineLoop.Reset();
+		Directory.CreateDirectory(Application.persistentDataPath);
+		if (Directory.Exists(Path.Combine(Application.persistentDataPath, "warehouse")))
+		{
+			Directory.Delete(Path.Combine(Application.persistentDataPath, "warehouse"), true);
+		}
+		server = new GameServer.Server(0, 0, 0, 0, 7);
+		server.Start();
+		AppConfig.urlConfigUrl = server.UrlConfigUrl;
+		AppConfig.warehouseServer = server.WarehouseUrl;
+
+		new GameObject("StartupManager").AddComponent<StartupManager>();
+		bool started = false;
+		Singleton<StartupManager>.Instance.Callback(() => started = true);
+		Assert.True(EngineLoop.RunUntil(() => started, 20f));
+		return Singleton<SessionManager>.Instance;
+	}
+
+	[Fact]
+	public void TheBootJoinsTheLobbyWithTheServedDataModelAndProfile()
+	{
+		SessionManager session = Boot();
+
+		Assert.Equal(7, session.DataModel.Version);
+		Assert.Equal(new[] { "guardian", "scout", "striker" }, session.DataModel.Characters.Keys.OrderBy(it => it));
+		Assert.Equal(LCD.LCDSDK.signInUserId, session.UserProfile.PlayerId);
+		Assert.Equal(new[] { "striker", "guardian", "scout" }, session.UserProfile.Squad);
+		Assert.Equal("scout1", session.UserProfile.Characters["scout"].ActiveSkinId);
+		Assert.Equal(7, Singleton<WarehouseManager>.Instance.GetActiveVersion());
+	}
+
+	[Fact]
+	public void AUrlConfigWithoutABlockForThisClientShowsTheNetworkErrorThatQuits()
+	{
+		EngineLoop.Reset();
+		AppConfig.InitializeServerEnvironments("[ { \"version\": \"99.0.0\", \"url-config\": { \"Prod\": { } } } ]");
+
+		StandardPopupDataModel popup = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
+		PopupManager.Hide(popup);
+		Assert.EndsWith(" url-config.json error", popup.message);
+		popup.rightAction();
+		Assert.True(EngineLoop.IsQuitting);
+	}
+
+	[Fact]
+	public void ALostLobbyIsJoinedAgainThroughTheSessionsReconnectHandling()
+	{
+		SessionManager session = Boot();
+		ServerConnection.retryDelay = 0.1f;
+		try
+		{
+			server.lobby.CloseAll();
+
+			Assert.True(EngineLoop.RunUntil(() => session.LastConnectionError != null, 5f));
+			Assert.True(EngineLoop.RunUntil(() => session.LastConnectionError == null, 5f));
+			Assert.True(EngineLoop.RunUntil(() => server.lobby.JoinCount(session.localPlayerId) == 2, 5f));
+			Assert.True(session.LobbyServerConnection.Connected);
+		}
+		finally
+		{
+			ServerConnection.retryDelay = 2f;
+		}
+	}
+
+	[Fact]
+	public void ASkinsModelBundleLoadsFromTheStandInsWarehouse()
+	{
+		SessionManager session = Boot();
+		AssetBundleManager bundles = Singleton<AssetBundleManager>.Instance;
+		AssetId id = session.DataModel.Skins["scout2"].GameModelPath;
+
+		Assert.Equal(AssetBundleManager.BundleExistsState.Exists, bundles.StateForBundle(id));
+		Assert.Equal(AssetBundleManager.BundleExistsState.Missing, bundles.StateForBundle("Assets/Asset Bundles/none.prefab"));
+		bundles.AddReference(id);
+		AssetBundle bundle = null;
+		string error = null;
+		Assert.True(EngineLoop.RunUntil(() => bundles.GetBundle(id, out bundle, out error), 10f));
+		Assert.Null(error);
+		Assert.NotNull(bundle);
+	}
+
+	[Fact]
+	public void TheStandInsStringsReachTheScenesTranslations()
+	{
+		Boot();
+		TranslateScene translate = PerSceneSingleton<TranslateScene>.Instance;
+
+		Assert.True(EngineLoop.RunUntil(() => translate.Get("server_unavailable_title") == "Server Unavailable", 10f));
+	}
+
+	[Fact]
+	public void AWarehouseDownloadIsReportedToThePlatformSdkWithItsFile()
+	{
+		LCD.LCDSDK.reportedEvents.Clear();
+		Boot();
+
+		Func<LCD.LCDSDK.ReportedEvent> reported = () => LCD.LCDSDK.reportedEvents.Find(it => it.eventId == "ASSETBUNDLELOADEND");
+		Assert.True(EngineLoop.RunUntil(() => reported() != null, 10f));
+		JsonData payload = JsonMapper.ToObject(reported().payload);
+		Assert.Equal("OTHER", reported().category);
+		Assert.Equal(AssetBundleManager.kDependencyName, (string)payload["asset_bundle_name"]);
+	}
+
+	[Fact]
+	public void AMessageSentOverASocketComesBackWithItsModuleTypeAndFields()
+	{
+		EngineLoop.Reset();
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		using (Socket sender = new Socket(SocketType.Stream, ProtocolType.Tcp))
+		{
+			sender.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+			using (Socket receiver = listener.AcceptSocket())
+			{
+				MessageFactory factory = new GameObject().AddComponent<MessageFactory>();
+				factory.Send(sender, new JoinLobbyRequest(42, StoreType.Google, "token"));
+				factory.Send(sender, new HeartbeatRequest { ClientTime = 7 });
+
+				MessageRegistry.Message m = factory.Receive(receiver);
+				Assert.Equal(LobbyConstants.moduleId, m.moduleId);
+				Assert.Equal((int)TaltaDor.Lobby.MessageType.JoinLobbyRequest, m.messageType);
+				JoinLobbyRequest join = Assert.IsType<JoinLobbyRequest>(m.body);
+				Assert.Equal(42, join.PlayerId);
+				Assert.Equal(StoreType.Google, join.StoreType);
+				Assert.Equal("token", join.Token);
+				Assert.Equal(7, Assert.IsType<HeartbeatRequest>(factory.Receive(receiver).body).ClientTime);
+			}
+		}
+		listener.Stop();
+	}
+}
