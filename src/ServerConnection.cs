@@ -52,7 +52,7 @@ public class ServerConnection : MonoBehaviour
 	private volatile bool lost;
 	private volatile string lostReason;
 	private bool closed;
-	private bool reconnecting;
+	private IEnumerator reconnect;
 	private float connectedAt;
 
 	protected virtual void Awake()
@@ -163,7 +163,25 @@ public class ServerConnection : MonoBehaviour
 			}
 			catch (Exception e)
 			{
-				if (s != socket || closed || !KeepReceivingAfter(e))
+				if (s != socket || closed || !KeepGoingAfter(e))
+				{
+					return;
+				}
+			}
+		}
+	}
+
+	private void SendLoop(Socket s, BlockingCollection<TBase> queue)
+	{
+		foreach (TBase message in queue.GetConsumingEnumerable())
+		{
+			try
+			{
+				messageFactory.Send(s, message);
+			}
+			catch (Exception e)
+			{
+				if (s != socket || closed || !KeepGoingAfter(e))
 				{
 					return;
 				}
@@ -172,32 +190,13 @@ public class ServerConnection : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A stream that fails to read is a lost connection.
+	/// A stream that fails to read or write is a lost connection.
 	/// </summary>
-	protected virtual bool KeepReceivingAfter(Exception e)
+	protected virtual bool KeepGoingAfter(Exception e)
 	{
 		lostReason = e.Message;
 		lost = true;
 		return false;
-	}
-
-	private void SendLoop(Socket s, BlockingCollection<TBase> queue)
-	{
-		try
-		{
-			foreach (TBase message in queue.GetConsumingEnumerable())
-			{
-				messageFactory.Send(s, message);
-			}
-		}
-		catch (Exception e)
-		{
-			if (s == socket && !closed)
-			{
-				lostReason = e.Message;
-				lost = true;
-			}
-		}
 	}
 
 	protected virtual void Update()
@@ -215,15 +214,15 @@ public class ServerConnection : MonoBehaviour
 			}
 		}
 
-		if (lost && !reconnecting && !closed)
+		if (lost && reconnect == null && !closed)
 		{
-			StartCoroutine(Reconnect());
+			reconnect = Reconnect();
+			StartCoroutine(reconnect);
 		}
 	}
 
 	private IEnumerator Reconnect()
 	{
-		reconnecting = true;
 		Log.Warning("{0} server connection lost: {1}", serverType, lostReason);
 		SetConnectionError(lostReason);
 		Shut();
@@ -247,7 +246,7 @@ public class ServerConnection : MonoBehaviour
 				yield return open.Current;
 			}
 		}
-		reconnecting = false;
+		reconnect = null;
 
 		if (closed || session == null)
 		{
@@ -299,6 +298,11 @@ public class ServerConnection : MonoBehaviour
 	public void Close()
 	{
 		closed = true;
+		if (reconnect != null)
+		{
+			StopCoroutine(reconnect);
+			reconnect = null;
+		}
 		Shut();
 	}
 

@@ -51,11 +51,11 @@ public class UdpServerConnection : ServerConnection
 	}
 
 	/// <summary>
-	/// A datagram that fails to arrive loses only itself.
+	/// A datagram that fails to go or arrive loses only itself.
 	/// </summary>
-	protected override bool KeepReceivingAfter(Exception e)
+	protected override bool KeepGoingAfter(Exception e)
 	{
-		Log.Warning("UDP receive failed: {0}", e.Message);
+		Log.Warning("UDP: {0}", e.Message);
 		return !(e is ObjectDisposedException);
 	}
 
