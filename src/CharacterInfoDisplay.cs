@@ -149,7 +149,7 @@ public class CharacterInfoDisplay : MonoBehaviour
 
         if (modelProxy != null)
 		{
-			modelProxy.gameObject.SwitchCharacterShaderToInterfaceLook(theSkin);
+			CharacterInterfaceLook.SwitchCharacterShaderToInterfaceLook(modelProxy.gameObject, theSkin);
 
 			// transfer of model works by actual hierarchy transfer, so we cannot share
             //  between 2d and 3d sections, or by different characters

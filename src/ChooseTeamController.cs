@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TaltaDor.Profile;
-using TaltaDor.Core.Events;
 using TaltaDor.DataModel;
 
 /// <summary>

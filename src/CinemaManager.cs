@@ -127,15 +127,15 @@ public class CinemaManager : MonoBehaviour
 		{
 			var startingSkinsSetting = Model.Instance.ArraySettings["startingSkins"];
 			var squad = Singleton<SessionManager>.Instance.UserProfile.Squad;
-			if (startingSkinsSetting.Value != null
-				&& startingSkinsSetting.Value.Count > 0
+			if (startingSkinsSetting != null
+				&& startingSkinsSetting.Count > 0
 				&& squad != null
 				&& squad.Count > 0)
 			{
 				// Starting skins are matched against squad slots by position, comparing at most
 				// the first three entries.
 				var index = 0;
-				foreach (var starterSkinId in startingSkinsSetting.Value)
+				foreach (var starterSkinId in startingSkinsSetting)
 				{
 					var characterId = squad[index];
 					var characterState = Singleton<SessionManager>.Instance.UserProfile.Characters[characterId];

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using TaltaDor.Core.Events;
 using TaltaDor.DataModel;
-using TaltaDor.Core.Http;
 using TaltaDor.Profile;
-using TaltaDor.Core.State;
 
 public class EventDetailController : MySubscreen<EventDetailController>
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using TaltaDor.Core.Http;
-using TaltaDor.Core.State;
 
 public class ForumsController : HamburgerSubscreen<ForumsController>
 {

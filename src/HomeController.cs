@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 
 using TaltaDor;
-using TaltaDor.Request;
 using TaltaDor.DataModel;
 using TaltaDor.Profile;
 

@@ -6,6 +6,7 @@ using TaltaDor.Profile;
 using TaltaDor.Common;
 using MessageType = TaltaDor.DailyLoginBonus.MessageType;
 using System.Collections.Generic;
+using System.Linq;
 
 public class LoginBonusController : MyStandardPopup {
 	public GameObject template;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
-using TaltaDor.Core.Http;
-using TaltaDor.Core.Events;
 
 public class SkillInfoDisplay : MonoBehaviour {
 	[System.Serializable]

@@ -42,7 +42,7 @@ static public class NGUITools
 		return go;
 	}
 
-	static public T AddMissingComponent<T> (GameObject go) where T : Component
+	static public T AddMissingComponent<T> (this GameObject go) where T : Component
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
@@ -52,7 +52,7 @@ static public class NGUITools
 	/// <summary>
 	/// The first component of type T on the object or one of its parents.
 	/// </summary>
-	static public T FindInParents<T> (GameObject go) where T : Component
+	static public T FindInParents<T> (this GameObject go) where T : Component
 	{
 		return go == null ? null : FindInParents<T>(go.transform);
 	}

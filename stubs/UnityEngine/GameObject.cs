@@ -58,6 +58,8 @@ namespace UnityEngine {
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public T AddComponent<T>() where T : Component {
             return (T)AddComponent(typeof(T));
         }

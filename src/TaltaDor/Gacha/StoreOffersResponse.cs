@@ -32,8 +32,8 @@ namespace TaltaDor.Gacha {
       }
     }
 
-    private long _gachaTimeLeft;
-    public long GachaTimeLeft {
+    private Dictionary<string, long> _gachaTimeLeft;
+    public Dictionary<string, long> GachaTimeLeft {
       get {
         return _gachaTimeLeft;
       }
@@ -109,8 +109,20 @@ namespace TaltaDor.Gacha {
             }
             break;
           case 4:
-            if (field.Type == TType.I64) {
-              GachaTimeLeft = iprot.ReadI64();
+            if (field.Type == TType.Map) {
+              {
+                GachaTimeLeft = new Dictionary<string, long>();
+                TMap _map6 = iprot.ReadMapBegin();
+                for( int _i7 = 0; _i7 < _map6.Count; ++_i7)
+                {
+                  string _key8;
+                  long _val9;
+                  _key8 = iprot.ReadString();
+                  _val9 = iprot.ReadI64();
+                  GachaTimeLeft[_key8] = _val9;
+                }
+                iprot.ReadMapEnd();
+              }
             } else {
               TProtocolUtil.Skip(iprot, field.Type);
             }
@@ -166,12 +178,20 @@ namespace TaltaDor.Gacha {
         }
         oprot.WriteFieldEnd();
       }
-      if (__isset.gachaTimeLeft) {
+      if (GachaTimeLeft != null && __isset.gachaTimeLeft) {
         field.Name = "gachaTimeLeft";
-        field.Type = TType.I64;
+        field.Type = TType.Map;
         field.ID = 4;
         oprot.WriteFieldBegin(field);
-        oprot.WriteI64(GachaTimeLeft);
+        {
+          oprot.WriteMapBegin(new TMap(TType.String, TType.I64, GachaTimeLeft.Count));
+          foreach (string _iter2 in GachaTimeLeft.Keys)
+          {
+            oprot.WriteString(_iter2);
+            oprot.WriteI64(GachaTimeLeft[_iter2]);
+          }
+          oprot.WriteMapEnd();
+        }
         oprot.WriteFieldEnd();
       }
       oprot.WriteFieldStop();
