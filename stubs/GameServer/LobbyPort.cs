@@ -378,7 +378,7 @@ namespace GameServer
 		{
 			List<Gacha> gachas = new List<Gacha>(model.Gacha.Values);
 			gachas.Sort((x, y) => x.DisplayOrder.CompareTo(y.DisplayOrder));
-			StoreOffersResponse response = new StoreOffersResponse { Success = true, BasicOffers = new List<BasicGachaOffer>(), PremiumOffers = new List<PremiumGachaOffer>() };
+			StoreOffersResponse response = new StoreOffersResponse { Success = true, BasicOffers = new List<BasicGachaOffer>(), PremiumOffers = new List<PremiumGachaOffer>(), GachaTimeLeft = new Dictionary<string, long>() };
 			foreach (Gacha gacha in gachas)
 			{
 				DateTime last;
@@ -395,7 +395,7 @@ namespace GameServer
 					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
 					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
 				});
-				response.GachaTimeLeft = Math.Max(response.GachaTimeLeft, gacha.EndAt - GamePort.Now() / 1000);
+				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now() / 1000;
 			}
 			return response;
 		}
