@@ -13,7 +13,7 @@ namespace BridaFen
 			get { return Value > 0; }
 		}
 
-		public static explicit operator Timestamp(long value)
+		public static implicit operator Timestamp(long value)
 		{
 			return new Timestamp { Value = value };
 		}
