@@ -74,6 +74,9 @@ public class StartupManager : Singleton<StartupManager>
 		// AnalyticsReporting needs from its start); the project doesn't hold the prefab's content.
 		globalsPrefab.AddComponent<LCDManager>();
 		globalsPrefab.AddComponent<AchievementManager>();
+		// It held the tutorial's and the party's managers too, which Home reaches by their Instance.
+		globalsPrefab.AddComponent<CinemaManager>();
+		globalsPrefab.AddComponent<PartyMatchMakingManager>();
 		
 		// service locator.
 		Singleton<Gestalt>.Instantiate();

@@ -200,6 +200,10 @@ namespace GameServer
 				case GetLeaderboardPageEntryRequest request:
 					c.Send(LeaderboardEntry(request.PlayerId == 0 ? c.playerId : request.PlayerId));
 					break;
+				case TaltaDor.Debug.CurrencyCreditRequest request:
+					Grant(profile, true, request.CurrencyId, request.Amount);
+					c.Send(profile);
+					break;
 				case XpCharItemsRequest request:
 					c.Send(new XpCharItemsResponse { XpItems = profile.XpCharItems ?? new Dictionary<string, int>() });
 					break;
@@ -234,7 +238,7 @@ namespace GameServer
 			}
 		}
 
-		private Profile ProfileOf(long playerId)
+		public Profile ProfileOf(long playerId)
 		{
 			lock (players)
 			{
