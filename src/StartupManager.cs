@@ -74,9 +74,11 @@ public class StartupManager : Singleton<StartupManager>
 		// AnalyticsReporting needs from its start); the project doesn't hold the prefab's content.
 		globalsPrefab.AddComponent<LCDManager>();
 		globalsPrefab.AddComponent<AchievementManager>();
-		// It held the tutorial's and the party's managers too, which Home reaches by their Instance.
+		// It held the tutorial's, the party's and the audio managers too, which the screens reach by
+		// their Instance.
 		globalsPrefab.AddComponent<CinemaManager>();
 		globalsPrefab.AddComponent<PartyMatchMakingManager>();
+		globalsPrefab.AddComponent<AudioManager>();
 		
 		// service locator.
 		Singleton<Gestalt>.Instantiate();

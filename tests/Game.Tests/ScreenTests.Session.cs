@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using TaltaDor.DataModel;
+using TaltaDor.Profile;
+using UnityEngine;
+using Xunit;
+
+// The screens' jobs that need the game booted: StartupManager in this process against the game
+// server stand-in on free ports, the data model and profile that it serves. A message that a
+// screen sends is seen in what the stand-in did with it (the player's profile there) or in its
+// answer.
+public partial class ScreenTests
+{
+	GameServer.Server server;
+
+	partial void CleanUp()
+	{
+		while (PopupManager.CurrentPopupDM != null)
+		{
+			PopupManager.Hide(PopupManager.CurrentPopupDM);
+		}
+		if (server != null)
+		{
+			server.Stop();
+		}
+	}
+
+	SessionManager Boot()
+	{
+		EngineLoop.Reset();
+		Directory.CreateDirectory(Application.persistentDataPath);
+		server = new GameServer.Server(0, 0, 0, 0, 7);
+		server.Start();
+		AppConfig.urlConfigUrl = server.UrlConfigUrl;
+		AppConfig.warehouseServer = server.WarehouseUrl;
+
+		new GameObject("StartupManager").AddComponent<StartupManager>();
+		bool started = false;
+		Singleton<StartupManager>.Instance.Callback(() => started = true);
+		Assert.True(EngineLoop.RunUntil(() => started, 20f));
+		return Singleton<SessionManager>.Instance;
+	}
+
+	/// <summary>The player's profile as the game server stand-in keeps it.</summary>
+	Profile ServerProfile(SessionManager session)
+	{
+		return server.lobby.ProfileOf(session.localPlayerId);
+	}
+
+	[Fact]
+	public void PurchaseTrackerPassesAPurchaseTheBalanceCoversAndRefusesOneItDoesNot()
+	{
+		SessionManager session = Boot();
+		int asc = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Asc);
+
+		bool bought = false;
+		new PurchaseTracker(PurchaseEvent.UserChoseSmallBasicGachaOffer, (CurrencyId)DataModelConstants.Asc, asc)
+			.ValidatePurchase(() => bought = true);
+		Assert.True(bought);
+
+		PurchaseEvent refused = PurchaseEvent.UserChoseStoreTab;
+		TaltaDor.DataModel.Currency short_ = null;
+		new PurchaseTracker(PurchaseEvent.UserChoseLargeBasicGachaOffer, (CurrencyId)DataModelConstants.Asc, asc + 1)
+			.ValidatePurchase(() => Assert.Fail("bought without the balance"), (e, c) => { refused = e; short_ = c; });
+		Assert.Equal(PurchaseEvent.UserChoseLargeBasicGachaOffer, refused);
+		Assert.Equal(DataModelConstants.Asc, short_.CurrencyId);
+	}
+
+	/// <summary>A CamScroller as the scenes hold one: on its own camera, with a contents child.</summary>
+	static CamScroller Scroller(string name, Component parent)
+	{
+		Camera camera = Make<Camera>(name, parent);
+		camera.isOrthoGraphic = true;
+		camera.orthographicSize = 1;
+		Transform contents = new GameObject("contents").transform;
+		contents.parent = camera.transform;
+		CamScroller scroller = camera.gameObject.AddComponent<CamScroller>();
+		scroller.contents = contents;
+		return scroller;
+	}
+
+	/// <summary>A button as the scenes hold one: a click sends functionName to the target.</summary>
+	static GameObject Button(string name, Component parent, GameObject target, string functionName)
+	{
+		UIButtonMessage button = Make<UIButtonMessage>(name, parent);
+		button.target = target;
+		button.functionName = functionName;
+		return button.gameObject;
+	}
+
+	/// <summary>A standard popup's view, built inactive under the popup that PopupManager shows.</summary>
+	static T PopupView<T>(GameObject root) where T : StandardPopupController
+	{
+		root.SetActive(false);
+		T popup = root.AddComponent<T>();
+		popup.title = Make<UILabel>("title", popup);
+		popup.message = Make<UILabel>("message", popup);
+		popup.leftButton = Button("left", popup, root, "OnLeftButton");
+		popup.leftLabel = Make<UILabel>("label", popup.leftButton.transform);
+		popup.rightButton = Button("right", popup, root, "OnRightButton");
+		popup.rightLabel = Make<UILabel>("label", popup.rightButton.transform);
+		popup.frameRoot = Make<UIWidget>("frame", popup).transform;
+		popup.overlay = Make<UISprite>("overlay", popup);
+		return popup;
+	}
+
+	[Fact]
+	public void AStandardPopupShowsItsModelAndItsButtonsCloseItAndCallTheirCallbacks()
+	{
+		string pressed = null;
+		PopupManager.Show(StandardPopupDataModel.Full("Quit?", "Leave the game now?", "Stay", () => pressed = "left", "Leave", () => pressed = "right"));
+		StandardPopupController popup = PopupView<StandardPopupController>(new GameObject("StandardPopupScene"));
+		popup.gameObject.SetActive(true);
+		EngineLoop.RunFrames(3);
+		Assert.Equal("Leave the game now?", popup.message.text);
+		Assert.Equal("Stay", popup.leftLabel.text);
+
+		popup.rightButton.SendMessage("OnClick");
+
+		Assert.Equal("right", pressed);
+		Assert.Null(PopupManager.CurrentPopupDM);
+	}
+
+	[Fact]
+	public void RateUsPromptsOnceWhenThePlayCountReachesTheDataModelsTrigger()
+	{
+		SessionManager session = Boot();
+		session.DataModel.NumericalSettings["rateUsTriggerCount"] = 2;
+
+		RateUsController.SetRateUsPlayCount();
+		RateUsController.ShowRateUsPopup();
+		Assert.Null(PopupManager.CurrentPopupDM);
+
+		RateUsController.SetRateUsPlayCount();
+		RateUsController.ShowRateUsPopup();
+		Assert.IsType<RateUsController.MyModel>(PopupManager.CurrentPopupDM);
+		Assert.Equal(2, PlayerPrefs.GetInt(RateUsController.RateUsPlayCount));
+
+		PopupManager.Hide(PopupManager.CurrentPopupDM);
+		RateUsController.SetRateUsPlayCount();
+		RateUsController.ShowRateUsPopup();
+		Assert.Null(PopupManager.CurrentPopupDM);
+	}
+
+	[Fact]
+	public void ASettingsVolumeSliderSetsTheAudioManagersVolumeAndItsPlayerPref()
+	{
+		Boot();
+		GameObject root = new GameObject("SettingsScene");
+		root.SetActive(false);
+		SettingsController settings = root.AddComponent<SettingsController>();
+		settings.scroller = Scroller("scroller", settings);
+		settings.soundVolume = Make<UISlider>("sound", settings);
+		settings.musicVolume = Make<UISlider>("music", settings);
+		settings.languageLabel = Make<UILabel>("language", settings);
+		settings.releaseVersion = Make<UILabel>("version", settings);
+		EventDelegate.Add(settings.soundVolume.onChange, settings.OnSoundChange);
+		EventDelegate.Add(settings.musicVolume.onChange, settings.OnMusicChange);
+		root.SetActive(true);
+		root.SendMessage("OnReady");
+
+		settings.soundVolume.value = 0.25f;
+
+		Assert.Equal(0.25f, AudioManager.Instance.soundVolume);
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat(AudioManager.Instance.soundPrefKey));
+		Assert.Equal(0.25f, NGUITools.soundVolume);
+	}
+
+	[Fact]
+	public void TheDebugPanelsCurrencyCreditChoiceSendsTheDebugModulesRequest()
+	{
+		SessionManager session = Boot();
+		int iso8 = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8);
+		DebugBaseController.ShowDebugMenu();
+
+		GameObject root = new GameObject("DebugScene");
+		root.SetActive(false);
+		DebugController debug = root.AddComponent<DebugController>();
+		UIGrid list = Make<UIGrid>("list", debug);
+		debug.template = Make<ReferenceKey>("template", list).gameObject;
+		UIButtonMessage click = debug.template.AddComponent<UIButtonMessage>();
+		click.target = root;
+		click.functionName = "OnEntrySelected";
+		Make<UILabel>("1. title", debug.template.transform);
+		Make<UILabel>("2. subtitle", debug.template.transform);
+		debug.scroller = Make<CamScrollerUtils>("scroller", debug);
+		debug.scroller.contents = list.transform;
+		debug.scroller.scrollerBounds = Make<UIWidget>("bounds", debug);
+		debug.scroller.scrollerCam = Make<Camera>("camera", debug);
+		debug.statusLine = Make<UILabel>("status", debug);
+		root.SetActive(true);
+		EngineLoop.RunFrame();
+
+		GameObject iso8Row = null;
+		foreach (UILabel title in list.GetComponentsInChildren<UILabel>())
+		{
+			if (title.text == "iso8 replenish")
+			{
+				iso8Row = title.transform.parent.gameObject;
+			}
+		}
+		iso8Row.SendMessage("OnClick");
+
+		Assert.Equal("Sending ISO replenish request", debug.statusLine.text);
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
+		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
+	}
+}
