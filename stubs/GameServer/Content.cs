@@ -2,7 +2,8 @@
 // small Model: three characters with two skins and three skills each, two planets with two
 // missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
 // gacha and the settings the client reads), the string table, and the warehouse of that data
-// model's version (its index, the bundle dependency tree and one bundle per skin model).
+// model's version (its index, the bundle dependency tree, one bundle per skin model and one per
+// character's icon atlas).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -33,9 +34,13 @@ namespace GameServer
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				string name = AssetId.MakeWarehouseName(skin.GameModelPath);
-				warehouse[name] = Encoding.UTF8.GetBytes(skin.GameModelPath);
-				dependencies.Tree[name] = new List<string>();
+				// The skin's model and its character's icon atlas, which the screens show.
+				foreach (string path in new[] { skin.GameModelPath, skin.IconAtlas })
+				{
+					string name = AssetId.MakeWarehouseName(path);
+					warehouse[name] = Encoding.UTF8.GetBytes(path);
+					dependencies.Tree[name] = new List<string>();
+				}
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
 		}

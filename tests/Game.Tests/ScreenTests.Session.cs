@@ -206,4 +206,165 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
 		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
 	}
+
+	[Fact]
+	public void AGamertagChangeSendsGamerTagSetRequestAndShowsTheAnswer()
+	{
+		SessionManager session = Boot();
+		GameObject root = new GameObject("ProfileManageScene");
+		root.SetActive(false);
+		ProfileManageController profile = root.AddComponent<ProfileManageController>();
+		profile.scroller = Scroller("scroller", profile);
+		profile.playerIcon = Make<UISprite>("icon", profile).gameObject.AddComponent<UISpriteProxy>();
+		profile.gamertag = Make<UILabel>("gamertag", profile);
+		ProfileManageController.EditTag edit = new ProfileManageController.EditTag();
+		edit.gamertag = Make<UILabel>("editing", profile);
+		edit.inputField = Make<UIInput>("input", edit.gamertag);
+		edit.errorLabel = Make<UILabel>("error", edit.gamertag);
+		edit.okController = Make<ButtonController>("ok", edit.gamertag);
+		edit.okController.target = root;
+		edit.okController.functionName = "OnSaveTag";
+		edit.validDisplay = Make<UIToggle>("valid", edit.gamertag);
+		profile.editTagController = edit;
+		root.SetActive(true);
+		root.SendMessage("OnReady");
+		Assert.True(EngineLoop.RunUntil(() => profile.scroller.camera.enabled, 5f));
+
+		root.SendMessage("OnEditGamertag");
+		edit.inputField.value = "Zed42";
+		// The server's check of the typed tag enables the OK button.
+		Assert.True(EngineLoop.RunUntil(() => edit.validDisplay.value, 5f));
+		edit.okController.gameObject.SendMessage("OnClick");
+
+		Assert.True(EngineLoop.RunUntil(() => profile.gamertag.text == "Zed42", 5f));
+		Assert.Equal("Zed42", ServerProfile(session).GamerTag);
+		Assert.False(edit.gamertag.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheLoginBonusGridFollowsTheResponseAndClosingItClaimsTheBonus()
+	{
+		SessionManager session = Boot();
+		int iso8 = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8);
+		Future<bool> check = LoginBonusController.CheckForBonus();
+		Assert.True(EngineLoop.RunUntil(() => PopupManager.CurrentPopupDM is LoginBonusController.Model, 5f));
+
+		GameObject root = new GameObject("LoginBonus");
+		LoginBonusController bonus = PopupView<LoginBonusController>(root);
+		UIGrid grid = Make<UIGrid>("grid", Make<UIWidget>("frame", bonus));
+		LoginBonusItem item = Make<LoginBonusItem>("day", grid);
+		Make<UILabel>("number", item);
+		item.futureGroup = new GameObject("future");
+		item.currentGroup = new GameObject("current");
+		item.passedGroup = new GameObject("passed");
+		foreach (GameObject group in new[] { item.futureGroup, item.currentGroup, item.passedGroup })
+		{
+			group.transform.parent = item.transform;
+		}
+		item.icon = Make<UISprite>("icon", item).gameObject.AddComponent<UISpriteProxy>();
+		item.tweakIcon = new[] { Color.gray, Color.white, Color.black };
+		bonus.template = item.gameObject;
+		root.SetActive(true);
+		EngineLoop.RunFrames(2);
+
+		// The first login: day 1 is today's bonus, the others are still to come.
+		LoginBonusItem[] days = grid.GetComponentsInChildren<LoginBonusItem>();
+		Assert.Equal(session.DataModel.DailyLoginBonuses.Count, days.Length);
+		Assert.True(days[0].currentGroup.activeSelf);
+		Assert.True(days[1].futureGroup.activeSelf);
+		Assert.Equal("2", days[1].GetComponentInChildren<UILabel>().text);
+
+		bonus.rightButton.SendMessage("OnClick");
+
+		Assert.True(check.isDone);
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
+		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
+	}
+
+	[Fact]
+	public void AReachedAchievementCountsAsClaimableAndItsClaimIsGranted()
+	{
+		SessionManager session = Boot();
+		ServerProfile(session).TrackedStats["wins"] = 1;
+		Profile profile = session.UserProfile;
+		profile.TrackedStats["wins"] = 1;
+		session.SetProfile(profile);
+		Assert.Equal(1, AchievementManager.Instance.GetTotalClaimables());
+
+		bool? granted = null;
+		AchievementManager.Instance.ClaimResponse += (group, rank, success) => granted = success;
+		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+		// One claim at a time.
+		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+
+		Assert.True(EngineLoop.RunUntil(() => granted != null, 5f));
+		Assert.True(granted);
+		Assert.Contains("first_wins", ServerProfile(session).AchievementProgress);
+	}
+
+	[Fact]
+	public void TheLeaderboardFillsItsRowFromTheLeaderboardResponse()
+	{
+		SessionManager session = Boot();
+		ServerProfile(session).EventPoints = 250;
+		GameObject root = new GameObject("LeaderboardScene");
+		root.SetActive(false);
+		LeaderboardController leaderboard = root.AddComponent<LeaderboardController>();
+		leaderboard.row = Make<LeaderboardRow>("row", leaderboard);
+		leaderboard.row.rankLabel = Make<UILabel>("rank", leaderboard.row);
+		leaderboard.row.nameLabel = Make<UILabel>("name", leaderboard.row);
+		leaderboard.row.pointsLabel = Make<UILabel>("points", leaderboard.row);
+		root.SetActive(true);
+
+		NavStack.RequestPush(new LeaderboardController.NavEntry());
+
+		Assert.True(EngineLoop.RunUntil(() => leaderboard.row.pointsLabel.text == "250", 5f));
+		Assert.Equal("#1", leaderboard.row.rankLabel.text);
+		Assert.Equal(ServerProfile(session).GamerTag ?? session.localPlayerId.ToString(), leaderboard.row.nameLabel.text);
+	}
+
+	[Fact]
+	public void HomesBadgesFollowTheNotificationsAndClaimableAchievementsAndATabPushesItsScreen()
+	{
+		SessionManager session = Boot();
+		GameObject root = new GameObject("HomeScene");
+		root.SetActive(false);
+		HomeController home = root.AddComponent<HomeController>();
+		home.shiftingContent = Make<UIWidget>("home tab", home).gameObject;
+		home.globalNav = Make<UIWidget>("global nav", home).gameObject;
+		home.hamburgerNav = Make<UIWidget>("hamburger nav", home).gameObject;
+		home.currencyHud = Make<UIWidget>("currencies", home).gameObject;
+		home.subscreenTitle = Make<UIWidget>("title", home).gameObject;
+		home.subscreenTitleLabel = Make<UILabel>("label", home.subscreenTitle.transform);
+		home.haveRewardsIndicator = Make<UIWidget>("rewards badge", home).gameObject;
+		home.claimableRewards = Make<UILabel>("count", home.haveRewardsIndicator.transform);
+		home.haveAchievementIndicator = Make<UIWidget>("achievements badge", home).gameObject;
+		home.claimableAchievement = Make<UILabel>("count", home.haveAchievementIndicator.transform);
+		home.tabButtons = new HomeController.TabButton[0];
+		home.hamburgerButtons = new HomeController.HamburgerButton[0];
+		home.advertScroller = Scroller("adverts", home);
+		home.advertTemplate = new GameObject("advert");
+		home.advertTemplate.transform.parent = home.advertScroller.contents;
+		home.advertPane = Make<UIWidget>("advert pane", home);
+		root.SetActive(true);
+		EngineLoop.RunFrames(2);
+		Assert.False(home.haveRewardsIndicator.activeSelf);
+		Assert.False(home.haveAchievementIndicator.activeSelf);
+
+		Profile profile = session.UserProfile;
+		profile.Notifications["reward1"] = new Notification { From = "system", Reward = new Reward { RewardType = RewardType.Currency, RewardId = DataModelConstants.Iso8, RewardValue = 10 } };
+		profile.TrackedStats["wins"] = 1;
+		session.SetProfile(profile);
+
+		Assert.True(home.haveRewardsIndicator.activeSelf);
+		Assert.Equal("1", home.claimableRewards.text);
+		Assert.True(home.haveAchievementIndicator.activeSelf);
+		Assert.Equal("1", home.claimableAchievement.text);
+
+		// The team tab (a UIButtonMessage in the scene) sends its message to Home.
+		root.SendMessage("OnTeamTab");
+
+		Assert.IsType<CharacterSelectController.NavEntry>(NavStack.current);
+		Assert.False(home.shiftingContent.activeSelf);
+	}
 }
