@@ -78,6 +78,7 @@ namespace GameServer
 				{ "gamertag_bot_prefix", "Bot " },
 				{ "planet_rocky_name", "Rocky" },
 				{ "planet_frozen_name", "Frozen" },
+				{ "gacha_result_iso8_currency_description", "{0} ISO-8" },
 			};
 		}
 

@@ -367,4 +367,167 @@ public partial class ScreenTests
 		Assert.IsType<CharacterSelectController.NavEntry>(NavStack.current);
 		Assert.False(home.shiftingContent.activeSelf);
 	}
+
+	[Fact]
+	public void ChoosingASquadMemberSendsSetSquadRequestWithTheChoice()
+	{
+		SessionManager session = Boot();
+		GameObject root = new GameObject("CharacterSelect");
+		root.SetActive(false);
+		CharacterSelectController select = root.AddComponent<CharacterSelectController>();
+		select.chooseTeam = Make<ChooseTeamController>("team", select);
+		select.chooseTeam.target = root;
+		select.chooseTeam.functionName = "OnTeamChosen";
+		select.chooseTeam.template = Make<UIWidget>("slots", select.chooseTeam).gameObject;
+		ReferenceKey firstSlot = Make<ReferenceKey>("slot", select.chooseTeam.template.transform);
+		firstSlot.key = "0";
+		GameObject slotButton = Button("button", firstSlot, select.chooseTeam.gameObject, "OnChooseTeam");
+		// The member tab: it lists the heroes once its scroller has a size, and answers with the
+		// choice through target.functionName.
+		select.chooseMember = Make<ChooseMemberController>("member", select);
+		select.chooseMember.target = root;
+		select.chooseMember.functionName = "OnSaveMember";
+		select.chooseMember.template = Make<UISprite>("hero", select.chooseMember).gameObject;
+		select.chooseMember.scroller = Scroller("heroes", select.chooseMember);
+		select.chooseMember.scroller.gameObject.SetActive(false);
+		select.chooseMember.charInfo = Make<CharacterInfoDisplay>("info", select.chooseMember);
+		select.chooseSkin = Make<ChooseSuitController>("suit", select);
+		select.chooseSkill = Make<ChooseSkillController>("skills", select);
+		foreach (MonoBehaviour tab in new MonoBehaviour[] { select.chooseTeam, select.chooseMember, select.chooseSkin, select.chooseSkill })
+		{
+			tab.gameObject.SetActive(false);
+		}
+		root.SetActive(true);
+		EngineLoop.RunFrame();
+
+		slotButton.SendMessage("OnClick");
+		Assert.True(select.chooseMember.gameObject.activeSelf);
+		root.SendMessage("OnSaveMember", new ChooseMemberController.Result { target = 0, choice = (CharacterId)"scout" });
+
+		// The squad was striker, guardian, scout: the chosen hero takes the slot and they swap.
+		Assert.True(EngineLoop.RunUntil(() => ServerProfile(session).Squad[0] == "scout", 5f));
+		Assert.Equal(new[] { "scout", "guardian", "striker" }, ServerProfile(session).Squad);
+	}
+
+	[Fact]
+	public void ARealMoneyOfferGoesToTheBankAndAnUnpaidPurchaseGivesNothing()
+	{
+		SessionManager session = Boot();
+		CurrencyStoreDisplay offer = Make<CurrencyStoreDisplay>("offer");
+		offer.costLabel = Make<UILabel>("cost", offer);
+		offer.yieldNameLabel = Make<UILabel>("name", offer);
+		LCD.Bank.VCBundle bundle = new LCD.Bank.VCBundle { sku = "asc_100", priceCode = "usd", displayPrice = "$0.99", price = 0.99, value = 100 };
+		Future<PurchaseTracker> bought = offer.SetOffer(bundle, session.UserProfile, null);
+		Assert.Equal("$0.99", offer.costLabel.text);
+		LCD.LCDSDK.reportedEvents.Clear();
+
+		// The offer's buy button.
+		offer.gameObject.SendMessage("OnPurchase");
+
+		Func<LCD.LCDSDK.ReportedEvent> answer = () => LCD.LCDSDK.reportedEvents.Find(it => it.eventId == "ASCPURCHASEOPPACT");
+		Assert.True(EngineLoop.RunUntil(() => answer() != null, 5f));
+		Assert.Equal("cancel", (string)LitJson.JsonMapper.ToObject(answer().payload)["result"]);
+		Assert.False(bought.isDone);
+		Assert.Null(LCD.LCDSDK.reportedEvents.Find(it => it.eventId == "ASCPURCHASECONFIRM"));
+	}
+
+	[Fact]
+	public void TheGachaRevealBuildsAPagePerRewardOfAGachaRewards()
+	{
+		Boot();
+		GameObject root = new GameObject("GachaRevealScene");
+		root.SetActive(false);
+		GachaRevealController reveal = root.AddComponent<GachaRevealController>();
+		reveal.leftPage = Make<UIWidget>("left page", reveal);
+		reveal.rightPage = Make<UIWidget>("right page", reveal);
+		RevealCurrency currency = Make<RevealCurrency>("currency", Make<UIPanel>("panel", reveal));
+		currency.left = new RevealSubcontroller.Side { background = Make<UIWidget>("background", currency), flat = Make<UIWidget>("left", currency), overlay = Make<UIWidget>("overlay", currency) };
+		currency.right = new RevealSubcontroller.Side { background = Make<UIWidget>("background", currency), flat = Make<UIWidget>("right", currency), overlay = Make<UIWidget>("overlay", currency) };
+		currency.flipStartingItems = new GameObject[0];
+		currency.flipEndedItems = new GameObject[0];
+		currency.description = Make<UILabel>("description", currency.left.flat);
+		currency.icon = Make<UISprite>("icon", currency.right.flat).gameObject.AddComponent<UISpriteProxy>();
+		reveal.templates = new[] { new GachaRevealController.Display { type = RewardType.Currency, template = currency } };
+		reveal.pages = new GachaRevealController.Page[3];
+		for (int i = 0; i < reveal.pages.Length; ++i)
+		{
+			Animation turn = Make<Animation>("page" + i, reveal);
+			turn.clip = new AnimationClip { name = "turn", length = 0.5f };
+			turn.gameObject.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+			reveal.pages[i] = new GachaRevealController.Page { turnPage = turn };
+		}
+		reveal.firstPageAnims = new ParticleSystem[0];
+		reveal.firstPageChunks = new GameObject[0];
+		reveal.confirmButton = Button("confirm", reveal, root, "OnContinue");
+		reveal.renderCamera = Make<Camera>("render camera", reveal);
+		reveal.directionalLight = Make<Light>("light", reveal);
+		reveal.autoContinue = 0;
+		root.SetActive(true);
+		EngineLoop.RunFrame();
+
+		GachaRewards rewards = new GachaRewards(true, new List<Reward>
+		{
+			new Reward { RewardType = RewardType.Currency, RewardId = DataModelConstants.Iso8, RewardValue = 100 },
+			new Reward { RewardType = RewardType.Suit, RewardId = "scout2", RewardValue = 1 },
+			new Reward { RewardType = RewardType.Currency, RewardId = DataModelConstants.Iso8, RewardValue = 50 },
+		});
+		bool done = false;
+		reveal.StartCoroutine(Run(reveal.ShowGachaResponse(rewards), () => done = true));
+
+		// The suit has no page template here, so only the two currency pages show.
+		Assert.True(EngineLoop.RunUntil(() => reveal.confirmButton.activeSelf, 5f));
+		Assert.Equal("100 ISO-8", currency.description.text);
+		reveal.confirmButton.SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => reveal.confirmButton.activeSelf, 5f));
+		Assert.Equal("50 ISO-8", currency.description.text);
+		reveal.confirmButton.SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => done, 5f));
+		Assert.False(reveal.directionalLight.enabled);
+	}
+
+	static System.Collections.IEnumerator Run(System.Collections.IEnumerator routine, Action then)
+	{
+		while (routine.MoveNext())
+		{
+			yield return routine.Current;
+		}
+		then();
+	}
+
+	[Fact]
+	public void ACinemaSequenceStepsThroughItsActionsOnceItsRequirementHoldsAndRecordsTheSection()
+	{
+		Boot();
+		CinemaManager cinema = CinemaManager.Instance;
+		GameObject stepOne = (GameObject)Resources.Load("Tutorial/welcome 1");
+		CinemaSetSectionStatus start = stepOne.AddComponent<CinemaSetSectionStatus>();
+		start.sectionId = "section_welcome";
+		start.newStatus = CinemaSetSectionStatus.SectionStatus.Start;
+		stepOne.AddComponent<CinemaWaitForTime>().secondsToWait = 1;
+		GameObject stepTwo = (GameObject)Resources.Load("Tutorial/welcome 2");
+		CinemaSetSectionStatus end = stepTwo.AddComponent<CinemaSetSectionStatus>();
+		end.sectionId = "section_welcome";
+		end.newStatus = CinemaSetSectionStatus.SectionStatus.End;
+
+		GameObject root = new GameObject("welcome");
+		root.SetActive(false);
+		CinemaSequencer sequencer = root.AddComponent<CinemaSequencer>();
+		sequencer.sequenceId = "welcome";
+		sequencer.stepPrefabs = new[] { stepOne.AddComponent<CinemaSequenceStep>(), stepTwo.AddComponent<CinemaSequenceStep>() };
+		CinemaSceneFocusRequirement focus = Make<CinemaSceneFocusRequirement>("focus", sequencer);
+		focus.enabled = false;
+		root.SetActive(true);
+		EngineLoop.RunFrames(2);
+		Assert.False(cinema.isAnySequencerRunning);
+
+		focus.enabled = true;
+		EngineLoop.RunFrames(2);
+		Assert.True(cinema.isAnySequencerRunning);
+		Assert.Equal("section_welcome", cinema.currentSectionId);
+		Assert.False(cinema.IsSectionCompleted("section_welcome"));
+
+		Assert.True(EngineLoop.RunUntil(() => cinema.IsSequenceCompleted("welcome"), 5f));
+		Assert.True(cinema.IsSectionCompleted("section_welcome"));
+		Assert.Equal("section_welcome", PlayerPrefs.GetString("__cinematics"));
+	}
 }
