@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using TaltaDor.DataModel;
+using TaltaDor.Gacha;
 using TaltaDor.Profile;
 using UnityEngine;
 using Xunit;
