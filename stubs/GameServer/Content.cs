@@ -3,7 +3,7 @@
 // missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
 // gacha and the settings the client reads), the string table, and the warehouse of that data
 // model's version (its index, the bundle dependency tree, one bundle per skin model and one per
-// character's icon atlas).
+// icon atlas of the characters and currencies).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -32,15 +32,23 @@ namespace GameServer
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
+			// Each skin's model, and the icon atlases of the characters and currencies, which the
+			// screens show.
+			List<string> bundles = new List<string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				// The skin's model and its character's icon atlas, which the screens show.
-				foreach (string path in new[] { skin.GameModelPath, skin.IconAtlas })
-				{
-					string name = AssetId.MakeWarehouseName(path);
-					warehouse[name] = Encoding.UTF8.GetBytes(path);
-					dependencies.Tree[name] = new List<string>();
-				}
+				bundles.Add(skin.GameModelPath);
+				bundles.Add(skin.IconAtlas);
+			}
+			foreach (Currency currency in model.Currencies.Values)
+			{
+				bundles.Add(currency.IconAtlas);
+			}
+			foreach (string path in bundles)
+			{
+				string name = AssetId.MakeWarehouseName(path);
+				warehouse[name] = Encoding.UTF8.GetBytes(path);
+				dependencies.Tree[name] = new List<string>();
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
 		}
