@@ -479,6 +479,7 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => reveal.confirmButton.activeSelf, 5f));
 		Assert.Equal("100 ISO-8", currency.description.text);
 		reveal.confirmButton.SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => !reveal.confirmButton.activeSelf, 5f));
 		Assert.True(EngineLoop.RunUntil(() => reveal.confirmButton.activeSelf, 5f));
 		Assert.Equal("50 ISO-8", currency.description.text);
 		reveal.confirmButton.SendMessage("OnClick");
