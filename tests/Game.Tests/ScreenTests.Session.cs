@@ -25,6 +25,12 @@ public partial class ScreenTests
 		{
 			server.Stop();
 		}
+		LocalizedMajorErrorSceneController errors = Singleton<LocalizedMajorErrorSceneController>.FindInstance();
+		if (errors != null)
+		{
+			// The handler that the boot's StartupManager added goes with the booted game.
+			MajorErrorManager.Handlers -= errors.Handler;
+		}
 	}
 
 	SessionManager Boot()
