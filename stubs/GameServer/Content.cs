@@ -2,7 +2,8 @@
 // small Model: three characters with two skins and three skills each, two planets with two
 // missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
 // gacha and the settings the client reads), the string table, and the warehouse of that data
-// model's version (its index, the bundle dependency tree and one bundle per skin model).
+// model's version (its index, the bundle dependency tree, one bundle per skin model and one per
+// icon atlas of the characters and currencies).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -31,10 +32,22 @@ namespace GameServer
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
+			// Each skin's model, and the icon atlases of the characters and currencies, which the
+			// screens show.
+			List<string> bundles = new List<string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				string name = AssetId.MakeWarehouseName(skin.GameModelPath);
-				warehouse[name] = Encoding.UTF8.GetBytes(skin.GameModelPath);
+				bundles.Add(skin.GameModelPath);
+				bundles.Add(skin.IconAtlas);
+			}
+			foreach (Currency currency in model.Currencies.Values)
+			{
+				bundles.Add(currency.IconAtlas);
+			}
+			foreach (string path in bundles)
+			{
+				string name = AssetId.MakeWarehouseName(path);
+				warehouse[name] = Encoding.UTF8.GetBytes(path);
 				dependencies.Tree[name] = new List<string>();
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
@@ -73,6 +86,7 @@ namespace GameServer
 				{ "gamertag_bot_prefix", "Bot " },
 				{ "planet_rocky_name", "Rocky" },
 				{ "planet_frozen_name", "Frozen" },
+				{ "gacha_result_iso8_currency_description", "{0} ISO-8" },
 			};
 		}
 

@@ -200,6 +200,10 @@ namespace GameServer
 				case GetLeaderboardPageEntryRequest request:
 					c.Send(LeaderboardEntry(request.PlayerId == 0 ? c.playerId : request.PlayerId));
 					break;
+				case TaltaDor.Debug.CurrencyCreditRequest request:
+					Grant(profile, true, request.CurrencyId, request.Amount);
+					c.Send(profile);
+					break;
 				case XpCharItemsRequest request:
 					c.Send(new XpCharItemsResponse { XpItems = profile.XpCharItems ?? new Dictionary<string, int>() });
 					break;
@@ -234,7 +238,7 @@ namespace GameServer
 			}
 		}
 
-		private Profile ProfileOf(long playerId)
+		public Profile ProfileOf(long playerId)
 		{
 			lock (players)
 			{
@@ -378,7 +382,7 @@ namespace GameServer
 		{
 			List<Gacha> gachas = new List<Gacha>(model.Gacha.Values);
 			gachas.Sort((x, y) => x.DisplayOrder.CompareTo(y.DisplayOrder));
-			StoreOffersResponse response = new StoreOffersResponse { Success = true, BasicOffers = new List<BasicGachaOffer>(), PremiumOffers = new List<PremiumGachaOffer>() };
+			StoreOffersResponse response = new StoreOffersResponse { Success = true, BasicOffers = new List<BasicGachaOffer>(), PremiumOffers = new List<PremiumGachaOffer>(), GachaTimeLeft = new Dictionary<string, long>() };
 			foreach (Gacha gacha in gachas)
 			{
 				DateTime last;
@@ -395,7 +399,7 @@ namespace GameServer
 					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
 					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
 				});
-				response.GachaTimeLeft = Math.Max(response.GachaTimeLeft, gacha.EndAt - GamePort.Now() / 1000);
+				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now() / 1000;
 			}
 			return response;
 		}

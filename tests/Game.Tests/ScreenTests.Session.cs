@@ -1,0 +1,541 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using TaltaDor.DataModel;
+using TaltaDor.Gacha;
+using TaltaDor.Profile;
+using UnityEngine;
+using Xunit;
+
+// The screens' jobs that need the game booted: StartupManager in this process against the game
+// server stand-in on free ports, the data model and profile that it serves. A message that a
+// screen sends is seen in what the stand-in did with it (the player's profile there) or in its
+// answer.
+public partial class ScreenTests
+{
+	GameServer.Server server;
+
+	partial void CleanUp()
+	{
+		while (PopupManager.CurrentPopupDM != null)
+		{
+			PopupManager.Hide(PopupManager.CurrentPopupDM);
+		}
+		if (server != null)
+		{
+			server.Stop();
+		}
+		LocalizedMajorErrorSceneController errors = Singleton<LocalizedMajorErrorSceneController>.FindInstance();
+		if (errors != null)
+		{
+			// The handler that the boot's StartupManager added goes with the booted game.
+			MajorErrorManager.Handlers -= errors.Handler;
+		}
+	}
+
+	SessionManager Boot()
+	{
+		EngineLoop.Reset();
+		Directory.CreateDirectory(Application.persistentDataPath);
+		server = new GameServer.Server(0, 0, 0, 0, 7);
+		server.Start();
+		AppConfig.urlConfigUrl = server.UrlConfigUrl;
+		AppConfig.warehouseServer = server.WarehouseUrl;
+
+		new GameObject("StartupManager").AddComponent<StartupManager>();
+		bool started = false;
+		Singleton<StartupManager>.Instance.Callback(() => started = true);
+		Assert.True(EngineLoop.RunUntil(() => started, 20f));
+		return Singleton<SessionManager>.Instance;
+	}
+
+	/// <summary>The player's profile as the game server stand-in keeps it.</summary>
+	Profile ServerProfile(SessionManager session)
+	{
+		return server.lobby.ProfileOf(session.localPlayerId);
+	}
+
+	[Fact]
+	public void PurchaseTrackerPassesAPurchaseTheBalanceCoversAndRefusesOneItDoesNot()
+	{
+		SessionManager session = Boot();
+		int asc = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Asc);
+
+		bool bought = false;
+		new PurchaseTracker(PurchaseEvent.UserChoseSmallBasicGachaOffer, (CurrencyId)DataModelConstants.Asc, asc)
+			.ValidatePurchase(() => bought = true);
+		Assert.True(bought);
+
+		PurchaseEvent refused = PurchaseEvent.UserChoseStoreTab;
+		TaltaDor.DataModel.Currency short_ = null;
+		new PurchaseTracker(PurchaseEvent.UserChoseLargeBasicGachaOffer, (CurrencyId)DataModelConstants.Asc, asc + 1)
+			.ValidatePurchase(() => Assert.Fail("bought without the balance"), (e, c) => { refused = e; short_ = c; });
+		Assert.Equal(PurchaseEvent.UserChoseLargeBasicGachaOffer, refused);
+		Assert.Equal(DataModelConstants.Asc, short_.CurrencyId);
+	}
+
+	/// <summary>A CamScroller as the scenes hold one: on its own camera, with a contents child.</summary>
+	static CamScroller Scroller(string name, Component parent)
+	{
+		Camera camera = Make<Camera>(name, parent);
+		camera.isOrthoGraphic = true;
+		camera.orthographicSize = 1;
+		Transform contents = new GameObject("contents").transform;
+		contents.parent = camera.transform;
+		CamScroller scroller = camera.gameObject.AddComponent<CamScroller>();
+		scroller.contents = contents;
+		return scroller;
+	}
+
+	/// <summary>A button as the scenes hold one: a click sends functionName to the target.</summary>
+	static GameObject Button(string name, Component parent, GameObject target, string functionName)
+	{
+		UIButtonMessage button = Make<UIButtonMessage>(name, parent);
+		button.target = target;
+		button.functionName = functionName;
+		return button.gameObject;
+	}
+
+	/// <summary>A standard popup's view, built inactive under the popup that PopupManager shows.</summary>
+	static T PopupView<T>(GameObject root) where T : StandardPopupController
+	{
+		root.SetActive(false);
+		T popup = root.AddComponent<T>();
+		popup.title = Make<UILabel>("title", popup);
+		popup.message = Make<UILabel>("message", popup);
+		popup.leftButton = Button("left", popup, root, "OnLeftButton");
+		popup.leftLabel = Make<UILabel>("label", popup.leftButton.transform);
+		popup.rightButton = Button("right", popup, root, "OnRightButton");
+		popup.rightLabel = Make<UILabel>("label", popup.rightButton.transform);
+		popup.frameRoot = Make<UIWidget>("frame", popup).transform;
+		popup.overlay = Make<UISprite>("overlay", popup);
+		return popup;
+	}
+
+	[Fact]
+	public void AStandardPopupShowsItsModelAndItsButtonsCloseItAndCallTheirCallbacks()
+	{
+		string pressed = null;
+		PopupManager.Show(StandardPopupDataModel.Full("Quit?", "Leave the game now?", "Stay", () => pressed = "left", "Leave", () => pressed = "right"));
+		StandardPopupController popup = PopupView<StandardPopupController>(new GameObject("StandardPopupScene"));
+		popup.gameObject.SetActive(true);
+		EngineLoop.RunFrames(3);
+		Assert.Equal("Leave the game now?", popup.message.text);
+		Assert.Equal("Stay", popup.leftLabel.text);
+
+		popup.rightButton.SendMessage("OnClick");
+
+		Assert.Equal("right", pressed);
+		Assert.Null(PopupManager.CurrentPopupDM);
+	}
+
+	[Fact]
+	public void RateUsPromptsOnceWhenThePlayCountReachesTheDataModelsTrigger()
+	{
+		SessionManager session = Boot();
+		session.DataModel.NumericalSettings["rateUsTriggerCount"] = 2;
+
+		RateUsController.SetRateUsPlayCount();
+		RateUsController.ShowRateUsPopup();
+		Assert.Null(PopupManager.CurrentPopupDM);
+
+		RateUsController.SetRateUsPlayCount();
+		RateUsController.ShowRateUsPopup();
+		Assert.IsType<RateUsController.MyModel>(PopupManager.CurrentPopupDM);
+		Assert.Equal(2, PlayerPrefs.GetInt(RateUsController.RateUsPlayCount));
+
+		PopupManager.Hide(PopupManager.CurrentPopupDM);
+		RateUsController.SetRateUsPlayCount();
+		RateUsController.ShowRateUsPopup();
+		Assert.Null(PopupManager.CurrentPopupDM);
+	}
+
+	[Fact]
+	public void ASettingsVolumeSliderSetsTheAudioManagersVolumeAndItsPlayerPref()
+	{
+		Boot();
+		GameObject root = new GameObject("SettingsScene");
+		root.SetActive(false);
+		SettingsController settings = root.AddComponent<SettingsController>();
+		settings.scroller = Scroller("scroller", settings);
+		settings.soundVolume = Make<UISlider>("sound", settings);
+		settings.musicVolume = Make<UISlider>("music", settings);
+		settings.languageLabel = Make<UILabel>("language", settings);
+		settings.releaseVersion = Make<UILabel>("version", settings);
+		EventDelegate.Add(settings.soundVolume.onChange, settings.OnSoundChange);
+		EventDelegate.Add(settings.musicVolume.onChange, settings.OnMusicChange);
+		root.SetActive(true);
+		root.SendMessage("OnReady");
+
+		settings.soundVolume.value = 0.25f;
+
+		Assert.Equal(0.25f, AudioManager.Instance.soundVolume);
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat(AudioManager.Instance.soundPrefKey));
+		Assert.Equal(0.25f, NGUITools.soundVolume);
+	}
+
+	[Fact]
+	public void TheDebugPanelsCurrencyCreditChoiceSendsTheDebugModulesRequest()
+	{
+		SessionManager session = Boot();
+		int iso8 = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8);
+		DebugBaseController.ShowDebugMenu();
+
+		GameObject root = new GameObject("DebugScene");
+		root.SetActive(false);
+		DebugController debug = root.AddComponent<DebugController>();
+		UIGrid list = Make<UIGrid>("list", debug);
+		debug.template = Make<ReferenceKey>("template", list).gameObject;
+		UIButtonMessage click = debug.template.AddComponent<UIButtonMessage>();
+		click.target = root;
+		click.functionName = "OnEntrySelected";
+		Make<UILabel>("1. title", debug.template.transform);
+		Make<UILabel>("2. subtitle", debug.template.transform);
+		debug.scroller = Make<CamScrollerUtils>("scroller", debug);
+		debug.scroller.contents = list.transform;
+		debug.scroller.scrollerBounds = Make<UIWidget>("bounds", debug);
+		debug.scroller.scrollerCam = Make<Camera>("camera", debug);
+		debug.statusLine = Make<UILabel>("status", debug);
+		root.SetActive(true);
+		EngineLoop.RunFrame();
+
+		GameObject iso8Row = null;
+		foreach (UILabel title in list.GetComponentsInChildren<UILabel>())
+		{
+			if (title.text == "iso8 replenish")
+			{
+				iso8Row = title.transform.parent.gameObject;
+			}
+		}
+		iso8Row.SendMessage("OnClick");
+
+		Assert.Equal("Sending ISO replenish request", debug.statusLine.text);
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
+		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
+	}
+
+	[Fact]
+	public void AGamertagChangeSendsGamerTagSetRequestAndShowsTheAnswer()
+	{
+		SessionManager session = Boot();
+		GameObject root = new GameObject("ProfileManageScene");
+		root.SetActive(false);
+		ProfileManageController profile = root.AddComponent<ProfileManageController>();
+		profile.scroller = Scroller("scroller", profile);
+		profile.playerIcon = Make<UISprite>("icon", profile).gameObject.AddComponent<UISpriteProxy>();
+		profile.gamertag = Make<UILabel>("gamertag", profile);
+		ProfileManageController.EditTag edit = new ProfileManageController.EditTag();
+		edit.gamertag = Make<UILabel>("editing", profile);
+		edit.inputField = Make<UIInput>("input", edit.gamertag);
+		edit.errorLabel = Make<UILabel>("error", edit.gamertag);
+		edit.okController = Make<ButtonController>("ok", edit.gamertag);
+		edit.okController.target = root;
+		edit.okController.functionName = "OnSaveTag";
+		edit.validDisplay = Make<UIToggle>("valid", edit.gamertag);
+		profile.editTagController = edit;
+		root.SetActive(true);
+		root.SendMessage("OnReady");
+		Assert.True(EngineLoop.RunUntil(() => profile.scroller.camera.enabled, 5f));
+
+		root.SendMessage("OnEditGamertag");
+		edit.inputField.value = "Zed42";
+		// The server's check of the typed tag enables the OK button.
+		Assert.True(EngineLoop.RunUntil(() => edit.validDisplay.value, 5f));
+		edit.okController.gameObject.SendMessage("OnClick");
+
+		Assert.True(EngineLoop.RunUntil(() => profile.gamertag.text == "Zed42", 5f));
+		Assert.Equal("Zed42", ServerProfile(session).GamerTag);
+		Assert.False(edit.gamertag.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheLoginBonusGridFollowsTheResponseAndClosingItClaimsTheBonus()
+	{
+		SessionManager session = Boot();
+		int iso8 = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8);
+		Future<bool> check = LoginBonusController.CheckForBonus();
+		Assert.True(EngineLoop.RunUntil(() => PopupManager.CurrentPopupDM is LoginBonusController.Model, 5f));
+
+		GameObject root = new GameObject("LoginBonus");
+		LoginBonusController bonus = PopupView<LoginBonusController>(root);
+		UIGrid grid = Make<UIGrid>("grid", Make<UIWidget>("frame", bonus));
+		LoginBonusItem item = Make<LoginBonusItem>("day", grid);
+		Make<UILabel>("number", item);
+		item.futureGroup = new GameObject("future");
+		item.currentGroup = new GameObject("current");
+		item.passedGroup = new GameObject("passed");
+		foreach (GameObject group in new[] { item.futureGroup, item.currentGroup, item.passedGroup })
+		{
+			group.transform.parent = item.transform;
+		}
+		item.icon = Make<UISprite>("icon", item).gameObject.AddComponent<UISpriteProxy>();
+		item.tweakIcon = new[] { Color.gray, Color.white, Color.black };
+		bonus.template = item.gameObject;
+		root.SetActive(true);
+		EngineLoop.RunFrames(2);
+
+		// The first login: day 1 is today's bonus, the others are still to come.
+		LoginBonusItem[] days = grid.GetComponentsInChildren<LoginBonusItem>();
+		Assert.Equal(session.DataModel.DailyLoginBonuses.Count, days.Length);
+		Assert.True(days[0].currentGroup.activeSelf);
+		Assert.True(days[1].futureGroup.activeSelf);
+		Assert.Equal("2", days[1].GetComponentInChildren<UILabel>().text);
+
+		bonus.rightButton.SendMessage("OnClick");
+
+		Assert.True(check.isDone);
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
+		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
+	}
+
+	[Fact]
+	public void AReachedAchievementCountsAsClaimableAndItsClaimIsGranted()
+	{
+		SessionManager session = Boot();
+		ServerProfile(session).TrackedStats["wins"] = 1;
+		Profile profile = session.UserProfile;
+		profile.TrackedStats["wins"] = 1;
+		session.SetProfile(profile);
+		Assert.Equal(1, AchievementManager.Instance.GetTotalClaimables());
+
+		bool? granted = null;
+		AchievementManager.Instance.ClaimResponse += (group, rank, success) => granted = success;
+		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+		// One claim at a time.
+		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+
+		Assert.True(EngineLoop.RunUntil(() => granted != null, 5f));
+		Assert.True(granted);
+		Assert.Contains("first_wins", ServerProfile(session).AchievementProgress);
+	}
+
+	[Fact]
+	public void TheLeaderboardFillsItsRowFromTheLeaderboardResponse()
+	{
+		SessionManager session = Boot();
+		ServerProfile(session).EventPoints = 250;
+		GameObject root = new GameObject("LeaderboardScene");
+		root.SetActive(false);
+		LeaderboardController leaderboard = root.AddComponent<LeaderboardController>();
+		leaderboard.row = Make<LeaderboardRow>("row", leaderboard);
+		leaderboard.row.rankLabel = Make<UILabel>("rank", leaderboard.row);
+		leaderboard.row.nameLabel = Make<UILabel>("name", leaderboard.row);
+		leaderboard.row.pointsLabel = Make<UILabel>("points", leaderboard.row);
+		root.SetActive(true);
+
+		NavStack.RequestPush(new LeaderboardController.NavEntry());
+
+		Assert.True(EngineLoop.RunUntil(() => leaderboard.row.pointsLabel.text == "250", 5f));
+		Assert.Equal("#1", leaderboard.row.rankLabel.text);
+		Assert.Equal(ServerProfile(session).GamerTag ?? session.localPlayerId.ToString(), leaderboard.row.nameLabel.text);
+	}
+
+	[Fact]
+	public void HomesBadgesFollowTheNotificationsAndClaimableAchievementsAndATabPushesItsScreen()
+	{
+		SessionManager session = Boot();
+		GameObject root = new GameObject("HomeScene");
+		root.SetActive(false);
+		HomeController home = root.AddComponent<HomeController>();
+		home.shiftingContent = Make<UIWidget>("home tab", home).gameObject;
+		home.globalNav = Make<UIWidget>("global nav", home).gameObject;
+		home.hamburgerNav = Make<UIWidget>("hamburger nav", home).gameObject;
+		home.currencyHud = Make<UIWidget>("currencies", home).gameObject;
+		home.subscreenTitle = Make<UIWidget>("title", home).gameObject;
+		home.subscreenTitleLabel = Make<UILabel>("label", home.subscreenTitle.transform);
+		home.haveRewardsIndicator = Make<UIWidget>("rewards badge", home).gameObject;
+		home.claimableRewards = Make<UILabel>("count", home.haveRewardsIndicator.transform);
+		home.haveAchievementIndicator = Make<UIWidget>("achievements badge", home).gameObject;
+		home.claimableAchievement = Make<UILabel>("count", home.haveAchievementIndicator.transform);
+		home.tabButtons = new HomeController.TabButton[0];
+		home.hamburgerButtons = new HomeController.HamburgerButton[0];
+		home.advertScroller = Scroller("adverts", home);
+		home.advertTemplate = new GameObject("advert");
+		home.advertTemplate.transform.parent = home.advertScroller.contents;
+		home.advertPane = Make<UIWidget>("advert pane", home);
+		root.SetActive(true);
+		EngineLoop.RunFrames(2);
+		Assert.False(home.haveRewardsIndicator.activeSelf);
+		Assert.False(home.haveAchievementIndicator.activeSelf);
+
+		Profile profile = session.UserProfile;
+		profile.Notifications["reward1"] = new Notification { From = "system", Reward = new Reward { RewardType = RewardType.Currency, RewardId = DataModelConstants.Iso8, RewardValue = 10 } };
+		profile.TrackedStats["wins"] = 1;
+		session.SetProfile(profile);
+
+		Assert.True(home.haveRewardsIndicator.activeSelf);
+		Assert.Equal("1", home.claimableRewards.text);
+		Assert.True(home.haveAchievementIndicator.activeSelf);
+		Assert.Equal("1", home.claimableAchievement.text);
+
+		// The team tab (a UIButtonMessage in the scene) sends its message to Home.
+		root.SendMessage("OnTeamTab");
+
+		Assert.IsType<CharacterSelectController.NavEntry>(NavStack.current);
+		Assert.False(home.shiftingContent.activeSelf);
+	}
+
+	[Fact]
+	public void ChoosingASquadMemberSendsSetSquadRequestWithTheChoice()
+	{
+		SessionManager session = Boot();
+		GameObject root = new GameObject("CharacterSelect");
+		root.SetActive(false);
+		CharacterSelectController select = root.AddComponent<CharacterSelectController>();
+		select.chooseTeam = Make<ChooseTeamController>("team", select);
+		select.chooseTeam.target = root;
+		select.chooseTeam.functionName = "OnTeamChosen";
+		select.chooseTeam.template = Make<UIWidget>("slots", select.chooseTeam).gameObject;
+		ReferenceKey firstSlot = Make<ReferenceKey>("slot", select.chooseTeam.template.transform);
+		firstSlot.key = "0";
+		GameObject slotButton = Button("button", firstSlot, select.chooseTeam.gameObject, "OnChooseTeam");
+		// The member tab: it lists the heroes once its scroller has a size, and answers with the
+		// choice through target.functionName.
+		select.chooseMember = Make<ChooseMemberController>("member", select);
+		select.chooseMember.target = root;
+		select.chooseMember.functionName = "OnSaveMember";
+		select.chooseMember.template = Make<UISprite>("hero", select.chooseMember).gameObject;
+		select.chooseMember.scroller = Scroller("heroes", select.chooseMember);
+		select.chooseMember.scroller.gameObject.SetActive(false);
+		select.chooseMember.charInfo = Make<CharacterInfoDisplay>("info", select.chooseMember);
+		select.chooseSkin = Make<ChooseSuitController>("suit", select);
+		select.chooseSkill = Make<ChooseSkillController>("skills", select);
+		foreach (MonoBehaviour tab in new MonoBehaviour[] { select.chooseTeam, select.chooseMember, select.chooseSkin, select.chooseSkill })
+		{
+			tab.gameObject.SetActive(false);
+		}
+		root.SetActive(true);
+		EngineLoop.RunFrame();
+
+		slotButton.SendMessage("OnClick");
+		Assert.True(select.chooseMember.gameObject.activeSelf);
+		root.SendMessage("OnSaveMember", new ChooseMemberController.Result { target = 0, choice = (CharacterId)"scout" });
+
+		// The squad was striker, guardian, scout: the chosen hero takes the slot and they swap.
+		Assert.True(EngineLoop.RunUntil(() => ServerProfile(session).Squad[0] == "scout", 5f));
+		Assert.Equal(new[] { "scout", "guardian", "striker" }, ServerProfile(session).Squad);
+	}
+
+	[Fact]
+	public void ARealMoneyOfferGoesToTheBankAndAnUnpaidPurchaseGivesNothing()
+	{
+		SessionManager session = Boot();
+		CurrencyStoreDisplay offer = Make<CurrencyStoreDisplay>("offer");
+		offer.costLabel = Make<UILabel>("cost", offer);
+		offer.yieldNameLabel = Make<UILabel>("name", offer);
+		LCD.Bank.VCBundle bundle = new LCD.Bank.VCBundle { sku = "asc_100", priceCode = "usd", displayPrice = "$0.99", price = 0.99, value = 100 };
+		Future<PurchaseTracker> bought = offer.SetOffer(bundle, session.UserProfile, null);
+		Assert.Equal("$0.99", offer.costLabel.text);
+		LCD.LCDSDK.reportedEvents.Clear();
+
+		// The offer's buy button.
+		offer.gameObject.SendMessage("OnPurchase");
+
+		Func<LCD.LCDSDK.ReportedEvent> answer = () => LCD.LCDSDK.reportedEvents.Find(it => it.eventId == "ASCPURCHASEOPPACT");
+		Assert.True(EngineLoop.RunUntil(() => answer() != null, 5f));
+		Assert.Equal("cancel", (string)LitJson.JsonMapper.ToObject(answer().payload)["result"]);
+		Assert.False(bought.isDone);
+		Assert.Null(LCD.LCDSDK.reportedEvents.Find(it => it.eventId == "ASCPURCHASECONFIRM"));
+	}
+
+	[Fact]
+	public void TheGachaRevealBuildsAPagePerRewardOfAGachaRewards()
+	{
+		Boot();
+		GameObject root = new GameObject("GachaRevealScene");
+		root.SetActive(false);
+		GachaRevealController reveal = root.AddComponent<GachaRevealController>();
+		reveal.leftPage = Make<UIWidget>("left page", reveal);
+		reveal.rightPage = Make<UIWidget>("right page", reveal);
+		RevealCurrency currency = Make<RevealCurrency>("currency", Make<UIPanel>("panel", reveal));
+		currency.left = new RevealSubcontroller.Side { background = Make<UIWidget>("background", currency), flat = Make<UIWidget>("left", currency), overlay = Make<UIWidget>("overlay", currency) };
+		currency.right = new RevealSubcontroller.Side { background = Make<UIWidget>("background", currency), flat = Make<UIWidget>("right", currency), overlay = Make<UIWidget>("overlay", currency) };
+		currency.flipStartingItems = new GameObject[0];
+		currency.flipEndedItems = new GameObject[0];
+		currency.description = Make<UILabel>("description", currency.left.flat);
+		currency.icon = Make<UISprite>("icon", currency.right.flat).gameObject.AddComponent<UISpriteProxy>();
+		reveal.templates = new[] { new GachaRevealController.Display { type = RewardType.Currency, template = currency } };
+		reveal.pages = new GachaRevealController.Page[3];
+		for (int i = 0; i < reveal.pages.Length; ++i)
+		{
+			Animation turn = Make<Animation>("page" + i, reveal);
+			turn.clip = new AnimationClip { name = "turn", length = 0.5f };
+			turn.gameObject.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+			reveal.pages[i] = new GachaRevealController.Page { turnPage = turn };
+		}
+		reveal.firstPageAnims = new ParticleSystem[0];
+		reveal.firstPageChunks = new GameObject[0];
+		reveal.confirmButton = Button("confirm", reveal, root, "OnContinue");
+		reveal.renderCamera = Make<Camera>("render camera", reveal);
+		reveal.directionalLight = Make<Light>("light", reveal);
+		reveal.autoContinue = 0;
+		root.SetActive(true);
+		EngineLoop.RunFrame();
+
+		GachaRewards rewards = new GachaRewards(true, new List<Reward>
+		{
+			new Reward { RewardType = RewardType.Currency, RewardId = DataModelConstants.Iso8, RewardValue = 100 },
+			new Reward { RewardType = RewardType.Suit, RewardId = "scout2", RewardValue = 1 },
+			new Reward { RewardType = RewardType.Currency, RewardId = DataModelConstants.Iso8, RewardValue = 50 },
+		});
+		bool done = false;
+		reveal.StartCoroutine(Run(reveal.ShowGachaResponse(rewards), () => done = true));
+
+		// The suit has no page template here, so only the two currency pages show.
+		Assert.True(EngineLoop.RunUntil(() => reveal.confirmButton.activeSelf, 5f));
+		Assert.Equal("100 ISO-8", currency.description.text);
+		reveal.confirmButton.SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => !reveal.confirmButton.activeSelf, 5f));
+		Assert.True(EngineLoop.RunUntil(() => reveal.confirmButton.activeSelf, 5f));
+		Assert.Equal("50 ISO-8", currency.description.text);
+		reveal.confirmButton.SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => done, 5f));
+		Assert.False(reveal.directionalLight.enabled);
+	}
+
+	static System.Collections.IEnumerator Run(System.Collections.IEnumerator routine, Action then)
+	{
+		while (routine.MoveNext())
+		{
+			yield return routine.Current;
+		}
+		then();
+	}
+
+	[Fact]
+	public void ACinemaSequenceStepsThroughItsActionsOnceItsRequirementHoldsAndRecordsTheSection()
+	{
+		Boot();
+		CinemaManager cinema = CinemaManager.Instance;
+		GameObject stepOne = (GameObject)Resources.Load("Tutorial/welcome 1");
+		CinemaSetSectionStatus start = stepOne.AddComponent<CinemaSetSectionStatus>();
+		start.sectionId = "section_welcome";
+		start.newStatus = CinemaSetSectionStatus.SectionStatus.Start;
+		stepOne.AddComponent<CinemaWaitForTime>().secondsToWait = 1;
+		GameObject stepTwo = (GameObject)Resources.Load("Tutorial/welcome 2");
+		CinemaSetSectionStatus end = stepTwo.AddComponent<CinemaSetSectionStatus>();
+		end.sectionId = "section_welcome";
+		end.newStatus = CinemaSetSectionStatus.SectionStatus.End;
+
+		GameObject root = new GameObject("welcome");
+		root.SetActive(false);
+		CinemaSequencer sequencer = root.AddComponent<CinemaSequencer>();
+		sequencer.sequenceId = "welcome";
+		sequencer.stepPrefabs = new[] { stepOne.AddComponent<CinemaSequenceStep>(), stepTwo.AddComponent<CinemaSequenceStep>() };
+		CinemaSceneFocusRequirement focus = Make<CinemaSceneFocusRequirement>("focus", sequencer);
+		focus.enabled = false;
+		root.SetActive(true);
+		EngineLoop.RunFrames(2);
+		Assert.False(cinema.isAnySequencerRunning);
+
+		focus.enabled = true;
+		EngineLoop.RunFrames(2);
+		Assert.True(cinema.isAnySequencerRunning);
+		Assert.Equal("section_welcome", cinema.currentSectionId);
+		Assert.False(cinema.IsSectionCompleted("section_welcome"));
+
+		Assert.True(EngineLoop.RunUntil(() => cinema.IsSequenceCompleted("welcome"), 5f));
+		Assert.True(cinema.IsSectionCompleted("section_welcome"));
+		Assert.Equal("section_welcome", PlayerPrefs.GetString("__cinematics"));
+	}
+}
