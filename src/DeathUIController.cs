@@ -3,12 +3,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TaltaDor.Core.Http;
 using SolmeLia;
-using TaltaDor.Core.Events;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
-using TaltaDor.Core.State;
 
 public class DeathUIController : MySubscreen<DeathUIController>
 {

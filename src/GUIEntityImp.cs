@@ -1,5 +1,4 @@
 using UnityEngine;
-using GalleniaCommon;
 using System;
 
 using Holoville.HOTween;

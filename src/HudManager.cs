@@ -7,7 +7,6 @@ using UnityEngine;
 using TaltaDor.Game;
 using TaltaDor.Matchmaking;
 using TaltaDor.Profile;
-using Detail;
 using TaltaDor.DataModel;
 
 /// <summary>

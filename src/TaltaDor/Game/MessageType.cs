@@ -24,6 +24,7 @@ namespace TaltaDor.Game
     PlayerResumeRequest = 23,
     PlayerBoostRequest = 24,
     PlayerSelectEntity = 25,
-    ArenaReadyRequest = 26
+    ArenaReadyRequest = 26,
+    PlayerIntent = 27
   }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// The stats that an entity's EntityStats holds.
+/// </summary>
+public enum EntityStatId
+{
+    Stamina,
+}
