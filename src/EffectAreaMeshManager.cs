@@ -69,14 +69,16 @@ public class EffectAreaMeshManager : PerSceneSingleton<EffectAreaMeshManager>
 
     /// <summary>
     /// A skill area from its data: with no distance, a disc of radius about offset; else a strip
-    /// from offset to offset plus distance, radius wide at its near end and radius2 at its far end.
+    /// from offset to offset plus distance, radius to each side at its near end and radius2 (when
+    /// set, else radius) at its far end.
     /// </summary>
     private EffectAreaMeshInfo MakeInfo(double radius, double radius2, double offset, double distance)
     {
         EffectAreaMeshInfo info = new EffectAreaMeshInfo();
         if (distance > 0)
         {
-            float arcDegrees = 2f * Mathf.Atan2((float)(radius2 - radius), (float)distance) * Mathf.Rad2Deg;
+            double farRadius = radius2 > 0 ? radius2 : radius;
+            float arcDegrees = 2f * Mathf.Atan2((float)(farRadius - radius), (float)distance) * Mathf.Rad2Deg;
             info.mesh = GetAreaOfEffectMesh(arcDegrees, (float)(offset + distance), (float)offset, (float)(2 * radius),
                 out info.areaIsCircle, out info.areaNearZ, out info.areaFarZ, out info.areaCenterZ, out info.areaRadius);
         }

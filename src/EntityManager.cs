@@ -111,7 +111,8 @@ public class EntityManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes the entity's object, initializes it and starts loading its model.
+    /// Makes the entity's object and initializes it; the entity pool then gives it its model, a
+    /// pooled one or one loaded for it.
     /// </summary>
     public GameObject CreateEntity(short entityId, string typeId, string ownerId, int stamina, int maxStamina)
     {
@@ -119,7 +120,6 @@ public class EntityManager : MonoBehaviour
         GameObject go;
         IntentEntity entity;
         string modelAsset;
-        string modelPath;
 
         CharacterSkin skin;
         Destructible destructible;
@@ -135,21 +135,18 @@ public class EntityManager : MonoBehaviour
             }
             entity = character;
             modelAsset = skin.ModelAsset;
-            modelPath = skin.GameModelPath;
         }
         else if (model.Destructibles.TryGetValue(typeId, out destructible))
         {
             go = destructibleCache.Count > 0 ? destructibleCache.Pop() : NewScriptObject<DestructibleEntity>();
             entity = go.GetComponent<DestructibleEntity>();
             modelAsset = destructible.ModelAsset;
-            modelPath = destructible.GameModelPath;
         }
         else if (model.Interactives.TryGetValue(typeId, out interactive))
         {
             go = interactiveCache.Count > 0 ? interactiveCache.Pop() : NewScriptObject<InteractiveEntity>();
             entity = go.GetComponent<InteractiveEntity>();
             modelAsset = interactive.ModelAsset;
-            modelPath = interactive.GameModelPath;
         }
         else
         {
@@ -163,26 +160,10 @@ public class EntityManager : MonoBehaviour
 
         entity.Initialize(entityId, typeId, ownerId, stamina, maxStamina);
         activeEntities[entityId] = entity;
-        LoadModel(go, modelAsset, modelPath);
+        EntityPoolManager.Instance.CreateEntityModel(go, modelAsset);
 
         EntityCreated(entityId, entity);
         return go;
-    }
-
-    /// <summary>
-    /// With pooling, the pool hands over a model it made ahead (EntityModelInstantiated); else the
-    /// entity's PrefabProxy loads the model prefab (OnPrefabInstantiated).
-    /// </summary>
-    private void LoadModel(GameObject go, string modelAsset, string modelPath)
-    {
-        if (EntityPoolManager.usePooling)
-        {
-            EntityPoolManager.Instance.CreateEntityModel(go, modelAsset);
-        }
-        else
-        {
-            go.GetComponent<PrefabProxy>().ChangeAsset((AssetId)modelPath);
-        }
     }
 
     /// <summary>Forgets the entity and destroys its object; the model goes with it.</summary>
@@ -235,7 +216,6 @@ public class EntityManager : MonoBehaviour
     {
         GameObject go = new GameObject("entity");
         go.transform.parent = entityRoot.transform;
-        go.AddComponent<PrefabProxy>();
         go.AddComponent<EntityStats>();
         go.AddComponent<EntityMovementController>();
         return go;
