@@ -224,6 +224,7 @@ namespace GameServer
 			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
 			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };
+			MissionContent.AddTo(m);
 			return m;
 		}
 	}

@@ -19,10 +19,12 @@ namespace GameServer
 
 		private readonly Server server;
 		private readonly List<Connection> connections = new List<Connection>();
+		private readonly Missions missions;
 
 		public GamePort(Server server)
 		{
 			this.server = server;
+			missions = new Missions(server);
 		}
 
 		/// <summary>
@@ -50,11 +52,12 @@ namespace GameServer
 				{
 					connection.Send(new HeartbeatResponse { ClientTime = ((HeartbeatRequest)message).ClientTime, ServerTime = Now() });
 				}
-				else
+				else if (!missions.Handle(connection, message))
 				{
 					Server.Log("game: no answer to {0}", message);
 				}
 			}
+			missions.Leave(connection);
 			lock (connections)
 			{
 				connections.Remove(connection);
@@ -92,6 +95,7 @@ namespace GameServer
 			{
 				long start = Now() / 1000;
 				connection.Send(new GameInfo { MissionId = match.MissionId, StartTime = start, EndTime = start + missionSeconds, ProgressPercent = 0 });
+				missions.Join(connection, match, start + missionSeconds);
 			}
 		}
 	}

@@ -1,7 +1,9 @@
-// Game server stand-in: what mission play adds to the data model. An enemy (a character, its skin
-// and its strike), a map and a wave of enemies for every mission, the class advantages that scale
-// damage, a bracket of event points by rank, the celebration time before the results, and the
-// generic effects list that every skin needs for a mission to load (empty: there are no effects).
+// Game server stand-in: what mission play adds to the data model. Two enemies (each a character,
+// its skin and its strike): drones, which the first default planet's missions send in a pair, and
+// a brute that fells a hero a blow, alone on the other planets. A map and a wave for every mission,
+// which has no bots (the stand-in makes none). The class advantages that scale damage, a bracket
+// of event points by rank, the celebration time before the results, and the generic effects list
+// that every skin needs for a mission to load (empty: there are no effects).
 using System.Collections.Generic;
 
 using TaltaDor.DataModel;
@@ -10,29 +12,10 @@ namespace GameServer
 {
 	public static class MissionContent
 	{
-		public const string enemySkinId = "drone1";
-		public const int enemiesPerWave = 2;
-
 		public static void AddTo(Model m)
 		{
-			Skill strike = new Skill
-			{
-				SkillId = "drone_strike", KnockbackDistance = 0, ReadyTime = 300, ActivationTime = 200, CastDuration = 500, StepInDistance = 0,
-				DamageMultiplier = 1, EffectType = EffectType.None, EffectDuration = 0, EffectRadius = 1, EffectOffset = 0, EffectDistance = 2,
-				CooldownTime = 1500, TargetRadius = 1, TargetOffset = 0, TargetDistance = 2, ModelAnim = "attack1", FollowthroughDistance = 0,
-				FollowthroughSpeed = 1, TargetType = TargetType.Enemy, EffectValue = 0, PersistType = PersistType.Normal,
-			};
-			m.Skills[strike.SkillId] = strike;
-			m.Characters["drone"] = new Character
-			{
-				CharacterId = "drone", CharacterClass = CharacterClass.Tactician, CharacterType = CharacterType.NormalEnemy,
-				Affinity = DamageAffinity.Tech, BaseDamage = 4, BaseStamina = 40, Speed = 2, KnockbackResistance = 1,
-				AutoAttackSkills = new List<string> { strike.SkillId },
-			};
-			CharacterSkin enemy = new CharacterSkin(enemySkinId, "drone", "Enemies/drone1", Rarity.R1, 0, EnemyTargetType.Enemy, new List<string> { strike.SkillId });
-			enemy.ModelAsset = "Enemies/drone1/drone1";
-			m.Skins[enemy.SkinId] = enemy;
-
+			AddEnemy(m, "drone", CharacterClass.Tactician, 4, 30, 2);
+			AddEnemy(m, "brute", CharacterClass.Bruiser, 200, 200, 3);
 			foreach (CharacterSkin skin in m.Skins.Values)
 			{
 				if (skin.VfxGeneric == null)
@@ -43,9 +26,11 @@ namespace GameServer
 
 			foreach (Mission mission in m.Missions.Values)
 			{
+				bool drones = mission.PlanetId == m.ArraySettings["defaultPlanets"][0];
 				m.Maps[mission.MapId] = new MissionMap { MapId = mission.MapId, MapAsset = mission.MapId };
-				m.MissionWaveList.Add(new MissionWave(mission.WaveGroupId, mission.WaveGroupId + "_1", new List<string> { enemySkinId },
-					enemiesPerWave, 1, 0, "arena", SpawnType.Random, WaveType.EnemyWave));
+				m.MissionWaveList.Add(new MissionWave(mission.WaveGroupId, mission.WaveGroupId + "_1", new List<string> { drones ? "drone1" : "brute1" },
+					drones ? 2 : 1, 1, 0, "arena", SpawnType.Random, WaveType.EnemyWave));
+				mission.MaximumBots = 0;
 			}
 
 			// Each class beats one other: blasters outgun bruisers, bruisers crush tacticians,
@@ -57,6 +42,27 @@ namespace GameServer
 			// Matches of every level use bracket 0: the most damage earns 100 event points.
 			m.MissionRewardBrackets["0"] = new MissionRewardBracket { BucketLevel = "0", RankEP = new List<int> { 100, 80, 60, 40 } };
 			m.NumericalSettings["maxCelebrationTimer"] = 1;
+		}
+
+		/// <summary>An enemy character with one skin and one strike, which has a reach of two.</summary>
+		private static void AddEnemy(Model m, string id, CharacterClass characterClass, double damage, double stamina, double speed)
+		{
+			Skill strike = new Skill
+			{
+				SkillId = id + "_strike", KnockbackDistance = 0, ReadyTime = 300, ActivationTime = 200, CastDuration = 500, StepInDistance = 0,
+				DamageMultiplier = 1, EffectType = EffectType.None, EffectDuration = 0, EffectRadius = 1, EffectOffset = 0, EffectDistance = 2,
+				CooldownTime = 1000, TargetRadius = 1, TargetOffset = 0, TargetDistance = 2, ModelAnim = "attack1", FollowthroughDistance = 0,
+				FollowthroughSpeed = 1, TargetType = TargetType.Enemy, EffectValue = 0, PersistType = PersistType.Normal,
+			};
+			m.Skills[strike.SkillId] = strike;
+			m.Characters[id] = new Character
+			{
+				CharacterId = id, CharacterClass = characterClass, CharacterType = CharacterType.NormalEnemy, Affinity = DamageAffinity.Tech,
+				BaseDamage = damage, BaseStamina = stamina, Speed = speed, KnockbackResistance = 1, AutoAttackSkills = new List<string> { strike.SkillId },
+			};
+			CharacterSkin skin = new CharacterSkin(id + "1", id, "Enemies/" + id + "1", Rarity.R1, 0, EnemyTargetType.Enemy, new List<string> { strike.SkillId });
+			skin.ModelAsset = "Enemies/" + id + "1/" + id + "1";
+			m.Skins[skin.SkinId] = skin;
 		}
 	}
 }

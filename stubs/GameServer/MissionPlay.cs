@@ -61,7 +61,7 @@ namespace GameServer
 		private readonly Server server;
 		private readonly Model model;
 		private readonly MatchResult match;
-		private readonly string waveId;
+		private readonly MissionWave wave;
 		private readonly List<Player> players = new List<Player>();
 		private readonly List<Unit> enemies = new List<Unit>();
 		private readonly List<Event> pending = new List<Event>();
@@ -78,7 +78,7 @@ namespace GameServer
 			this.model = server.content.model;
 			this.match = match;
 			Mission mission = model.Missions[match.MissionId];
-			waveId = model.MissionWaveList.Find(it => it.WaveGroupId == mission.WaveGroupId).WaveId;
+			wave = model.MissionWaveList.Find(it => it.WaveGroupId == mission.WaveGroupId);
 		}
 
 		public void Join(Connection connection, long endTime)
@@ -164,13 +164,13 @@ namespace GameServer
 				Spawn(player.active);
 				SendStatus(player);
 			}
-			for (int i = 0; i < MissionContent.enemiesPerWave; i++)
+			for (int i = 0; i < wave.UnitCount; i++)
 			{
-				Unit enemy = NewUnit(MissionContent.enemySkinId, null, new Vector3(3f * i - 1.5f, 0f, enemyDistance));
+				Unit enemy = NewUnit(wave.EntityTypeIds[i % wave.EntityTypeIds.Count], null, new Vector3(3f * i - 1.5f * (wave.UnitCount - 1), 0f, enemyDistance));
 				enemies.Add(enemy);
 				Spawn(enemy);
 			}
-			Send(new WaveAnnounce { WaveId = waveId });
+			Send(new WaveAnnounce { WaveId = wave.WaveId });
 			Flush();
 			new Thread(Run) { IsBackground = true, Name = "GameServer mission " + match.GameId }.Start();
 		}
@@ -225,6 +225,8 @@ namespace GameServer
 			}
 			if (now >= nextSnapshotTime)
 			{
+				// The events go first, so that a snapshot never shows a unit before its spawn.
+				Flush();
 				nextSnapshotTime = now + snapshotMilliseconds;
 				Snapshot snapshot = new Snapshot { Entities = new List<Entity>() };
 				foreach (Unit unit in All())
@@ -394,7 +396,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Every player's rewards: experience for its damage, coins for its defeats, and on success
+		/// Every player's rewards: experience for its damage, iso-8 for its defeats, and on success
 		/// the event points of its rank by damage in the match's reward bracket.
 		/// </summary>
 		private void End(bool success)
@@ -418,7 +420,7 @@ namespace GameServer
 				rewards.BaseEventPoints = eventPoints;
 				if (player.defeats > 0)
 				{
-					rewards.Currency["coins"] = 10 * player.defeats;
+					rewards.Currency[DataModelConstants.Iso8] = 10 * player.defeats;
 				}
 				ends.MissionRewards[player.playerId] = rewards;
 				ends.DamageDone[player.playerId] = player.damageDone;

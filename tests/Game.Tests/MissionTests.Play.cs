@@ -1,0 +1,294 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TaltaDor.DataModel;
+using TaltaDor.Game;
+using UnityEngine;
+using Xunit;
+
+// Missions through the game's own code, in this process, against the game-server stand-in: the
+// boot, the planet screen's match, the core game scene (made here as its scene file would hold
+// it: the scripts, with a blank object for each object their fields name), play and its ends.
+public partial class MissionTests : IDisposable
+{
+	GameServer.Server server;
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		if (server != null)
+		{
+			server.Stop();
+		}
+	}
+
+	void Boot()
+	{
+		if (Directory.Exists(Path.Combine(Application.persistentDataPath, "warehouse")))
+		{
+			Directory.Delete(Path.Combine(Application.persistentDataPath, "warehouse"), true);
+		}
+		server = new GameServer.Server(0, 0, 0, 0, 3);
+		server.Start();
+		AppConfig.urlConfigUrl = server.UrlConfigUrl;
+		AppConfig.warehouseServer = server.WarehouseUrl;
+		new GameObject("StartupManager").AddComponent<StartupManager>();
+		bool started = false;
+		Singleton<StartupManager>.Instance.Callback(() => started = true);
+		Assert.True(EngineLoop.RunUntil(() => started, 30f));
+	}
+
+	// Boots, asks for a match on the planet and plays until the mission's entities are in.
+	void StartMission(string planet, int entities)
+	{
+		Boot();
+		MinigameSceneController.GotoPlanet((PlanetId)planet);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene", 10f));
+		BuildCoreGameScene();
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Playing
+			&& EntityManager.Instance.activeEntities.Count == entities, 20f));
+	}
+
+	static void BuildCoreGameScene()
+	{
+		EntityManager.disableEntityBlobShadowForTesting = true;
+		GameObject root = new GameObject("CoreGameScene");
+		Type[] statusIcons = typeof(GUIGameImp).Assembly.GetTypes().Where(it => it.Name == "AllyStatusIcon" || it.Name == "BossStatusIcon").OrderBy(it => it.Name).ToArray();
+		Build<EntityManager>(root);
+		Build<WaveMessageController>(root);
+		DeathUIController death = Build<DeathUIController>(root);
+		Build<GUIGameImp>(root, it =>
+		{
+			it.deathUI = death;
+			it.entityTemplate = Template<GUIEntityImp>(it, "enemy");
+			it.allyEntityTemplate = Template<GUIEntityImp>(it, "ally", statusIcons[0]);
+			it.selfEntityTemplate = Template<GUIEntityImp>(it, "self", statusIcons[0]);
+			it.bossEntityTemplate = Template<GUIEntityImp>(it, "boss", statusIcons[1]);
+			it.interactiveEntityTemplate = Template<GUIEntityImp>(it, "interactive");
+		});
+		Build<GUIOverlayController>(root, it =>
+		{
+			it.heroTemplate = Template<GUIHeroImp>(it, "hero", typeof(BoxCollider));
+			it.skillTemplate = Template<GUISkillImp>(it, "skill", typeof(BoxCollider));
+		});
+		Build<ResultController>(root, it => it.slotParent = Build<UIWidget>(it.gameObject).gameObject);
+		Build<HudManager>(root);
+		Build<MinigameSceneController>(root);
+	}
+
+	// A HUD template: its script and the components given, alone in a grid that clones go into.
+	static GameObject Template<T>(Component owner, string name, params Type[] with) where T : Component
+	{
+		GameObject grid = new GameObject(name + "s");
+		grid.transform.parent = owner.transform;
+		grid.AddComponent<UIGrid>();
+		T template = Build<T>(grid);
+		foreach (Type type in with)
+		{
+			template.gameObject.AddComponent(type);
+		}
+		return template.gameObject;
+	}
+
+	static T Build<T>(GameObject parent, Action<T> wire = null) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.parent = parent.transform;
+		T component = (T)Add(go, typeof(T), 0);
+		if (wire != null)
+		{
+			wire(component);
+		}
+		Fill(component, go.transform, 2);
+		go.SetActive(true);
+		return component;
+	}
+
+	// The component after those it requires, its fields filled as deep as depth goes.
+	static Component Add(GameObject go, Type type, int depth)
+	{
+		foreach (CustomAttributeData required in type.GetCustomAttributesData().Where(it => it.AttributeType == typeof(RequireComponent)))
+		{
+			Add(go, (Type)required.ConstructorArguments[0].Value, 0);
+		}
+		Component component = go.AddComponent(type);
+		if (depth > 0)
+		{
+			Fill(component, go.transform, depth - 1);
+		}
+		return component;
+	}
+
+	// Each empty public field an object of its own (a lone element for a list), as the scene file
+	// would give it.
+	static T Fill<T>(T target, Transform parent, int depth)
+	{
+		foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type type = field.FieldType;
+			Type element = type.IsArray ? type.GetElementType()
+				: type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+			object value = field.GetValue(target);
+			if (value != null && (element == null || ((IList)value).Count > 0))
+			{
+				continue;
+			}
+			object blank = Blank(element ?? type, field.Name, parent, depth);
+			if (element != null && blank != null)
+			{
+				IList list = type.IsArray ? Array.CreateInstance(element, 1) : (IList)Activator.CreateInstance(type);
+				if (type.IsArray)
+				{
+					list[0] = blank;
+				}
+				else
+				{
+					list.Add(blank);
+				}
+				blank = list;
+			}
+			field.SetValue(target, blank);
+		}
+		return target;
+	}
+
+	static object Blank(Type type, string name, Transform parent, int depth)
+	{
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = parent;
+			return type == typeof(GameObject) ? child : type == typeof(Transform) ? child.transform
+				: typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? Add(child, type, depth) : null;
+		}
+		return type.IsClass && type.IsNestedPublic && type.GetConstructor(Type.EmptyTypes) != null
+			? Fill(Activator.CreateInstance(type), parent, depth) : null;
+	}
+
+	static IntentEntity[] Enemies()
+	{
+		return EntityManager.Instance.GetAllActiveEntities().Where(it => it.type == IntentEntity.Type.Enemy).ToArray();
+	}
+
+	[Fact]
+	public void AMissionPlaysFromTheMatchToTheResults()
+	{
+		Snapshot lastSnapshot = null;
+		bool? won = null;
+		StartMission("rocky", 3);
+		SessionManager.Instance.gameResponseProcessor.AddHandler(GameConstants.moduleId, TaltaDor.Game.MessageType.Snapshot, m => lastSnapshot = (Snapshot)m.body);
+		SessionManager.Instance.gameResponseProcessor.MissionEnded += success => won = success;
+
+		// An enemy the client lost comes back with the next snapshot, where the server has it.
+		IntentEntity lost = Enemies()[0];
+		short lostId = lost.entityId;
+		EntityManager.Instance.DestroyEntity(lost, true);
+		Assert.True(EngineLoop.RunUntil(() => EntityManager.Instance.GetEntity(lostId) != null, 5f));
+		Position sent = lastSnapshot.Entities.Find(it => it.Id == lostId).Position;
+		Assert.Equal(NetworkStreamUtils.DecodeWorldPosition(sent.X, sent.Y), EntityManager.Instance.GetEntity(lostId).transform.position);
+
+		// The hero's active skill, whenever its button is ready, until the wave is down: unaimed, it
+		// fires at the nearest enemy once the aim times out.
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
+		while (won == null && Enemies().Length > 0)
+		{
+			int standing = Enemies().Length;
+			Assert.True(EngineLoop.RunUntil(() => button.collider.enabled, 10f));
+			button.SendMessage("OnSkillSelected");
+			Assert.True(EngineLoop.RunUntil(() => Enemies().Length < standing || won != null, 10f));
+		}
+
+		Assert.True(EngineLoop.RunUntil(() => won != null, 5f));
+		Assert.True(won.Value);
+		ResultController results = Subscreen<ResultController>.Instance;
+		Assert.True(EngineLoop.RunUntil(() => results.gameObject.activeInHierarchy && !string.IsNullOrEmpty(results.title.text), 5f));
+		Assert.Equal("MISSION COMPLETED!", results.title.text);
+		// The most damage in the match earns the top rank's event points.
+		Assert.Equal("100 EP", results.slots[0].eP.text);
+	}
+
+	[Fact]
+	public void AnEntityLosesStaminaToDamageAndIsDefeatedAtNone()
+	{
+		Boot();
+		Build<EntityManager>(new GameObject("CoreGameScene"));
+		IntentEntity drone = EntityManager.Instance.CreateEntity(9, "drone1", string.Empty, 30, 30).GetComponent<IntentEntity>();
+		List<float> reported = new List<float>();
+		bool defeated = false;
+		drone.StaminaChanged += (sender, oldValue, newValue, maxValue) => reported.Add(newValue);
+		drone.Defeated += sender => defeated = true;
+
+		drone.HandleEvent(new TaltaDor.Game.Event { Type = EventType.Damage, EntityId = 9, Stamina = 12, MaxStamina = 30 }, (SequenceNumber)2);
+		Assert.Equal(12, drone.GetStat(EntityStatId.Stamina));
+		Assert.False(drone.isDead);
+
+		// A hit sent before the last one is stale and changes nothing.
+		drone.HandleEvent(new TaltaDor.Game.Event { Type = EventType.Damage, EntityId = 9, Stamina = 20, MaxStamina = 30 }, (SequenceNumber)1);
+		drone.HandleEvent(new TaltaDor.Game.Event { Type = EventType.Damage, EntityId = 9, Stamina = 0, MaxStamina = 30 }, (SequenceNumber)3);
+		drone.HandleEvent(new TaltaDor.Game.Event { Type = EventType.Defeat, EntityId = 9 }, null);
+		Assert.Equal(new float[] { 12, 0, 0 }, reported);
+		Assert.True(drone.isDead);
+		Assert.True(defeated);
+	}
+
+	[Fact]
+	public void TheLocalPlayersDeathLeadsToARevivalOrToSpectating()
+	{
+		// The frozen planet's brute fells a hero a blow.
+		StartMission("frozen", 2);
+		long me = SessionManager.Instance.localPlayerId;
+		DeathUIController death = Subscreen<DeathUIController>.Instance;
+
+		Assert.True(EngineLoop.RunUntil(() => death.gameObject.activeSelf, 20f));
+		Assert.Equal(PlayerState.Dead, GameManager.Instance.PlayerStatusDict[me].State);
+		death.OnBEChoice(1);
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.PlayerStatusDict[me].State == PlayerState.Playing, 5f));
+		Assert.True(EngineLoop.RunUntil(() => EntityManager.Instance.GetPlayerEntity() != null, 5f));
+
+		Assert.True(EngineLoop.RunUntil(() => death.gameObject.activeSelf, 20f));
+		death.OnSpectate();
+		StandardPopupDataModel sure = (StandardPopupDataModel)PopupManager.CurrentPopupDM;
+		PopupManager.Hide(sure);
+		sure.rightAction();
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.PlayerStatusDict[me].State == PlayerState.Observing, 5f));
+	}
+
+	[Fact]
+	public void TheQuitButtonAsksOnceThenLeavesTheMission()
+	{
+		StartMission("rocky", 3);
+
+		GameManager.Instance.OnQuitButton();
+		GameManager.Instance.OnQuitButton();
+		Assert.Equal(1, PopupManager.PopupCount);
+		StandardPopupDataModel ask = (StandardPopupDataModel)PopupManager.CurrentPopupDM;
+		PopupManager.Hide(ask);
+		ask.rightAction();
+
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == AppConfig.defaultScene.ToString(), 10f));
+		Assert.Equal(GameManager.GameStatus.Uninitialized, GameManager.Instance.CurrentGameStatus);
+		Assert.False(SessionManager.Instance.GameServerConnection.Connected);
+		Assert.Null(GameManager.Instance.quitDialogModel);
+	}
+
+	[Fact]
+	public void AMissionPastItsEndWithNoWordOfItIsLeftOnResume()
+	{
+		StartMission("rocky", 3);
+		// The server's last word on the game: it ended a second ago.
+		long now = SessionManager.Instance.ServerTime.Now().Value / 1000;
+		SessionManager.Instance.UpdateGameInfo(new GameInfo { MissionId = GameManager.Instance.CurrentGameInfo.MissionId, StartTime = now - 300, EndTime = now - 1 });
+
+		SessionManager.Instance.OnApplicationPause(false);
+		EngineLoop.RunFrame();
+		Assert.Equal(GameManager.GameStatus.Playing, GameManager.Instance.CurrentGameStatus);
+
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Uninitialized, 5f));
+		Assert.True(EngineLoop.RunUntil(() => PopupManager.CurrentPopupDM != null, 5f));
+		Assert.Equal("mission_already_ended_title", ((StandardPopupDataModel)PopupManager.CurrentPopupDM).title);
+	}
+}
