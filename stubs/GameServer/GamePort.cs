@@ -1,6 +1,6 @@
 // Game server stand-in: the game port. A player joins the match that the lobby made for them with
 // its game id and token, and gets the match's game info; heartbeats are answered with the server's
-// clock. (Mission play itself is not part of this file yet.)
+// clock. The rest is mission play (Missions, MissionPlay).
 using System;
 using System.Collections.Generic;
 
