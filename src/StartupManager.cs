@@ -70,12 +70,10 @@ public class StartupManager : Singleton<StartupManager>
 		// purpose: connect-up to external environment and other first-order boot issues.
 		GameObject globalsPrefab = Instantiate( Resources.Load( "-GlobalsPrefab" ) as GameObject ) as GameObject;
 		globalsPrefab.transform.parent = gameObject.transform;
-		// The globals prefab held the platform SDK's manager, the achievement manager (which
-		// AnalyticsReporting needs from its start) and the party manager (which matchmaking asks);
-		// the project doesn't hold the prefab's content.
+		// The globals prefab held the platform SDK's manager and the achievement manager (which
+		// AnalyticsReporting needs from its start); the project doesn't hold the prefab's content.
 		globalsPrefab.AddComponent<LCDManager>();
 		globalsPrefab.AddComponent<AchievementManager>();
-		globalsPrefab.AddComponent<PartyMatchMakingManager>();
 		
 		// service locator.
 		Singleton<Gestalt>.Instantiate();

@@ -32,6 +32,12 @@ public partial class MissionTests : IDisposable
 			Directory.Delete(Path.Combine(Application.persistentDataPath, "warehouse"), true);
 		}
 		server = new GameServer.Server(0, 0, 0, 0, 3);
+		// No model art: without it, a model's placeholder would lack the prefab's rigidbody and
+		// animator that the entity pool and the entities set up.
+		foreach (string model in server.content.warehouse.Keys.Where(it => it.Contains("_in_game_model")).ToArray())
+		{
+			server.content.warehouse.Remove(model);
+		}
 		server.Start();
 		AppConfig.urlConfigUrl = server.UrlConfigUrl;
 		AppConfig.warehouseServer = server.WarehouseUrl;
