@@ -401,6 +401,8 @@ namespace GameServer
 		/// </summary>
 		private void End(bool success)
 		{
+			// What led to the end goes first.
+			Flush();
 			ended = true;
 			MissionEnds ends = new MissionEnds(success)
 			{

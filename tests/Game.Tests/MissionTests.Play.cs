@@ -185,9 +185,11 @@ public partial class MissionTests : IDisposable
 	{
 		Snapshot lastSnapshot = null;
 		bool? won = null;
+		int defeated = 0;
+		int defeatedAtTheEnd = 0;
 		StartMission("rocky", 3);
 		SessionManager.Instance.gameResponseProcessor.AddHandler(GameConstants.moduleId, TaltaDor.Game.MessageType.Snapshot, m => lastSnapshot = (Snapshot)m.body);
-		SessionManager.Instance.gameResponseProcessor.MissionEnded += success => won = success;
+		SessionManager.Instance.gameResponseProcessor.MissionEnded += success => { won = success; defeatedAtTheEnd = defeated; };
 
 		// An enemy the client lost comes back with the next snapshot, where the server has it.
 		IntentEntity lost = Enemies()[0];
@@ -199,6 +201,10 @@ public partial class MissionTests : IDisposable
 
 		// The hero's active skill, whenever its button is ready, until the wave is down: unaimed, it
 		// fires at the nearest enemy once the aim times out.
+		foreach (IntentEntity enemy in Enemies())
+		{
+			enemy.Defeated += it => defeated++;
+		}
 		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
 		while (won == null && Enemies().Length > 0)
 		{
@@ -210,6 +216,7 @@ public partial class MissionTests : IDisposable
 
 		Assert.True(EngineLoop.RunUntil(() => won != null, 5f));
 		Assert.True(won.Value);
+		Assert.Equal(2, defeatedAtTheEnd);
 		ResultController results = Subscreen<ResultController>.Instance;
 		Assert.True(EngineLoop.RunUntil(() => results.gameObject.activeInHierarchy && !string.IsNullOrEmpty(results.title.text), 5f));
 		Assert.Equal("MISSION COMPLETED!", results.title.text);
