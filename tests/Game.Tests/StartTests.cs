@@ -51,7 +51,8 @@ public class StartTests : IDisposable
 		SessionManager session = Boot();
 
 		Assert.Equal(7, session.DataModel.Version);
-		Assert.Equal(new[] { "guardian", "scout", "striker" }, session.DataModel.Characters.Keys.OrderBy(it => it));
+		Assert.Equal(new[] { "guardian", "scout", "striker" }, session.DataModel.Characters.Values
+			.Where(it => it.CharacterType == TaltaDor.DataModel.CharacterType.Hero).Select(it => it.CharacterId).OrderBy(it => it));
 		Assert.Equal(LCD.LCDSDK.signInUserId, session.UserProfile.PlayerId);
 		Assert.Equal(new[] { "striker", "guardian", "scout" }, session.UserProfile.Squad);
 		Assert.Equal("scout1", session.UserProfile.Characters["scout"].ActiveSkinId);
