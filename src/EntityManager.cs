@@ -169,11 +169,6 @@ public class EntityManager : MonoBehaviour
     /// <summary>Forgets the entity and destroys its object; the model goes with it.</summary>
     public void DestroyEntity(IntentEntity entity, bool notify)
     {
-        if (entity == null)
-        {
-            return;
-        }
-
         IntentEntity known;
         if (activeEntities.TryGetValue(entity.entityId, out known) && known == entity)
         {
