@@ -98,6 +98,44 @@ public static class HierarchyExtensions
 	}
 
 	/// <summary>
+	/// Puts the child under the parent.
+	/// </summary>
+	public static void MakeChild(this Transform parent, Transform child)
+	{
+		child.parent = parent;
+	}
+
+	/// <summary>
+	/// Destroys every object under the parent (at the end of the frame, as Destroy does).
+	/// </summary>
+	public static void DestroyChildren(this Transform parent)
+	{
+		foreach (Transform child in parent)
+		{
+			Object.Destroy(child.gameObject);
+		}
+	}
+
+	/// <summary>
+	/// Every object under the parent, at any depth, switched off or not; not the parent itself.
+	/// </summary>
+	public static Transform[] GetAllChildrenRecursively(this Transform parent)
+	{
+		List<Transform> all = new List<Transform>(parent.GetComponentsInChildren<Transform>(true));
+		all.Remove(parent);
+		return all.ToArray();
+	}
+
+	/// <summary>
+	/// The T on the named child of the parent; null when there is no such child or component.
+	/// </summary>
+	public static T FindChild<T>(this Transform parent, string name) where T : Component
+	{
+		Transform child = parent.Find(name);
+		return child != null ? child.GetComponent<T>() : null;
+	}
+
+	/// <summary>
 	/// Sends the message to every active root object and everything under it.
 	/// </summary>
 	public static void BroadcastToAll(string message)

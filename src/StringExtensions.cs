@@ -57,6 +57,16 @@ public static class StringExtensions
 		return path.TrimEnd('/');
 	}
 
+	/// <summary>
+	/// The whole number that the text holds; 0 when it holds none.
+	/// </summary>
+	public static int ParseInt(this string text)
+	{
+		int value;
+		int.TryParse(text, out value);
+		return value;
+	}
+
 	public static bool HasFormatSpecifier(this string text)
 	{
 		return text != null && Regex.IsMatch(text, @"\{\d+(,-?\d+)?(:[^}]*)?\}");

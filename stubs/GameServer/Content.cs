@@ -32,12 +32,12 @@ namespace GameServer
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
-			// Each skin's model, and the icon atlases of the characters and currencies, which the
-			// screens show.
+			// The icon atlases of the characters and currencies, which the screens show. No model
+			// art exists: a model's blank placeholder would lack the rigidbody and animator that the
+			// entity pool and the entities set up, so the skins' models are not served.
 			List<string> bundles = new List<string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				bundles.Add(skin.GameModelPath);
 				bundles.Add(skin.IconAtlas);
 			}
 			foreach (Currency currency in model.Currencies.Values)

@@ -8,20 +8,12 @@ public partial class FrameworkTests
 {
 	public FrameworkTests()
 	{
-		HideAllPopups();
+		BootedGame.Clear();
 	}
 
 	partial void CleanUp()
 	{
-		HideAllPopups();
-	}
-
-	static void HideAllPopups()
-	{
-		while (PopupManager.CurrentPopupDM != null)
-		{
-			PopupManager.Hide(PopupManager.CurrentPopupDM);
-		}
+		BootedGame.Clear();
 	}
 
 	[Fact]

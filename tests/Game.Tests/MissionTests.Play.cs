@@ -14,37 +14,22 @@ using Xunit;
 // it: the scripts, with a blank object for each object their fields name), play and its ends.
 public partial class MissionTests : IDisposable
 {
+	BootedGame game;
 	GameServer.Server server;
 
 	public void Dispose()
 	{
-		EngineLoop.Reset();
-		if (server != null)
+		if (game != null)
 		{
-			server.Stop();
+			game.Dispose();
 		}
+		EngineLoop.Reset();
 	}
 
 	void Boot()
 	{
-		if (Directory.Exists(Path.Combine(Application.persistentDataPath, "warehouse")))
-		{
-			Directory.Delete(Path.Combine(Application.persistentDataPath, "warehouse"), true);
-		}
-		server = new GameServer.Server(0, 0, 0, 0, 3);
-		// No model art: without it, a model's placeholder would lack the prefab's rigidbody and
-		// animator that the entity pool and the entities set up.
-		foreach (string model in server.content.warehouse.Keys.Where(it => it.Contains("_in_game_model")).ToArray())
-		{
-			server.content.warehouse.Remove(model);
-		}
-		server.Start();
-		AppConfig.urlConfigUrl = server.UrlConfigUrl;
-		AppConfig.warehouseServer = server.WarehouseUrl;
-		new GameObject("StartupManager").AddComponent<StartupManager>();
-		bool started = false;
-		Singleton<StartupManager>.Instance.Callback(() => started = true);
-		Assert.True(EngineLoop.RunUntil(() => started, 30f));
+		game = new BootedGame();
+		server = game.server;
 	}
 
 	// Boots, asks for a match on the planet and plays until the mission's entities are in.

@@ -13,40 +13,22 @@ using Xunit;
 // answer.
 public partial class ScreenTests
 {
+	BootedGame game;
 	GameServer.Server server;
 
 	partial void CleanUp()
 	{
-		while (PopupManager.CurrentPopupDM != null)
+		if (game != null)
 		{
-			PopupManager.Hide(PopupManager.CurrentPopupDM);
-		}
-		if (server != null)
-		{
-			server.Stop();
-		}
-		LocalizedMajorErrorSceneController errors = Singleton<LocalizedMajorErrorSceneController>.FindInstance();
-		if (errors != null)
-		{
-			// The handler that the boot's StartupManager added goes with the booted game.
-			MajorErrorManager.Handlers -= errors.Handler;
+			game.Dispose();
 		}
 	}
 
 	SessionManager Boot()
 	{
-		EngineLoop.Reset();
-		Directory.CreateDirectory(Application.persistentDataPath);
-		server = new GameServer.Server(0, 0, 0, 0, 7);
-		server.Start();
-		AppConfig.urlConfigUrl = server.UrlConfigUrl;
-		AppConfig.warehouseServer = server.WarehouseUrl;
-
-		new GameObject("StartupManager").AddComponent<StartupManager>();
-		bool started = false;
-		Singleton<StartupManager>.Instance.Callback(() => started = true);
-		Assert.True(EngineLoop.RunUntil(() => started, 20f));
-		return Singleton<SessionManager>.Instance;
+		game = new BootedGame();
+		server = game.server;
+		return game.session;
 	}
 
 	/// <summary>The player's profile as the game server stand-in keeps it.</summary>

@@ -14,35 +14,23 @@ using Xunit;
 // server stand-in on free ports.
 public class StartTests : IDisposable
 {
+	BootedGame game;
 	GameServer.Server server;
 
 	public void Dispose()
 	{
-		EngineLoop.Reset();
-		if (server != null)
+		if (game != null)
 		{
-			server.Stop();
+			game.Dispose();
 		}
+		EngineLoop.Reset();
 	}
 
 	SessionManager Boot()
 	{
-		EngineLoop.Reset();
-		Directory.CreateDirectory(Application.persistentDataPath);
-		if (Directory.Exists(Path.Combine(Application.persistentDataPath, "warehouse")))
-		{
-			Directory.Delete(Path.Combine(Application.persistentDataPath, "warehouse"), true);
-		}
-		server = new GameServer.Server(0, 0, 0, 0, 7);
-		server.Start();
-		AppConfig.urlConfigUrl = server.UrlConfigUrl;
-		AppConfig.warehouseServer = server.WarehouseUrl;
-
-		new GameObject("StartupManager").AddComponent<StartupManager>();
-		bool started = false;
-		Singleton<StartupManager>.Instance.Callback(() => started = true);
-		Assert.True(EngineLoop.RunUntil(() => started, 20f));
-		return Singleton<SessionManager>.Instance;
+		game = new BootedGame();
+		server = game.server;
+		return game.session;
 	}
 
 	[Fact]
@@ -93,11 +81,11 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
-	public void ASkinsModelBundleLoadsFromTheStandInsWarehouse()
+	public void ASkinsIconAtlasBundleLoadsFromTheStandInsWarehouse()
 	{
 		SessionManager session = Boot();
 		AssetBundleManager bundles = Singleton<AssetBundleManager>.Instance;
-		AssetId id = session.DataModel.Skins["scout2"].GameModelPath;
+		AssetId id = session.DataModel.Skins["scout2"].IconAtlas;
 
 		Assert.Equal(AssetBundleManager.BundleExistsState.Exists, bundles.StateForBundle(id));
 		Assert.Equal(AssetBundleManager.BundleExistsState.Missing, bundles.StateForBundle("Assets/Asset Bundles/none.prefab"));

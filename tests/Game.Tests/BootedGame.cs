@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The game booted in this process as the start does it: StartupManager against the game-server
+// stand-in on free ports, until its start has finished. Dispose ends both.
+public sealed class BootedGame : IDisposable
+{
+	public readonly GameServer.Server server;
+	public readonly SessionManager session;
+
+	public BootedGame()
+	{
+		EngineLoop.Reset();
+		string warehouse = Path.Combine(Application.persistentDataPath, "warehouse");
+		if (Directory.Exists(warehouse))
+		{
+			Directory.Delete(warehouse, true);
+		}
+		Directory.CreateDirectory(Application.persistentDataPath);
+		server = new GameServer.Server(0, 0, 0, 0, 7);
+		server.Start();
+		AppConfig.urlConfigUrl = server.UrlConfigUrl;
+		AppConfig.warehouseServer = server.WarehouseUrl;
+
+		new GameObject("StartupManager").AddComponent<StartupManager>();
+		bool started = false;
+		Singleton<StartupManager>.Instance.Callback(() => started = true);
+		Assert.True(EngineLoop.RunUntil(() => started, 30f));
+		session = Singleton<SessionManager>.Instance;
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Clear();
+	}
+
+	/// <summary>
+	/// Ends what a game left behind in this process: its popups, the error handler that a
+	/// StartupManager's start adds, and the scene.
+	/// </summary>
+	public static void Clear()
+	{
+		while (PopupManager.CurrentPopupDM != null)
+		{
+			PopupManager.Hide(PopupManager.CurrentPopupDM);
+		}
+		LocalizedMajorErrorSceneController errors = Singleton<LocalizedMajorErrorSceneController>.FindInstance();
+		if (errors != null)
+		{
+			MajorErrorManager.Handlers -= errors.Handler;
+		}
+		EngineLoop.Reset();
+	}
+}
