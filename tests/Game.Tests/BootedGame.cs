@@ -9,6 +9,8 @@ public sealed class BootedGame : IDisposable
 {
 	public readonly GameServer.Server server;
 	public readonly SessionManager session;
+	/// <summary>Whether the session had the player's profile when the start's callbacks ran.</summary>
+	public bool profileWhenStarted;
 
 	public BootedGame()
 	{
@@ -26,7 +28,11 @@ public sealed class BootedGame : IDisposable
 
 		new GameObject("StartupManager").AddComponent<StartupManager>();
 		bool started = false;
-		Singleton<StartupManager>.Instance.Callback(() => started = true);
+		Singleton<StartupManager>.Instance.Callback(() =>
+		{
+			started = true;
+			profileWhenStarted = Singleton<SessionManager>.Instance.UserProfile != null;
+		});
 		Assert.True(EngineLoop.RunUntil(() => started, 30f));
 		session = Singleton<SessionManager>.Instance;
 	}

@@ -61,6 +61,28 @@ public partial class FrameworkTests : IDisposable
 	}
 
 	[Fact]
+	public void StartupCallbacksWaitForTheJoinedLobbyAndTheLastPopThenAsksToQuit()
+	{
+		using (BootedGame game = new BootedGame())
+		{
+			// The boot's callback was queued before the start and ran once the lobby was joined;
+			// one asked for afterwards runs at once.
+			Assert.True(game.profileWhenStarted);
+			bool ran = false;
+			Singleton<StartupManager>.Instance.Callback(() => ran = true);
+			Assert.True(ran);
+
+			NavStack.Push(new Screen { name = "home", seen = new List<string>() });
+			NavStack.Pop();
+
+			StandardPopupDataModel prompt = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
+			Assert.Equal("Do you really want to quit the game?", prompt.message);
+			prompt.rightAction();
+			Assert.True(EngineLoop.IsQuitting);
+		}
+	}
+
+	[Fact]
 	public void GameQueueWorkRunsOffTheMainThreadAndItsCallbackOnIt()
 	{
 		int mainThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
