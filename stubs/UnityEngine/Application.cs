@@ -58,8 +58,6 @@ namespace UnityEngine {
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
         }
 
-        public static void LoadLevel(string name) { Engine.QueueLevel(name, 0, false); }
-
         public static void LoadLevel(int index) { Engine.QueueLevel(null, index, false); }
 
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) {
@@ -131,7 +129,6 @@ namespace UnityEngine {
     }
 
     public enum KeyCode {
-        None = 0,
         Escape = 27
     }
 

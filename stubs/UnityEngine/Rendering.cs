@@ -73,10 +73,6 @@ namespace UnityEngine {
     }
 
     public class Texture2D : Texture {
-        public Texture2D(int width, int height) {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class RenderTexture : Texture {
