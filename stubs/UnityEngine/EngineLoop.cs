@@ -53,7 +53,6 @@ namespace UnityEngine {
             public MonoBehaviour target;
             public string methodName;
             public float time;
-            public float repeatRate;
         }
 
         class LevelLoad {
@@ -305,7 +304,7 @@ namespace UnityEngine {
             if ((object)script == null) return;
             scripts.Remove(script);
             StopCoroutines(script, c => true);
-            CancelInvokes(script, null);
+            invokes.RemoveAll(i => (object)i.target == script);
         }
 
         // ---- messages ----
@@ -457,23 +456,13 @@ namespace UnityEngine {
 
         // ---- invokes ----
 
-        internal static void AddInvoke(MonoBehaviour target, string methodName, float delay, float repeatRate) {
-            invokes.Add(new Invocation { target = target, methodName = methodName, time = Time.time + delay, repeatRate = repeatRate });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour target, string methodName) {
-            invokes.RemoveAll(i => (object)i.target == target && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string methodName) {
-            return invokes.Any(i => (object)i.target == target && i.methodName == methodName);
+        internal static void AddInvoke(MonoBehaviour target, string methodName, float delay) {
+            invokes.Add(new Invocation { target = target, methodName = methodName, time = Time.time + delay });
         }
 
         static void RunInvokes() {
             foreach (Invocation invocation in invokes.ToArray()) {
-                if (Time.time < invocation.time || !invokes.Contains(invocation)) continue;
-                if (invocation.repeatRate > 0f) invocation.time += invocation.repeatRate;
-                else invokes.Remove(invocation);
+                if (Time.time < invocation.time || !invokes.Remove(invocation)) continue;
                 MonoBehaviour target = invocation.target;
                 if (!target.gameObject.activeInHierarchy) continue;
                 if (Messages(target.GetType(), invocation.methodName)[0] == null) {

@@ -47,23 +47,7 @@ namespace UnityEngine {
         }
 
         public void Invoke(string methodName, float time) {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke() {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName) {
-            Engine.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName) {
-            return Engine.IsInvoking(this, methodName);
+            Engine.AddInvoke(this, methodName, time);
         }
 
         public static void print(object message) {
