@@ -7,7 +7,6 @@ public class UIGrid : UIWidgetContainer
 	public enum Arrangement
 	{
 		Horizontal,
-		Vertical,
 	}
 
 	public Arrangement arrangement = Arrangement.Horizontal;
@@ -34,9 +33,8 @@ public class UIGrid : UIWidgetContainer
 	}
 
 	/// <summary>
-	/// Moves the active children onto their cells: with Horizontal arrangement the i-th goes to column
-	/// i % maxPerLine and row i / maxPerLine, at (cellWidth * column, -cellHeight * row); Vertical swaps
-	/// the two. Each child keeps its z.
+	/// Moves the active children onto their cells: the i-th goes to column i % maxPerLine and row
+	/// i / maxPerLine, at (cellWidth * column, -cellHeight * row). Each child keeps its z.
 	/// </summary>
 	[ContextMenu("Execute")]
 	public virtual void Reposition ()
@@ -53,9 +51,7 @@ public class UIGrid : UIWidgetContainer
 			if (!t.gameObject.activeSelf) continue;
 
 			float depth = t.localPosition.z;
-			t.localPosition = (arrangement == Arrangement.Horizontal)
-				? new Vector3(cellWidth * x, -cellHeight * y, depth)
-				: new Vector3(cellWidth * y, -cellHeight * x, depth);
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, depth);
 
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
