@@ -1,5 +1,5 @@
 // Stand-in for the platform SDK's bank (LCD.Bank): the bundles of premium currency sold for real
-// money. The bank offers none, and no purchase is paid: only a test's own call may set otherwise.
+// money. The bank offers none, and no purchase is paid.
 using System;
 using System.Collections.Generic;
 
@@ -7,12 +7,6 @@ namespace LCD.Bank
 {
 	public class VCBundle
 	{
-		/// <summary>The bundles GetAsList answers; none unless a test adds some.</summary>
-		public static readonly List<VCBundle> offered = new List<VCBundle>();
-
-		/// <summary>Whether purchases are paid; only tests set it.</summary>
-		public static bool paymentsComplete;
-
 		public string sku;
 		public string title;
 		public string detail;
@@ -26,18 +20,13 @@ namespace LCD.Bank
 
 		public static void GetAsList(Action<List<VCBundle>, LCDError> p_callback)
 		{
-			p_callback(new List<VCBundle>(offered), null);
+			p_callback(new List<VCBundle>(), null);
 		}
 
-		/// <summary>Unpaid, it answers as a purchase the player cancelled; paid, it credits the wallet.</summary>
+		/// <summary>Unpaid: it answers as a purchase the player cancelled.</summary>
 		public void Purchase(Action<Wallet, LCDError> p_callback)
 		{
-			if (!paymentsComplete) {
-				p_callback(null, new LCDError(LCDError.ErrorType.CANCEL, 0, "Purchase of " + sku + " not paid"));
-				return;
-			}
-			Wallet.current = new Wallet(Wallet.current.currency, Wallet.current.balance + value);
-			p_callback(Wallet.current, null);
+			p_callback(null, new LCDError(LCDError.ErrorType.CANCEL, 0, "Purchase of " + sku + " not paid"));
 		}
 	}
 }

@@ -1,14 +1,11 @@
 // Stand-in for the platform SDK's bank (LCD.Bank): the player's wallet of the game's premium
-// currency. It is empty: only a test's own call may put something in it.
+// currency. It is empty.
 using System;
 
 namespace LCD.Bank
 {
 	public class Wallet
 	{
-		/// <summary>What GetCurrentBalance answers; only tests set it.</summary>
-		public static Wallet current = new Wallet("ASC", 0);
-
 		public readonly string currency;
 		public readonly int balance;
 
@@ -20,7 +17,7 @@ namespace LCD.Bank
 
 		public static void GetCurrentBalance(Action<Wallet, LCDError> p_callback)
 		{
-			p_callback(current, null);
+			p_callback(new Wallet("ASC", 0), null);
 		}
 	}
 }
