@@ -25,9 +25,7 @@ namespace LCD
 		{
 			public string category;
 			public string eventId;
-			public string label;
 			public string payload;
-			public string playerState;
 		}
 
 		/// <summary>Setting: the signed-in user's id, from LCD_USER_ID (default 1).</summary>
@@ -64,7 +62,7 @@ namespace LCD
 
 		public static void ReportEvent(string p_category, string p_eventId, string p_label, string p_payload, string p_playerState, Action<LCDError> p_callback)
 		{
-			reportedEvents.Add(new ReportedEvent { category = p_category, eventId = p_eventId, label = p_label, payload = p_payload, playerState = p_playerState });
+			reportedEvents.Add(new ReportedEvent { category = p_category, eventId = p_eventId, payload = p_payload });
 			Debug.Log("LCD ReportEvent " + p_category + "/" + p_eventId + " payload " + p_payload + " player " + p_playerState);
 			if (p_callback != null) {
 				p_callback(null);

@@ -81,10 +81,7 @@ namespace UnityEngine {
         public RenderTexture(int width, int height, int depth) {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
-
-        public int depth { get; set; }
 
         public bool generateMips { get; set; }
 
@@ -239,13 +236,10 @@ namespace UnityEngine {
             return transform.position + transform.rotation * local;
         }
 
-        // The ray from the camera through a viewport point (x and y from 0 to 1).
+        // The direction of the ray from the camera through a viewport point (x and y from 0 to 1).
         public Ray ViewportPointToRay(Vector3 position) {
-            if (isOrthoGraphic) {
-                Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, 0f));
-                return new Ray(origin, transform.rotation * Vector3.forward);
-            }
-            return new Ray(transform.position, ViewportToWorldPoint(new Vector3(position.x, position.y, 1f)) - transform.position);
+            if (isOrthoGraphic) return new Ray(transform.rotation * Vector3.forward);
+            return new Ray(ViewportToWorldPoint(new Vector3(position.x, position.y, 1f)) - transform.position);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position) {
@@ -286,9 +280,7 @@ namespace UnityEngine {
     }
 
     public class GUIContent {
-        public GUIContent(string text) { this.text = text; }
-
-        public string text { get; set; }
+        public GUIContent(string text) { }
     }
 
     // Nothing is drawn and no button is ever pressed.
@@ -298,17 +290,12 @@ namespace UnityEngine {
         public static bool Button(Rect position, string text) { return false; }
     }
 
-    // Copy puts the selected text on this stand-in's clipboard, which only the process sees.
+    // There is no system clipboard: Copy copies nowhere.
     public class TextEditor {
-        internal static string clipboard;
-        bool selected;
-
         public GUIContent content { get; set; } = new GUIContent("");
 
-        public void SelectAll() { selected = true; }
+        public void SelectAll() { }
 
-        public void Copy() {
-            if (selected) clipboard = content.text;
-        }
+        public void Copy() { }
     }
 }
