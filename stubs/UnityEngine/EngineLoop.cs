@@ -1,6 +1,6 @@
 // Stands in for the Unity engine's player loop. EngineLoop is this stand-in's own entry point (not
 // Unity API): the start program and the tests run frames with it. Each frame advances Time, sends
-// FixedUpdate, Start, Update and LateUpdate, runs invokes and coroutines, destroys what was
+// Start, FixedUpdate, Update and LateUpdate, runs invokes and coroutines, destroys what was
 // destroyed during the frame and loads the levels that were asked for.
 using System;
 using System.Collections;
@@ -85,10 +85,10 @@ namespace UnityEngine {
             inFrame = true;
             try {
                 Time.Advance();
+                StartPending();
                 foreach (MonoBehaviour script in Running()) {
                     if (script.running) Call(script, "FixedUpdate", null);
                 }
-                StartPending();
                 foreach (MonoBehaviour script in Running()) {
                     if (script.running && script.started) Call(script, "Update", null);
                 }
