@@ -78,10 +78,10 @@ namespace UnityEngine {
         // Setting the parent keeps the world position, rotation and scale.
         public Transform parent {
             get { return m_Parent; }
-            set { SetParent(value, true); }
+            set { SetParent(value); }
         }
 
-        void SetParent(Transform parent, bool worldPositionStays) {
+        void SetParent(Transform parent) {
             if ((object)parent == (object)m_Parent) return;
             for (Transform t = parent; (object)t != null; t = t.m_Parent) {
                 if ((object)t == this) {
@@ -95,12 +95,10 @@ namespace UnityEngine {
             if ((object)m_Parent != null) m_Parent.children.Remove(this);
             m_Parent = parent;
             if ((object)parent != null) parent.children.Add(this);
-            if (worldPositionStays) {
-                position = worldPosition;
-                rotation = worldRotation;
-                Vector3 parentScale = (object)parent == null ? Vector3.one : parent.lossyScale;
-                m_LocalScale = new Vector3(worldScale.x / parentScale.x, worldScale.y / parentScale.y, worldScale.z / parentScale.z);
-            }
+            position = worldPosition;
+            rotation = worldRotation;
+            Vector3 parentScale = (object)parent == null ? Vector3.one : parent.lossyScale;
+            m_LocalScale = new Vector3(worldScale.x / parentScale.x, worldScale.y / parentScale.y, worldScale.z / parentScale.z);
             Engine.RefreshActive(gameObject);
         }
 
