@@ -186,9 +186,7 @@ namespace UnityEngine {
             GameObject previous = constructingFor;
             constructingFor = go;
             try {
-                Component component = (Component)Activator.CreateInstance(type, true);
-                component.m_GameObject = go;
-                return component;
+                return (Component)Activator.CreateInstance(type, true);
             } catch (TargetInvocationException e) {
                 ExceptionDispatchInfoThrow(e.InnerException);
                 throw;
@@ -218,7 +216,7 @@ namespace UnityEngine {
                 Call(script, "Awake", null);
             }
             if (!go.activeInHierarchy) StopCoroutines(script, c => true);
-            bool run = !script.destroyed && go.activeInHierarchy && script.m_Enabled;
+            bool run = go.activeInHierarchy && script.m_Enabled;
             if (run == script.running) return;
             script.running = run;
             Call(script, run ? "OnEnable" : "OnDisable", null);
