@@ -180,9 +180,6 @@ namespace UnityEngine {
 
         // Builds a component for a GameObject, whatever the access of its constructor.
         internal static Component Construct(Type type, GameObject go) {
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) {
-                throw new ArgumentException("AddComponent asking for invalid type " + type.FullName);
-            }
             GameObject previous = constructingFor;
             constructingFor = go;
             try {

@@ -83,12 +83,6 @@ namespace UnityEngine {
 
         void SetParent(Transform parent) {
             if ((object)parent == (object)m_Parent) return;
-            for (Transform t = parent; (object)t != null; t = t.m_Parent) {
-                if ((object)t == this) {
-                    Debug.LogError("A transform can't be made a child of itself or of its own children.");
-                    return;
-                }
-            }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
