@@ -1,5 +1,5 @@
 // Stand-in for the audio middleware (Master Audio): plays nothing; keeps the sound groups and
-// playlists that sound group creators add, and the volumes that the game sets.
+// playlists that sound group creators add, and the volumes and playlist state that the game sets.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -51,7 +51,10 @@ public class MasterAudio : MonoBehaviour
 
 	public static void ChangePlaylistByName(string p_playlistName, bool p_playFirstClip)
 	{
-		GrabPlaylist(p_playlistName, true);
+		Playlist playlist = GrabPlaylist(p_playlistName, true);
+		if (playlist != null) {
+			OnlyPlaylistController.ChangePlaylist(playlist, p_playFirstClip);
+		}
 	}
 
 	public static void PlaySoundAndForget(string p_soundGroupName)
