@@ -32,8 +32,7 @@ namespace Thrift.Protocol
 		private short lastFieldId;
 
 		// A bool field's header is written by WriteBool, which knows the value.
-		private bool boolFieldPending;
-		private TField pendingBoolField;
+		private TField? pendingBoolField;
 
 		// A bool field's value comes with its header and is handed out by the next ReadBool.
 		private bool? boolValue;
@@ -153,7 +152,6 @@ namespace Thrift.Protocol
 		{
 			if (field.Type == TType.Bool)
 			{
-				boolFieldPending = true;
 				pendingBoolField = field;
 			}
 			else
@@ -199,10 +197,10 @@ namespace Thrift.Protocol
 
 		public override void WriteBool(bool b)
 		{
-			if (boolFieldPending)
+			if (pendingBoolField.HasValue)
 			{
-				boolFieldPending = false;
-				WriteFieldHeader(pendingBoolField, b ? CT_BOOLEAN_TRUE : CT_BOOLEAN_FALSE);
+				WriteFieldHeader(pendingBoolField.Value, b ? CT_BOOLEAN_TRUE : CT_BOOLEAN_FALSE);
+				pendingBoolField = null;
 			}
 			else
 			{
