@@ -2,7 +2,6 @@ namespace TaltaDor.DataModel
 {
   public enum AchievementRewardType
   {
-    CURRENCY = 1,
-    SUIT = 2
+    CURRENCY = 1
   }
 }

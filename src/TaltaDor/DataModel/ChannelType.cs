@@ -2,7 +2,6 @@ namespace TaltaDor.DataModel
 {
   public enum ChannelType
   {
-    RouteLocal = 1,
-    RouteServer = 2
+    RouteLocal = 1
   }
 }

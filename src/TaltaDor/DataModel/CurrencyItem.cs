@@ -8,8 +8,6 @@ namespace TaltaDor.DataModel {
   [Serializable]
   public class CurrencyItem : TAbstractBase, TBase {
 
-    public string CurrencyItemId { get; set; }
-
     public string CurrencyId { get; set; }
 
     public string IconAtlas { get; set; }
@@ -32,7 +30,6 @@ namespace TaltaDor.DataModel {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_currencyItemId = false;
       bool isset_currencyId = false;
       bool isset_iconAtlas = false;
       bool isset_iconSprite = false;
@@ -44,14 +41,6 @@ namespace TaltaDor.DataModel {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.String) {
-              CurrencyItemId = iprot.ReadString();
-              isset_currencyItemId = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           case 2:
             if (field.Type == TType.String) {
               CurrencyId = iprot.ReadString();
@@ -83,8 +72,6 @@ namespace TaltaDor.DataModel {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_currencyItemId)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_currencyId)
         throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_iconAtlas)
@@ -97,12 +84,6 @@ namespace TaltaDor.DataModel {
       TStruct struc = new TStruct("CurrencyItem");
       oprot.WriteStructBegin(struc);
       TField field = new TField();
-      field.Name = "currencyItemId";
-      field.Type = TType.String;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteString(CurrencyItemId);
-      oprot.WriteFieldEnd();
       field.Name = "currencyId";
       field.Type = TType.String;
       field.ID = 2;
@@ -127,9 +108,7 @@ namespace TaltaDor.DataModel {
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("CurrencyItem(");
-      __sb.Append("CurrencyItemId: ");
-      __sb.Append(this.CurrencyItemId);
-      __sb.Append(",CurrencyId: ");
+      __sb.Append("CurrencyId: ");
       __sb.Append(this.CurrencyId);
       __sb.Append(",IconAtlas: ");
       __sb.Append(this.IconAtlas);

@@ -2,7 +2,6 @@ namespace TaltaDor.DataModel
 {
   public enum EnemyTargetType
   {
-    Enemy = 1,
-    Ally = 2
+    Enemy = 1
   }
 }

@@ -8,15 +8,12 @@ namespace TaltaDor.DataModel {
   [Serializable]
   public class GachaGuarantee : TAbstractBase, TBase {
 
-    public string OfferId { get; set; }
-
     public string GachaBucketId { get; set; }
 
     public GachaGuarantee() {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_offerId = false;
       bool isset_gachaBucketId = false;
       TField field;
       iprot.ReadStructBegin();
@@ -26,14 +23,6 @@ namespace TaltaDor.DataModel {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.String) {
-              OfferId = iprot.ReadString();
-              isset_offerId = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           case 2:
             if (field.Type == TType.String) {
               GachaBucketId = iprot.ReadString();
@@ -49,8 +38,6 @@ namespace TaltaDor.DataModel {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_offerId)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_gachaBucketId)
         throw new TProtocolException(TProtocolException.INVALID_DATA);
     }
@@ -59,12 +46,6 @@ namespace TaltaDor.DataModel {
       TStruct struc = new TStruct("GachaGuarantee");
       oprot.WriteStructBegin(struc);
       TField field = new TField();
-      field.Name = "offerId";
-      field.Type = TType.String;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteString(OfferId);
-      oprot.WriteFieldEnd();
       field.Name = "gachaBucketId";
       field.Type = TType.String;
       field.ID = 2;
@@ -77,9 +58,7 @@ namespace TaltaDor.DataModel {
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("GachaGuarantee(");
-      __sb.Append("OfferId: ");
-      __sb.Append(this.OfferId);
-      __sb.Append(",GachaBucketId: ");
+      __sb.Append("GachaBucketId: ");
       __sb.Append(this.GachaBucketId);
       __sb.Append(")");
       return __sb.ToString();

@@ -7,13 +7,6 @@ namespace TaltaDor.DataModel
 	{
 		public string Value;
 
-		/// <summary>
-		/// Both null and empty count as invalid.
-		/// </summary>
-		public bool isValid {
-			get { return !string.IsNullOrEmpty (Value); }
-		}
-
 		public override bool Equals (object obj)
 		{
 			return obj is PlanetId && this == (PlanetId)obj;

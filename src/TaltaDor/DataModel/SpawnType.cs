@@ -2,7 +2,6 @@ namespace TaltaDor.DataModel
 {
   public enum SpawnType
   {
-    Random = 1,
-    Sequential = 2
+    Random = 1
   }
 }

@@ -8,8 +8,6 @@ namespace TaltaDor.DataModel {
   [Serializable]
   public class SuitAdvertisingStats : TAbstractBase, TBase {
 
-    public string SkinId { get; set; }
-
     public Dictionary<TaltaDor.Common.DisplayedCharacterStat, double> Stats { get; set; }
 
     public bool TryGetStat(TaltaDor.Common.DisplayedCharacterStat key, out float value) {
@@ -23,7 +21,6 @@ namespace TaltaDor.DataModel {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_skinId = false;
       bool isset_stats = false;
       TField field;
       iprot.ReadStructBegin();
@@ -33,14 +30,6 @@ namespace TaltaDor.DataModel {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.String) {
-              SkinId = iprot.ReadString();
-              isset_skinId = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           case 2:
             if (field.Type == TType.Map) {
               {
@@ -68,8 +57,6 @@ namespace TaltaDor.DataModel {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_skinId)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_stats)
         throw new TProtocolException(TProtocolException.INVALID_DATA);
     }
@@ -78,12 +65,6 @@ namespace TaltaDor.DataModel {
       TStruct struc = new TStruct("SuitAdvertisingStats");
       oprot.WriteStructBegin(struc);
       TField field = new TField();
-      field.Name = "skinId";
-      field.Type = TType.String;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteString(SkinId);
-      oprot.WriteFieldEnd();
       field.Name = "stats";
       field.Type = TType.Map;
       field.ID = 2;
@@ -104,9 +85,7 @@ namespace TaltaDor.DataModel {
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("SuitAdvertisingStats(");
-      __sb.Append("SkinId: ");
-      __sb.Append(this.SkinId);
-      __sb.Append(",Stats: ");
+      __sb.Append("Stats: ");
       __sb.Append(this.Stats);
       __sb.Append(")");
       return __sb.ToString();

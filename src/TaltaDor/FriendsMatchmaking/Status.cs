@@ -25,7 +25,6 @@ namespace TaltaDor.FriendsMatchmaking {
     /// Where a player stands in a party.
     /// </summary>
     public enum StatusValue {
-      INVITED = 1,
       CONFIRMED = 2,
     }
 
