@@ -180,7 +180,7 @@ namespace GameServer
 			{
 				m.Planets[planet] = new Planet
 				{
-					PlanetId = planet, PlanetName = planet, Name = "planet_" + planet + "_name", Description = "planet_" + planet + "_description",
+					PlanetName = planet, Name = "planet_" + planet + "_name", Description = "planet_" + planet + "_description",
 					IconAtlas = "Planets", IconSprite = planet, PreferCharacterClass = CharacterClass.Any,
 				};
 				for (int i = 1; i <= 2; i++)

@@ -27,7 +27,7 @@ namespace GameServer
 			foreach (Mission mission in m.Missions.Values)
 			{
 				bool drones = mission.PlanetId == m.ArraySettings["defaultPlanets"][0];
-				m.Maps[mission.MapId] = new MissionMap { MapId = mission.MapId, MapAsset = mission.MapId };
+				m.Maps[mission.MapId] = new MissionMap { MapAsset = mission.MapId };
 				m.MissionWaveList.Add(new MissionWave(mission.WaveGroupId, mission.WaveGroupId + "_1", new List<string> { drones ? "drone1" : "brute1" },
 					drones ? 2 : 1, 1, 0, "arena", SpawnType.Random, WaveType.EnemyWave));
 				mission.MaximumBots = 0;
@@ -40,7 +40,7 @@ namespace GameServer
 			m.AffinityRelationshipList.Add(new AffinityRelationship { SourceAffinity = CharacterClass.Tactician, TargetAffinity = CharacterClass.Blaster, DamageMultiplier = 1.5 });
 
 			// Matches of every level use bracket 0: the most damage earns 100 event points.
-			m.MissionRewardBrackets["0"] = new MissionRewardBracket { BucketLevel = "0", RankEP = new List<int> { 100, 80, 60, 40 } };
+			m.MissionRewardBrackets["0"] = new MissionRewardBracket { RankEP = new List<int> { 100, 80, 60, 40 } };
 			m.NumericalSettings["maxCelebrationTimer"] = 1;
 		}
 

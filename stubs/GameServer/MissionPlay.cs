@@ -139,7 +139,7 @@ namespace GameServer
 				else if (message is SpectateGameRequest)
 				{
 					player.state = PlayerState.Observing;
-					connection.Send(new SpectateGameResponse { Success = true });
+					connection.Send(new SpectateGameResponse());
 					SendStatus(player);
 				}
 				else

@@ -8,15 +8,12 @@ namespace TaltaDor.DataModel {
   [Serializable]
   public class MissionMap : TAbstractBase, TBase {
 
-    public string MapId { get; set; }
-
     public string MapAsset { get; set; }
 
     public MissionMap() {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_mapId = false;
       bool isset_mapAsset = false;
       TField field;
       iprot.ReadStructBegin();
@@ -26,14 +23,6 @@ namespace TaltaDor.DataModel {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.String) {
-              MapId = iprot.ReadString();
-              isset_mapId = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           case 2:
             if (field.Type == TType.String) {
               MapAsset = iprot.ReadString();
@@ -49,8 +38,6 @@ namespace TaltaDor.DataModel {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_mapId)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_mapAsset)
         throw new TProtocolException(TProtocolException.INVALID_DATA);
     }
@@ -59,12 +46,6 @@ namespace TaltaDor.DataModel {
       TStruct struc = new TStruct("MissionMap");
       oprot.WriteStructBegin(struc);
       TField field = new TField();
-      field.Name = "mapId";
-      field.Type = TType.String;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteString(MapId);
-      oprot.WriteFieldEnd();
       field.Name = "mapAsset";
       field.Type = TType.String;
       field.ID = 2;
@@ -77,9 +58,7 @@ namespace TaltaDor.DataModel {
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("MissionMap(");
-      __sb.Append("MapId: ");
-      __sb.Append(this.MapId);
-      __sb.Append(",MapAsset: ");
+      __sb.Append("MapAsset: ");
       __sb.Append(this.MapAsset);
       __sb.Append(")");
       return __sb.ToString();

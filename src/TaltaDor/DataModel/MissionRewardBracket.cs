@@ -8,15 +8,12 @@ namespace TaltaDor.DataModel {
   [Serializable]
   public class MissionRewardBracket : TAbstractBase, TBase {
 
-    public string BucketLevel { get; set; }
-
     public List<int> RankEP { get; set; }
 
     public MissionRewardBracket() {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_bucketLevel = false;
       bool isset_rankEP = false;
       TField field;
       iprot.ReadStructBegin();
@@ -26,14 +23,6 @@ namespace TaltaDor.DataModel {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.String) {
-              BucketLevel = iprot.ReadString();
-              isset_bucketLevel = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           case 2:
             if (field.Type == TType.List) {
               {
@@ -59,8 +48,6 @@ namespace TaltaDor.DataModel {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_bucketLevel)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_rankEP)
         throw new TProtocolException(TProtocolException.INVALID_DATA);
     }
@@ -69,12 +56,6 @@ namespace TaltaDor.DataModel {
       TStruct struc = new TStruct("MissionRewardBracket");
       oprot.WriteStructBegin(struc);
       TField field = new TField();
-      field.Name = "bucketLevel";
-      field.Type = TType.String;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteString(BucketLevel);
-      oprot.WriteFieldEnd();
       field.Name = "rankEP";
       field.Type = TType.List;
       field.ID = 2;
@@ -94,9 +75,7 @@ namespace TaltaDor.DataModel {
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("MissionRewardBracket(");
-      __sb.Append("BucketLevel: ");
-      __sb.Append(this.BucketLevel);
-      __sb.Append(",RankEP: ");
+      __sb.Append("RankEP: ");
       __sb.Append(this.RankEP);
       __sb.Append(")");
       return __sb.ToString();

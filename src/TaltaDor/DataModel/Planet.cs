@@ -8,8 +8,6 @@ namespace TaltaDor.DataModel {
   [Serializable]
   public class Planet : TAbstractBase, TBase {
 
-    public string PlanetId { get; set; }
-
     public string PlanetName { get; set; }
 
     public string Name { get; set; }
@@ -26,7 +24,6 @@ namespace TaltaDor.DataModel {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_planetId = false;
       bool isset_planetName = false;
       bool isset_name = false;
       bool isset_description = false;
@@ -41,14 +38,6 @@ namespace TaltaDor.DataModel {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.String) {
-              PlanetId = iprot.ReadString();
-              isset_planetId = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           case 2:
             if (field.Type == TType.String) {
               PlanetName = iprot.ReadString();
@@ -104,8 +93,6 @@ namespace TaltaDor.DataModel {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_planetId)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_planetName)
         throw new TProtocolException(TProtocolException.INVALID_DATA);
       if (!isset_name)
@@ -124,12 +111,6 @@ namespace TaltaDor.DataModel {
       TStruct struc = new TStruct("Planet");
       oprot.WriteStructBegin(struc);
       TField field = new TField();
-      field.Name = "planetId";
-      field.Type = TType.String;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteString(PlanetId);
-      oprot.WriteFieldEnd();
       field.Name = "planetName";
       field.Type = TType.String;
       field.ID = 2;
@@ -172,9 +153,7 @@ namespace TaltaDor.DataModel {
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("Planet(");
-      __sb.Append("PlanetId: ");
-      __sb.Append(this.PlanetId);
-      __sb.Append(",PlanetName: ");
+      __sb.Append("PlanetName: ");
       __sb.Append(this.PlanetName);
       __sb.Append(",Name: ");
       __sb.Append(this.Name);

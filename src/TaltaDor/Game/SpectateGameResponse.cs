@@ -8,13 +8,10 @@ namespace TaltaDor.Game {
   [Serializable]
   public class SpectateGameResponse : TAbstractBase, TBase {
 
-    public bool Success { get; set; }
-
     public SpectateGameResponse() {
     }
 
     public void Read (TProtocol iprot) {
-      bool isset_success = false;
       TField field;
       iprot.ReadStructBegin();
       while (true) {
@@ -23,14 +20,6 @@ namespace TaltaDor.Game {
           break;
         }
         switch (field.ID) {
-          case 1:
-            if (field.Type == TType.Bool) {
-              Success = iprot.ReadBool();
-              isset_success = true;
-            } else {
-              TProtocolUtil.Skip(iprot, field.Type);
-            }
-            break;
           default:
             TProtocolUtil.Skip(iprot, field.Type);
             break;
@@ -38,28 +27,17 @@ namespace TaltaDor.Game {
         iprot.ReadFieldEnd();
       }
       iprot.ReadStructEnd();
-      if (!isset_success)
-        throw new TProtocolException(TProtocolException.INVALID_DATA);
     }
 
     public void Write(TProtocol oprot) {
       TStruct struc = new TStruct("SpectateGameResponse");
       oprot.WriteStructBegin(struc);
-      TField field = new TField();
-      field.Name = "success";
-      field.Type = TType.Bool;
-      field.ID = 1;
-      oprot.WriteFieldBegin(field);
-      oprot.WriteBool(Success);
-      oprot.WriteFieldEnd();
       oprot.WriteFieldStop();
       oprot.WriteStructEnd();
     }
 
     public override string ToString() {
       StringBuilder __sb = new StringBuilder("SpectateGameResponse(");
-      __sb.Append("Success: ");
-      __sb.Append(this.Success);
       __sb.Append(")");
       return __sb.ToString();
     }
