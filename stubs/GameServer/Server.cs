@@ -133,12 +133,20 @@ namespace GameServer
 				string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
 				byte[] body = Find(path);
 				Log("GET {0}: {1}", path, body == null ? "404" : body.Length + " bytes");
-				context.Response.StatusCode = body == null ? 404 : 200;
-				if (body != null)
+				// The client may go, or Stop close the listener, while the answer is written.
+				try
 				{
-					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.StatusCode = body == null ? 404 : 200;
+					if (body != null)
+					{
+						context.Response.OutputStream.Write(body, 0, body.Length);
+					}
+					context.Response.Close();
 				}
-				context.Response.Close();
+				catch (Exception e)
+				{
+					Log("GET {0}: not sent: {1}", path, e.Message);
+				}
 			}
 		}
 
