@@ -90,6 +90,10 @@ namespace GameServer
 			};
 		}
 
+		// The season and the gacha last until 2100; the data model's times are server timestamps
+		// (milliseconds since 1970).
+		private const long endOfTime = 4102444800000;
+
 		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
 		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
 
@@ -210,7 +214,7 @@ namespace GameServer
 			{
 				m.RarityList.Add(new RarityEntry { Rarity = rarity, MaxLevel = 5 });
 			}
-			m.Seasons["default"] = new Season { SeasonId = "default", StartTime = 0, EndTime = 4102444800, PlanetIds = new List<string>(planetIds) };
+			m.Seasons["default"] = new Season { SeasonId = "default", StartTime = 0, EndTime = endOfTime, PlanetIds = new List<string>(planetIds) };
 			m.Tiers["bronze"] = new Tier { TierId = "bronze", TierName = "tier_bronze_name", TierRank = 1 };
 			for (int day = 1; day <= 5; day++)
 			{
@@ -221,7 +225,7 @@ namespace GameServer
 				AchievementId = "first_wins", GroupId = "wins", TrackedStat = "wins", Value = 1,
 				RewardType = AchievementRewardType.CURRENCY, RewardId = DataModelConstants.Asc, RewardValue = 5,
 			});
-			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = 4102444800 };
+			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = endOfTime };
 
 			m.NumericalSettings["assetsVersion"] = version;
 			m.NumericalSettings["useUdpTransport"] = 0;

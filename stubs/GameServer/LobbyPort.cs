@@ -399,7 +399,7 @@ namespace GameServer
 					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
 					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
 				});
-				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now() / 1000;
+				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now();
 			}
 			return response;
 		}
