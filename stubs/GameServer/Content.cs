@@ -193,7 +193,7 @@ namespace GameServer
 					{
 						MissionId = planet + "_mission" + i, PlanetId = planet, Name = planet + "_mission" + i + "_name",
 						WaveGroupId = planet + "_waves" + i, SpawnGroupId = planet + "_spawns", MapId = planet + "_map", Path = "Missions/" + planet,
-						Sprite = planet + "_mission" + i, MaximumBots = 2,
+						Sprite = planet + "_mission" + i, MaximumBots = 0,
 					};
 					m.Missions[mission.MissionId] = mission;
 				}

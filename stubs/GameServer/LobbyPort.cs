@@ -42,14 +42,6 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The players whose lobby connection is open now.
-		/// </summary>
-		public int ConnectedCount
-		{
-			get { lock (connections) { return connections.Count; } }
-		}
-
-		/// <summary>
 		/// How often the player has joined the lobby.
 		/// </summary>
 		public int JoinCount(long playerId)

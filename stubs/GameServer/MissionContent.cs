@@ -30,7 +30,6 @@ namespace GameServer
 				m.Maps[mission.MapId] = new MissionMap { MapAsset = mission.MapId };
 				m.MissionWaveList.Add(new MissionWave(mission.WaveGroupId, mission.WaveGroupId + "_1", new List<string> { drones ? "drone1" : "brute1" },
 					drones ? 2 : 1, 1, 0, "arena", SpawnType.Random, WaveType.EnemyWave));
-				mission.MaximumBots = 0;
 			}
 
 			// Each class beats one other: blasters outgun bruisers, bruisers crush tacticians,

@@ -58,7 +58,6 @@ namespace GameServer
 			public int defeats;
 		}
 
-		private readonly Server server;
 		private readonly Model model;
 		private readonly MatchResult match;
 		private readonly MissionWave wave;
@@ -74,7 +73,6 @@ namespace GameServer
 
 		public MissionPlay(Server server, MatchResult match)
 		{
-			this.server = server;
 			this.model = server.content.model;
 			this.match = match;
 			Mission mission = model.Missions[match.MissionId];
