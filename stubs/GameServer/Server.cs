@@ -1,7 +1,8 @@
 // Game server stand-in: the game's lobby and game servers on 127.0.0.1, and the web server of the
 // files that the client downloads: url-config.json (the environment's lobby and game ports and
-// region URLs, all pointing here), the data model and the strings of its version, and the
-// warehouse of that version. Each port is a setting; 0 takes a free one.
+// region URLs, all pointing here; its UDP port is 0, as the data model routes nothing over UDP),
+// the data model and the strings of its version, and the warehouse of that version. Each port is
+// a setting; 0 takes a free one.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -19,7 +20,6 @@ namespace GameServer
 		public int httpPort { get; private set; }
 		public int lobbyPort { get; private set; }
 		public int gamePort { get; private set; }
-		public readonly int gameUdpPort;
 		public readonly Content content;
 		public readonly LobbyPort lobby;
 		public readonly GamePort game;
@@ -32,12 +32,11 @@ namespace GameServer
 		private TcpListener gameListener;
 		private volatile bool stopping;
 
-		public Server(int httpPort, int lobbyPort, int gamePort, int gameUdpPort, int dataModelVersion)
+		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion)
 		{
 			this.httpPort = httpPort;
 			this.lobbyPort = lobbyPort;
 			this.gamePort = gamePort;
-			this.gameUdpPort = gameUdpPort;
 			content = new Content(dataModelVersion);
 			lobby = new LobbyPort(this);
 			game = new GamePort(this);
@@ -190,7 +189,7 @@ namespace GameServer
 		{
 			return "[ { \"version\": \"0.0.0\", \"url-config\": { \"" + AppConfig.specName + "\": { "
 				+ "\"url\": \"" + host + "\", \"lobbyPort\": " + lobbyPort + ", \"gamePort\": " + gamePort
-				+ ", \"gameUdpPort\": " + gameUdpPort + ", \"regionUrls\": [ \"http://" + host + ":" + httpPort + "/region/local\" ] } } } ]";
+				+ ", \"gameUdpPort\": 0, \"regionUrls\": [ \"http://" + host + ":" + httpPort + "/region/local\" ] } } } ]";
 		}
 	}
 }

@@ -21,7 +21,7 @@ public sealed class BootedGame : IDisposable
 			Directory.Delete(warehouse, true);
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
-		server = new GameServer.Server(0, 0, 0, 0, 7);
+		server = new GameServer.Server(0, 0, 0, 7);
 		server.Start();
 		AppConfig.urlConfigUrl = server.UrlConfigUrl;
 		AppConfig.warehouseServer = server.WarehouseUrl;
