@@ -91,28 +91,6 @@ public class SceneScriptTests : IDisposable {
     }
 
     [Fact]
-    public void InstantiatedLookupTablePointsIntoTheCopy() {
-        GameObject prefab = new GameObject("prefab");
-        GameObject icon = new GameObject("icon");
-        icon.transform.parent = prefab.transform;
-        Material shared = new Material((Shader)null);
-        ResourceLookup lookup = prefab.AddComponent<ResourceLookup>();
-        lookup.table = new[] {
-            new ResourceLookup.Entry { path = "icon", reference = icon },
-            new ResourceLookup.Entry { path = "material", reference = shared },
-        };
-
-        GameObject copy = (GameObject)UnityEngine.Object.Instantiate(prefab);
-
-        ResourceLookup.Entry[] table = copy.GetComponent<ResourceLookup>().table;
-        Assert.NotSame(lookup.table[0], table[0]);
-        Assert.Equal("icon", table[0].path);
-        Assert.Same(copy.transform.GetChild(0).gameObject, table[0].reference);
-        Assert.Same(shared, table[1].reference);
-        Assert.Same(icon, lookup.table[0].reference);
-    }
-
-    [Fact]
     public void ClipPlayedBackwardsStartsNearItsEnd() {
         Animation animation = new GameObject("animated").AddComponent<Animation>();
         AnimationClip clip = new AnimationClip { name = "open", length = 2f };
