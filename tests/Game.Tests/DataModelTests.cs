@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaltaDor.DataModel;
-using TaltaDor.Gacha;
 using TaltaDor.Profile;
-using Thrift.Protocol;
 using Xunit;
 using Profile = TaltaDor.Profile.Profile;
 
@@ -74,42 +72,5 @@ public class DataModelTests
         Assert.Equal("thor", copy.CharacterForId("thor").CharacterId);
         Assert.Equal(Rarity.R3, copy.GetRarityForCharacter("hulk"));
         Assert.Equal(Rarity.R1, copy.GetRarityForCharacter("thor"));
-    }
-
-    [Fact]
-    public void GachaRewardsComeBackWithTheOptionalCharacterStateOfAReward()
-    {
-        var state = CharacterState.Alloc("hulk");
-        state.SkillCount = new Dictionary<string, int> { { "smash_lv1", 2 } };
-        var reward = new Reward(RewardType.Suit, "hulk1", 1) { Situation = new List<RewardSituation> { RewardSituation.NewChar }, CharacterState = state };
-        var rewards = new GachaRewards(true, new List<Reward> { reward, new Reward(RewardType.Currency, "iso8", 30) });
-        byte[] bytes;
-        ThriftUtility.Save(rewards, "gacha", out bytes, ThriftUtility.SecureMode.None);
-
-        GachaRewards read;
-        Assert.Null(ThriftUtility.Load(bytes, "gacha", out read, ThriftUtility.SecureMode.None));
-
-        Assert.Equal(RewardSituation.NewChar, read.Rewards[0].MainSituation);
-        Assert.Equal(2, read.Rewards[0].CharacterState.SkillCount["smash_lv1"]);
-        Assert.Null(read.Rewards[1].CharacterState);
-        byte[] again;
-        ThriftUtility.Save(read, "gacha", out again, ThriftUtility.SecureMode.None);
-        Assert.Equal(bytes, again);
-    }
-
-    [Fact]
-    public void ANotificationWithoutItsTimestampFailsToRead()
-    {
-        var stream = new System.IO.MemoryStream();
-        var oprot = new TCompactProtocol(new Thrift.Transport.TStreamTransport(null, stream));
-        oprot.WriteStructBegin(new TStruct("Notification"));
-        oprot.WriteFieldBegin(new TField("from", TType.String, 1));
-        oprot.WriteString("server");
-        oprot.WriteFieldStop();
-        oprot.WriteStructEnd();
-        stream.Position = 0;
-
-        var notification = new Notification();
-        Assert.Throws<TProtocolException>(() => notification.Read(new TCompactProtocol(new Thrift.Transport.TStreamTransport(stream, null))));
     }
 }

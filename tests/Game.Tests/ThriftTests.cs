@@ -1,41 +1,35 @@
 using System.Collections.Generic;
 using System.Linq;
-using TaltaDor.Game;
+using TaltaDor.DataModel;
+using TaltaDor.Gacha;
+using TaltaDor.Profile;
+using Thrift.Protocol;
 using Xunit;
 
 public class ThriftTests
 {
-    static MissionEnds SampleMissionEnds()
+    static GachaRewards SampleGachaRewards()
     {
-        var rewards = new Rewards(173, 104, new Dictionary<string, int> { { "iso8", 42 }, { "BE", 3 } },
-            new List<string> { "hulk1", "thor2" }, new List<string> { "hulk_skill1" });
-        rewards.BaseEventPoints = 80;
-        return new MissionEnds(true)
-        {
-            MissionRewards = new Dictionary<long, Rewards> { { 7000000001L, rewards } },
-            DamageDone = new Dictionary<long, int> { { 7000000001L, -5 }, { 2, 300000 } },
-        };
+        var state = CharacterState.Alloc("hulk");
+        state.SkillCount = new Dictionary<string, int> { { "smash_lv1", 2 } };
+        var reward = new Reward(RewardType.Suit, "hulk1", 1) { Situation = new List<RewardSituation> { RewardSituation.NewChar }, CharacterState = state };
+        return new GachaRewards(true, new List<Reward> { reward, new Reward(RewardType.Currency, "iso8", 30) });
     }
 
     [Fact]
-    public void MissionEndsComesBackFromItsBytesWithItsListsMapsAndNestedStruct()
+    public void GachaRewardsComeBackWithTheOptionalCharacterStateOfAReward()
     {
         byte[] bytes;
-        Assert.Null(ThriftUtility.Save(SampleMissionEnds(), "mission ends", out bytes, ThriftUtility.SecureMode.None));
+        ThriftUtility.Save(SampleGachaRewards(), "gacha", out bytes, ThriftUtility.SecureMode.None);
 
-        MissionEnds read;
-        Assert.Null(ThriftUtility.Load(bytes, "mission ends", out read, ThriftUtility.SecureMode.None));
+        GachaRewards read;
+        Assert.Null(ThriftUtility.Load(bytes, "gacha", out read, ThriftUtility.SecureMode.None));
 
-        Rewards rewards = read.MissionRewards[7000000001L];
-        Assert.True(read.Success);
-        Assert.Equal(new[] { "hulk1", "thor2" }, rewards.Skins);
-        Assert.Equal(42, rewards.Currency["iso8"]);
-        Assert.True(rewards.__isset.baseEventPoints);
-        Assert.Equal(80, rewards.BaseEventPoints);
-        Assert.Equal(-5, read.DamageDone[7000000001L]);
-        Assert.False(read.__isset.skillDamageDone);
+        Assert.Equal(RewardSituation.NewChar, read.Rewards[0].MainSituation);
+        Assert.Equal(2, read.Rewards[0].CharacterState.SkillCount["smash_lv1"]);
+        Assert.Null(read.Rewards[1].CharacterState);
         byte[] again;
-        ThriftUtility.Save(read, "mission ends", out again, ThriftUtility.SecureMode.None);
+        ThriftUtility.Save(read, "gacha", out again, ThriftUtility.SecureMode.None);
         Assert.Equal(bytes, again);
     }
 
@@ -43,13 +37,29 @@ public class ThriftTests
     public void TruncatedBytesGiveAnErrorInsteadOfAThrow()
     {
         byte[] bytes;
-        ThriftUtility.Save(SampleMissionEnds(), "mission ends", out bytes, ThriftUtility.SecureMode.None);
+        ThriftUtility.Save(SampleGachaRewards(), "gacha", out bytes, ThriftUtility.SecureMode.None);
 
-        MissionEnds read;
-        string error = ThriftUtility.Load(bytes.Take(bytes.Length - 4).ToArray(), "mission ends", out read, ThriftUtility.SecureMode.None);
+        GachaRewards read;
+        string error = ThriftUtility.Load(bytes.Take(bytes.Length - 4).ToArray(), "gacha", out read, ThriftUtility.SecureMode.None);
 
         Assert.NotNull(error);
-        Assert.Contains("mission ends", error);
+        Assert.Contains("gacha", error);
         Assert.Null(read);
+    }
+
+    [Fact]
+    public void ANotificationWithoutItsTimestampFailsToRead()
+    {
+        var stream = new System.IO.MemoryStream();
+        var oprot = new TCompactProtocol(new Thrift.Transport.TStreamTransport(null, stream));
+        oprot.WriteStructBegin(new TStruct("Notification"));
+        oprot.WriteFieldBegin(new TField("from", TType.String, 1));
+        oprot.WriteString("server");
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+        stream.Position = 0;
+
+        var notification = new Notification();
+        Assert.Throws<TProtocolException>(() => notification.Read(new TCompactProtocol(new Thrift.Transport.TStreamTransport(stream, null))));
     }
 }
