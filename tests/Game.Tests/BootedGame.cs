@@ -61,3 +61,28 @@ public sealed class BootedGame : IDisposable
 		EngineLoop.Reset();
 	}
 }
+
+// A test class whose tests may boot the game (Boot): after each test, the booted game ends, or
+// what a test without one left behind is cleared.
+public abstract class BootedTests : IDisposable
+{
+	protected BootedGame game;
+
+	protected SessionManager Boot()
+	{
+		game = new BootedGame();
+		return game.session;
+	}
+
+	public void Dispose()
+	{
+		if (game != null)
+		{
+			game.Dispose();
+		}
+		else
+		{
+			BootedGame.Clear();
+		}
+	}
+}

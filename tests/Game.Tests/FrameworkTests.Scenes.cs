@@ -11,11 +11,6 @@ public partial class FrameworkTests
 		BootedGame.Clear();
 	}
 
-	partial void CleanUp()
-	{
-		BootedGame.Clear();
-	}
-
 	[Fact]
 	public void ASceneTransitionManagerPushLoadsTheLevel()
 	{

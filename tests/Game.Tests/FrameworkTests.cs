@@ -5,7 +5,7 @@ using Xunit;
 
 // The game's core framework joined with the first commit's code, on the engine stand-in's frame
 // loop.
-public partial class FrameworkTests : IDisposable
+public partial class FrameworkTests : BootedTests
 {
 	class Screen : NavStack.Handler
 	{
@@ -18,14 +18,6 @@ public partial class FrameworkTests : IDisposable
 		public bool IsPopValid() { return true; }
 		public void RequestPop() { NavStack.Pop(); }
 	}
-
-	public void Dispose()
-	{
-		CleanUp();
-		EngineLoop.Reset();
-	}
-
-	partial void CleanUp();
 
 	[Fact]
 	public void NavStackPushHidesTheTopAndPopRevealsIt()
@@ -46,40 +38,26 @@ public partial class FrameworkTests : IDisposable
 	}
 
 	[Fact]
-	public void PoppingTheLastScreenRunsTheEmptyStackProcInstead()
-	{
-		List<string> seen = new List<string>();
-		Screen home = new Screen { name = "home", seen = seen };
-		int prompts = 0;
-		Singleton<NavStack>.Instance.popEmptyStackProc = delegate { prompts++; };
-		NavStack.Push(home);
-
-		NavStack.RequestPop();
-
-		Assert.Equal(1, prompts);
-		Assert.Same(home, NavStack.current);
-	}
-
-	[Fact]
 	public void StartupCallbacksWaitForTheJoinedLobbyAndTheLastPopThenAsksToQuit()
 	{
-		using (BootedGame game = new BootedGame())
-		{
-			// The boot's callback was queued before the start and ran once the lobby was joined;
-			// one asked for afterwards runs at once.
-			Assert.True(game.profileWhenStarted);
-			bool ran = false;
-			Singleton<StartupManager>.Instance.Callback(() => ran = true);
-			Assert.True(ran);
+		Boot();
+		// The boot's callback was queued before the start and ran once the lobby was joined; one
+		// asked for afterwards runs at once.
+		Assert.True(game.profileWhenStarted);
+		bool ran = false;
+		Singleton<StartupManager>.Instance.Callback(() => ran = true);
+		Assert.True(ran);
 
-			NavStack.Push(new Screen { name = "home", seen = new List<string>() });
-			NavStack.Pop();
+		// Popping the last screen keeps it and asks to quit instead.
+		Screen home = new Screen { name = "home", seen = new List<string>() };
+		NavStack.Push(home);
+		NavStack.RequestPop();
 
-			StandardPopupDataModel prompt = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
-			Assert.Equal("Do you really want to quit the game?", prompt.message);
-			prompt.rightAction();
-			Assert.True(EngineLoop.IsQuitting);
-		}
+		Assert.Same(home, NavStack.current);
+		StandardPopupDataModel prompt = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
+		Assert.Equal("Do you really want to quit the game?", prompt.message);
+		prompt.rightAction();
+		Assert.True(EngineLoop.IsQuitting);
 	}
 
 	[Fact]

@@ -12,26 +12,8 @@ using Xunit;
 // Missions through the game's own code, in this process, against the game-server stand-in: the
 // boot, the planet screen's match, the core game scene (made here as its scene file would hold
 // it: the scripts, with a blank object for each object their fields name), play and its ends.
-public partial class MissionTests : IDisposable
+public partial class MissionTests : BootedTests
 {
-	BootedGame game;
-	GameServer.Server server;
-
-	public void Dispose()
-	{
-		if (game != null)
-		{
-			game.Dispose();
-		}
-		EngineLoop.Reset();
-	}
-
-	void Boot()
-	{
-		game = new BootedGame();
-		server = game.server;
-	}
-
 	// Boots, asks for a match on the planet and plays until the mission's entities are in.
 	void StartMission(string planet, int entities)
 	{

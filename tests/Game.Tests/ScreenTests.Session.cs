@@ -13,28 +13,10 @@ using Xunit;
 // answer.
 public partial class ScreenTests
 {
-	BootedGame game;
-	GameServer.Server server;
-
-	partial void CleanUp()
-	{
-		if (game != null)
-		{
-			game.Dispose();
-		}
-	}
-
-	SessionManager Boot()
-	{
-		game = new BootedGame();
-		server = game.server;
-		return game.session;
-	}
-
 	/// <summary>The player's profile as the game server stand-in keeps it.</summary>
 	Profile ServerProfile(SessionManager session)
 	{
-		return server.lobby.ProfileOf(session.localPlayerId);
+		return game.server.lobby.ProfileOf(session.localPlayerId);
 	}
 
 	[Fact]

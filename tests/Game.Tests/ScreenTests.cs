@@ -5,16 +5,8 @@ using Xunit;
 // The screens' jobs through their first-commit controllers, each built as its scene holds it (the
 // controller and the widgets it reads) on the engine and NGUI stand-ins. The tests that need the
 // game booted against the game server stand-in are in ScreenTests.Session.cs.
-public partial class ScreenTests : IDisposable
+public partial class ScreenTests : BootedTests
 {
-	public void Dispose()
-	{
-		CleanUp();
-		EngineLoop.Reset();
-	}
-
-	partial void CleanUp();
-
 	static T Make<T>(string name, Component parent = null) where T : Component
 	{
 		GameObject go = new GameObject(name);

@@ -12,27 +12,8 @@ using Xunit;
 
 // The start: the boot from StartupManager to a joined lobby, in this process, against the game
 // server stand-in on free ports.
-public class StartTests : IDisposable
+public class StartTests : BootedTests
 {
-	BootedGame game;
-	GameServer.Server server;
-
-	public void Dispose()
-	{
-		if (game != null)
-		{
-			game.Dispose();
-		}
-		EngineLoop.Reset();
-	}
-
-	SessionManager Boot()
-	{
-		game = new BootedGame();
-		server = game.server;
-		return game.session;
-	}
-
 	[Fact]
 	public void TheBootJoinsTheLobbyWithTheServedDataModelAndProfile()
 	{
@@ -67,11 +48,11 @@ public class StartTests : IDisposable
 		ServerConnection.retryDelay = 0.1f;
 		try
 		{
-			server.lobby.CloseAll();
+			game.server.lobby.CloseAll();
 
 			Assert.True(EngineLoop.RunUntil(() => session.LastConnectionError != null, 5f));
 			Assert.True(EngineLoop.RunUntil(() => session.LastConnectionError == null, 5f));
-			Assert.True(EngineLoop.RunUntil(() => server.lobby.JoinCount(session.localPlayerId) == 2, 5f));
+			Assert.True(EngineLoop.RunUntil(() => game.server.lobby.JoinCount(session.localPlayerId) == 2, 5f));
 			Assert.True(session.LobbyServerConnection.Connected);
 		}
 		finally
