@@ -15,7 +15,7 @@ namespace GameServer
 	public class GamePort
 	{
 		// How long a mission may last, in seconds.
-		public static int missionSeconds = 300;
+		public const int missionSeconds = 300;
 
 		private readonly Server server;
 		private readonly List<Connection> connections = new List<Connection>();

@@ -23,6 +23,7 @@ namespace GameServer
 		private class Player
 		{
 			public Profile profile;
+			public int joins;
 			public int logins;
 			public DateTime lastLoginBonus;
 			public Dictionary<string, DateTime> lastFreeSpin = new Dictionary<string, DateTime>();
@@ -32,7 +33,6 @@ namespace GameServer
 		private readonly Model model;
 		private readonly Dictionary<long, Player> players = new Dictionary<long, Player>();
 		private readonly List<Connection> connections = new List<Connection>();
-		private readonly Dictionary<long, int> joins = new Dictionary<long, int>();
 		private long nextGameId = 1;
 
 		public LobbyPort(Server server)
@@ -48,9 +48,8 @@ namespace GameServer
 		{
 			lock (players)
 			{
-				int count;
-				joins.TryGetValue(playerId, out count);
-				return count;
+				Player player;
+				return players.TryGetValue(playerId, out player) ? player.joins : 0;
 			}
 		}
 
@@ -218,9 +217,7 @@ namespace GameServer
 					{
 						players[request.PlayerId] = new Player { profile = NewProfile(request.PlayerId) };
 					}
-					int count;
-					joins.TryGetValue(request.PlayerId, out count);
-					joins[request.PlayerId] = count + 1;
+					players[request.PlayerId].joins++;
 				}
 			}
 			c.Send(new JoinLobbyResponse { Success = success });
