@@ -152,7 +152,7 @@ namespace GameServer
 				{
 					Skill skill = new Skill
 					{
-						SkillId = id + "_skill" + s, KnockbackDistance = s == 3 ? 2 : 0, ReadyTime = 100 * s, ActivationTime = 200,
+						SkillId = id + "_skill" + s, KnockbackDistance = 0, ReadyTime = 100 * s, ActivationTime = 200,
 						CastDuration = 300 * s, StepInDistance = 0, DamageMultiplier = s, EffectType = EffectType.None, EffectDuration = 0,
 						EffectRadius = s, EffectOffset = 0, EffectDistance = 2 * s, CooldownTime = 2000 * (s - 1), TargetRadius = s,
 						TargetOffset = 0, TargetDistance = 4 * s, ModelAnim = "attack" + s, FollowthroughDistance = 0, FollowthroughSpeed = 1,

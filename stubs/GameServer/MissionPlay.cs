@@ -286,12 +286,12 @@ namespace GameServer
 			{
 				if (target.alive && InArea(skill, caster.position, facing, target.position))
 				{
-					Hit(caster, skill, target, facing);
+					Hit(caster, skill, target);
 				}
 			}
 		}
 
-		private void Hit(Unit caster, Skill skill, Unit target, Vector3 facing)
+		private void Hit(Unit caster, Skill skill, Unit target)
 		{
 			double advantage = Advantage(caster.character.CharacterClass, target.character.CharacterClass);
 			int damage = Math.Max(1, (int)Math.Round(caster.character.BaseDamage * skill.DamageMultiplier * advantage));
@@ -315,11 +315,6 @@ namespace GameServer
 
 			if (target.alive)
 			{
-				if (skill.KnockbackDistance > 0)
-				{
-					target.position += facing * (float)skill.KnockbackDistance;
-					pending.Add(new Event { Type = EventType.Knockback, EntityId = target.id, Position = Encode(target.position) });
-				}
 				return;
 			}
 
