@@ -90,6 +90,10 @@ namespace GameServer
 			};
 		}
 
+		// The season and the gacha last until 2100; the data model's times are server timestamps
+		// (milliseconds since 1970).
+		private const long endOfTime = 4102444800000;
+
 		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
 		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
 
@@ -148,7 +152,7 @@ namespace GameServer
 				{
 					Skill skill = new Skill
 					{
-						SkillId = id + "_skill" + s, KnockbackDistance = s == 3 ? 2 : 0, ReadyTime = 100 * s, ActivationTime = 200,
+						SkillId = id + "_skill" + s, KnockbackDistance = 0, ReadyTime = 100 * s, ActivationTime = 200,
 						CastDuration = 300 * s, StepInDistance = 0, DamageMultiplier = s, EffectType = EffectType.None, EffectDuration = 0,
 						EffectRadius = s, EffectOffset = 0, EffectDistance = 2 * s, CooldownTime = 2000 * (s - 1), TargetRadius = s,
 						TargetOffset = 0, TargetDistance = 4 * s, ModelAnim = "attack" + s, FollowthroughDistance = 0, FollowthroughSpeed = 1,
@@ -180,7 +184,7 @@ namespace GameServer
 			{
 				m.Planets[planet] = new Planet
 				{
-					PlanetId = planet, PlanetName = planet, Name = "planet_" + planet + "_name", Description = "planet_" + planet + "_description",
+					PlanetName = planet, Name = "planet_" + planet + "_name", Description = "planet_" + planet + "_description",
 					IconAtlas = "Planets", IconSprite = planet, PreferCharacterClass = CharacterClass.Any,
 				};
 				for (int i = 1; i <= 2; i++)
@@ -189,7 +193,7 @@ namespace GameServer
 					{
 						MissionId = planet + "_mission" + i, PlanetId = planet, Name = planet + "_mission" + i + "_name",
 						WaveGroupId = planet + "_waves" + i, SpawnGroupId = planet + "_spawns", MapId = planet + "_map", Path = "Missions/" + planet,
-						Sprite = planet + "_mission" + i, MaximumBots = 2,
+						Sprite = planet + "_mission" + i, MaximumBots = 0,
 					};
 					m.Missions[mission.MissionId] = mission;
 				}
@@ -210,7 +214,7 @@ namespace GameServer
 			{
 				m.RarityList.Add(new RarityEntry { Rarity = rarity, MaxLevel = 5 });
 			}
-			m.Seasons["default"] = new Season { SeasonId = "default", StartTime = 0, EndTime = 4102444800, PlanetIds = new List<string>(planetIds) };
+			m.Seasons["default"] = new Season { SeasonId = "default", StartTime = 0, EndTime = endOfTime, PlanetIds = new List<string>(planetIds) };
 			m.Tiers["bronze"] = new Tier { TierId = "bronze", TierName = "tier_bronze_name", TierRank = 1 };
 			for (int day = 1; day <= 5; day++)
 			{
@@ -221,7 +225,7 @@ namespace GameServer
 				AchievementId = "first_wins", GroupId = "wins", TrackedStat = "wins", Value = 1,
 				RewardType = AchievementRewardType.CURRENCY, RewardId = DataModelConstants.Asc, RewardValue = 5,
 			});
-			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = 4102444800 };
+			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = endOfTime };
 
 			m.NumericalSettings["assetsVersion"] = version;
 			m.NumericalSettings["useUdpTransport"] = 0;

@@ -23,6 +23,7 @@ namespace GameServer
 		private class Player
 		{
 			public Profile profile;
+			public int joins;
 			public int logins;
 			public DateTime lastLoginBonus;
 			public Dictionary<string, DateTime> lastFreeSpin = new Dictionary<string, DateTime>();
@@ -32,7 +33,6 @@ namespace GameServer
 		private readonly Model model;
 		private readonly Dictionary<long, Player> players = new Dictionary<long, Player>();
 		private readonly List<Connection> connections = new List<Connection>();
-		private readonly Dictionary<long, int> joins = new Dictionary<long, int>();
 		private long nextGameId = 1;
 
 		public LobbyPort(Server server)
@@ -42,23 +42,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The players whose lobby connection is open now.
-		/// </summary>
-		public int ConnectedCount
-		{
-			get { lock (connections) { return connections.Count; } }
-		}
-
-		/// <summary>
 		/// How often the player has joined the lobby.
 		/// </summary>
 		public int JoinCount(long playerId)
 		{
 			lock (players)
 			{
-				int count;
-				joins.TryGetValue(playerId, out count);
-				return count;
+				Player player;
+				return players.TryGetValue(playerId, out player) ? player.joins : 0;
 			}
 		}
 
@@ -226,9 +217,7 @@ namespace GameServer
 					{
 						players[request.PlayerId] = new Player { profile = NewProfile(request.PlayerId) };
 					}
-					int count;
-					joins.TryGetValue(request.PlayerId, out count);
-					joins[request.PlayerId] = count + 1;
+					players[request.PlayerId].joins++;
 				}
 			}
 			c.Send(new JoinLobbyResponse { Success = success });
@@ -399,7 +388,7 @@ namespace GameServer
 					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
 					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
 				});
-				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now() / 1000;
+				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now();
 			}
 			return response;
 		}

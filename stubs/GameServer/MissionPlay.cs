@@ -58,7 +58,6 @@ namespace GameServer
 			public int defeats;
 		}
 
-		private readonly Server server;
 		private readonly Model model;
 		private readonly MatchResult match;
 		private readonly MissionWave wave;
@@ -74,7 +73,6 @@ namespace GameServer
 
 		public MissionPlay(Server server, MatchResult match)
 		{
-			this.server = server;
 			this.model = server.content.model;
 			this.match = match;
 			Mission mission = model.Missions[match.MissionId];
@@ -139,7 +137,7 @@ namespace GameServer
 				else if (message is SpectateGameRequest)
 				{
 					player.state = PlayerState.Observing;
-					connection.Send(new SpectateGameResponse { Success = true });
+					connection.Send(new SpectateGameResponse());
 					SendStatus(player);
 				}
 				else
@@ -288,12 +286,12 @@ namespace GameServer
 			{
 				if (target.alive && InArea(skill, caster.position, facing, target.position))
 				{
-					Hit(caster, skill, target, facing);
+					Hit(caster, skill, target);
 				}
 			}
 		}
 
-		private void Hit(Unit caster, Skill skill, Unit target, Vector3 facing)
+		private void Hit(Unit caster, Skill skill, Unit target)
 		{
 			double advantage = Advantage(caster.character.CharacterClass, target.character.CharacterClass);
 			int damage = Math.Max(1, (int)Math.Round(caster.character.BaseDamage * skill.DamageMultiplier * advantage));
@@ -317,11 +315,6 @@ namespace GameServer
 
 			if (target.alive)
 			{
-				if (skill.KnockbackDistance > 0)
-				{
-					target.position += facing * (float)skill.KnockbackDistance;
-					pending.Add(new Event { Type = EventType.Knockback, EntityId = target.id, Position = Encode(target.position) });
-				}
 				return;
 			}
 

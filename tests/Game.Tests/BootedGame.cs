@@ -21,7 +21,7 @@ public sealed class BootedGame : IDisposable
 			Directory.Delete(warehouse, true);
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
-		server = new GameServer.Server(0, 0, 0, 0, 7);
+		server = new GameServer.Server(0, 0, 0, 7);
 		server.Start();
 		AppConfig.urlConfigUrl = server.UrlConfigUrl;
 		AppConfig.warehouseServer = server.WarehouseUrl;
@@ -59,5 +59,30 @@ public sealed class BootedGame : IDisposable
 			MajorErrorManager.Handlers -= errors.Handler;
 		}
 		EngineLoop.Reset();
+	}
+}
+
+// A test class whose tests may boot the game (Boot): after each test, the booted game ends, or
+// what a test without one left behind is cleared.
+public abstract class BootedTests : IDisposable
+{
+	protected BootedGame game;
+
+	protected SessionManager Boot()
+	{
+		game = new BootedGame();
+		return game.session;
+	}
+
+	public void Dispose()
+	{
+		if (game != null)
+		{
+			game.Dispose();
+		}
+		else
+		{
+			BootedGame.Clear();
+		}
 	}
 }
