@@ -101,6 +101,7 @@ public class ServerTime : MonoBehaviour
 		serverOffset = response.ServerTime + roundTrip / 2 - now;
 		synchronized = true;
 		waitingSince = 0;
+		TimeUtility.SetServerTs(Now().Value);
 
 		if (sampler != null)
 		{

@@ -384,7 +384,7 @@ namespace GameServer
 						GachaId = gacha.GachaId, PrefabAsset = "Store/" + gacha.GachaId, Title = "gacha_" + gacha.GachaId + "_title",
 						Description = "gacha_" + gacha.GachaId + "_description", Skins = new List<string>(model.Skins.Keys),
 					},
-					FreeAvailable = wait,
+					FreeAvailable = wait > 0 ? GamePort.Now() + wait * 1000 : 0,
 					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
 					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
 				});

@@ -26,6 +26,8 @@ public class StartTests : BootedTests
 		Assert.Equal(new[] { "striker", "guardian", "scout" }, session.UserProfile.Squad);
 		Assert.Equal("scout1", session.UserProfile.Characters["scout"].ActiveSkinId);
 		Assert.Equal(7, Singleton<WarehouseManager>.Instance.GetActiveVersion());
+		// The lobby's heartbeat answer sets the server clock that the countdowns read.
+		Assert.True(EngineLoop.RunUntil(() => Math.Abs(TimeUtility.ServerTs - GameServer.GamePort.Now()) < 5000, 10f));
 	}
 
 	[Fact]
