@@ -1,25 +1,20 @@
 using System;
 
 /// <summary>
-/// The server's clock: timestamps are milliseconds since 1970 (UTC). ServerTs is 0 until the
-/// server's time is known (SetServerTs, from a heartbeat answer); after that it runs on from the
-/// local clock.
+/// The server's clock: timestamps are milliseconds since 1970 (UTC). ServerTs is the lobby
+/// server's time (SessionManager.LobbyServerTime), 0 until its first heartbeat answer.
 /// </summary>
 public static class TimeUtility
 {
 	static readonly DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-	static long offset;
-	static bool known;
 
 	public static long ServerTs
 	{
-		get { return known ? LocalTs + offset : 0; }
-	}
-
-	public static void SetServerTs(long serverTs)
-	{
-		offset = serverTs - LocalTs;
-		known = true;
+		get
+		{
+			ServerTime lobbyTime = Singleton<SessionManager>.Instance.LobbyServerTime;
+			return lobbyTime != null ? lobbyTime.Now().Value : 0;
+		}
 	}
 
 	/// <summary>
@@ -36,10 +31,5 @@ public static class TimeUtility
 	public static DateTime ToDateTime(long timestamp)
 	{
 		return epoch.AddMilliseconds(timestamp).ToLocalTime();
-	}
-
-	static long LocalTs
-	{
-		get { return (long)(DateTime.UtcNow - epoch).TotalMilliseconds; }
 	}
 }
