@@ -7,7 +7,7 @@ using TaltaDor.Gacha;
 /// <summary>
 /// The player's local notifications. After a gacha spin the store offers are asked for again, and
 /// each basic gacha whose free spin is waiting gets a notification for the moment it is free
-/// (FreeAvailable seconds from the answer), replacing the one it had.
+/// (its FreeAvailable, a server timestamp), replacing the one it had.
 /// </summary>
 public class NotificationManager : Singleton<NotificationManager>
 {
@@ -35,7 +35,7 @@ public class NotificationManager : Singleton<NotificationManager>
 			string gachaId = offer.Basics.GachaId;
 			if (offer.FreeAvailable > 0)
 			{
-				gachaNotifications[gachaId] = DateTime.Now.AddSeconds(offer.FreeAvailable);
+				gachaNotifications[gachaId] = TimeUtility.ToDateTime(offer.FreeAvailable);
 				Log.Debug("Free spin notification for {0} at {1}", gachaId, gachaNotifications[gachaId]);
 			}
 			else
