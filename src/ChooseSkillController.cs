@@ -8,6 +8,7 @@ using UnityEngine;
 using TaltaDor.Profile;
 using TaltaDor.DataModel;
 
+using ICSharpCode.SharpZipLib.Zip;
 
 using DataModel=TaltaDor.DataModel;
 

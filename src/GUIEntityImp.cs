@@ -1,4 +1,5 @@
 using UnityEngine;
+using GalleniaCommon;
 using System;
 
 using Holoville.HOTween;

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
+using ICSharpCode.SharpZipLib.Zip;
 
 public class SpecialEffectDefinitionTester : MonoBehaviour
 {
