@@ -3,9 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using DebugExtension;
 using TaltaDor;
 using TaltaDor.Game;
 using TaltaDor.Profile;
+using TaltaDor.Utils;
 using Holoville.HOTween;
 
 public partial class RewardsInboxController : Subscreen<RewardsInboxController> {
