@@ -101,7 +101,6 @@ public class ServerTime : MonoBehaviour
 		serverOffset = response.ServerTime + roundTrip / 2 - now;
 		synchronized = true;
 		waitingSince = 0;
-		TimeUtility.SetServerTs(Now().Value);
 
 		if (sampler != null)
 		{
