@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # The start: the game-server stand-in on 127.0.0.1 (stubs/GameServer), then the example pointed at
 # its url-config, showing the boot log. The stand-in's ports are settings: GAME_SERVER_HTTP_PORT,
-# GAME_SERVER_LOBBY_PORT, GAME_SERVER_GAME_PORT (18080 to 18082).
+# GAME_SERVER_LOBBY_PORT, GAME_SERVER_GAME_PORT, GAME_SERVER_GAME_UDP_PORT (18080 to 18083).
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build stubs/GameServer/GameServer.csproj -nologo -v:q -clp:NoSummary

@@ -228,7 +228,9 @@ namespace GameServer
 			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = endOfTime };
 
 			m.NumericalSettings["assetsVersion"] = version;
-			m.NumericalSettings["useUdpTransport"] = 0;
+			// Mission play starts the game port's datagram channel, and the player's intents go over it.
+			m.NumericalSettings["useUdpTransport"] = 1;
+			m.MessageTransportRules["PlayerIntent"] = new MessageTransportRule("PlayerIntent", ChannelType.RouteLocal, ChannelType.RouteLocal);
 			m.NumericalSettings["gamerTagMinLength"] = 3;
 			m.NumericalSettings["gamerTagMaxLength"] = 16;
 			m.NumericalSettings["squadSize"] = 3;

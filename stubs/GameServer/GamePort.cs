@@ -19,7 +19,7 @@ namespace GameServer
 
 		private readonly Server server;
 		private readonly List<Connection> connections = new List<Connection>();
-		private readonly Missions missions;
+		public readonly Missions missions;
 
 		public GamePort(Server server)
 		{
@@ -63,6 +63,17 @@ namespace GameServer
 				connections.Remove(connection);
 			}
 			connection.Close();
+		}
+
+		/// <summary>
+		/// The player's game port connection (the last that it joined a game on), or null.
+		/// </summary>
+		public Connection Joined(long playerId)
+		{
+			lock (connections)
+			{
+				return connections.FindLast(it => it.playerId == playerId);
+			}
 		}
 
 		public void CloseAll()

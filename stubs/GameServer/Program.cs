@@ -1,5 +1,5 @@
-// Game server stand-in: the console program. Its settings are the ports (HTTP, lobby, game) and
-// the data model's version, from the command line (--http-port 18080 ...) or else the
+// Game server stand-in: the console program. Its settings are the ports (HTTP, lobby, game, game
+// UDP) and the data model's version, from the command line (--http-port 18080 ...) or else the
 // environment (GAME_SERVER_HTTP_PORT ...); 0 takes a free port. It runs until it is stopped.
 using System;
 
@@ -19,6 +19,7 @@ namespace GameServer
 		{
 			Server server = new Server(Setting(args, "http-port", 18080), Setting(args, "lobby-port", 18081),
 				Setting(args, "game-port", 18082), Setting(args, "data-model-version", 3));
+			server.gameUdpPort = Setting(args, "game-udp-port", 18083);
 			server.Start();
 			Console.WriteLine("GameServer: started; the client's url-config: {0}, warehouse: {1}", server.UrlConfigUrl, server.WarehouseUrl);
 			System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);

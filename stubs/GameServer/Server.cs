@@ -1,8 +1,7 @@
 // Game server stand-in: the game's lobby and game servers on 127.0.0.1, and the web server of the
 // files that the client downloads: url-config.json (the environment's lobby and game ports and
-// region URLs, all pointing here; its UDP port is 0, as the data model routes nothing over UDP),
-// the data model and the strings of its version, and the warehouse of that version. Each port is
-// a setting; 0 takes a free one.
+// game UDP port and region URLs, all pointing here), the data model and the strings of its
+// version, and the warehouse of that version. Each port is a setting; 0 takes a free one.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -20,6 +19,8 @@ namespace GameServer
 		public int httpPort { get; private set; }
 		public int lobbyPort { get; private set; }
 		public int gamePort { get; private set; }
+		// Set before Start; 0 (the default) takes a free port.
+		public int gameUdpPort { get; set; }
 		public readonly Content content;
 		public readonly LobbyPort lobby;
 		public readonly GamePort game;
@@ -30,6 +31,7 @@ namespace GameServer
 		private HttpListener http;
 		private TcpListener lobbyListener;
 		private TcpListener gameListener;
+		private UdpPort udp;
 		private volatile bool stopping;
 
 		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion)
@@ -60,6 +62,8 @@ namespace GameServer
 			lobbyPort = ((IPEndPoint)lobbyListener.LocalEndpoint).Port;
 			gameListener = Listen(gamePort);
 			gamePort = ((IPEndPoint)gameListener.LocalEndpoint).Port;
+			udp = new UdpPort(game, gameUdpPort);
+			gameUdpPort = udp.Port;
 			if (httpPort == 0)
 			{
 				TcpListener free = Listen(0);
@@ -72,8 +76,9 @@ namespace GameServer
 
 			Run(() => Accept(lobbyListener, lobby.Serve), "lobby");
 			Run(() => Accept(gameListener, game.Serve), "game");
+			Run(udp.Serve, "udp");
 			Run(ServeHttp, "http");
-			Log("url-config {0}, lobby port {1}, game port {2}, data model version {3}", UrlConfigUrl, lobbyPort, gamePort, content.version);
+			Log("url-config {0}, lobby port {1}, game port {2}, game UDP port {3}, data model version {4}", UrlConfigUrl, lobbyPort, gamePort, gameUdpPort, content.version);
 		}
 
 		public void Stop()
@@ -81,6 +86,7 @@ namespace GameServer
 			stopping = true;
 			lobbyListener.Stop();
 			gameListener.Stop();
+			udp.Close();
 			http.Close();
 			lobby.CloseAll();
 			game.CloseAll();
@@ -189,7 +195,7 @@ namespace GameServer
 		{
 			return "[ { \"version\": \"0.0.0\", \"url-config\": { \"" + AppConfig.specName + "\": { "
 				+ "\"url\": \"" + host + "\", \"lobbyPort\": " + lobbyPort + ", \"gamePort\": " + gamePort
-				+ ", \"gameUdpPort\": 0, \"regionUrls\": [ \"http://" + host + ":" + httpPort + "/region/local\" ] } } } ]";
+				+ ", \"gameUdpPort\": " + gameUdpPort + ", \"regionUrls\": [ \"http://" + host + ":" + httpPort + "/region/local\" ] } } } ]";
 		}
 	}
 }

@@ -192,6 +192,21 @@ public partial class MissionTests : BootedTests
 	}
 
 	[Fact]
+	public void OnceTheUdpHandshakeIsDoneTheHerosIntentsGoOverItToTheMission()
+	{
+		StartMission("rocky", 3);
+		UdpServerConnection udp = SessionManager.Instance.UdpGameServerConnection;
+		Assert.True(EngineLoop.RunUntil(() => udp.Available, 5f));
+		long sent = udp.messageFactory.BytesSent;
+
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
+		Assert.True(EngineLoop.RunUntil(() => button.collider.enabled, 10f));
+		button.SendMessage("OnSkillSelected");
+		Assert.True(EngineLoop.RunUntil(() => Enemies().Length < 2, 10f));
+		Assert.True(udp.messageFactory.BytesSent > sent);
+	}
+
+	[Fact]
 	public void AnEntityLosesStaminaToDamageAndIsDefeatedAtNone()
 	{
 		Boot();

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using LitJson;
 using TaltaDor.Clock;
 using TaltaDor.Lobby;
-using TaltaDor.UdpHandshake;
 using UnityEngine;
 using Xunit;
 
@@ -128,29 +127,5 @@ public class StartTests : BootedTests
 			}
 		}
 		listener.Stop();
-	}
-
-	[Fact]
-	public void TheUdpChannelIsAvailableOnceTheServerAcknowledgesAHello()
-	{
-		EngineLoop.Reset();
-		using (Socket udpServer = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
-		{
-			udpServer.Bind(new IPEndPoint(IPAddress.Loopback, 0));
-			UdpServerConnection udp = new GameObject().AddComponent<UdpServerConnection>();
-			udp.StartCoroutine(udp.Connect(ServerConnection.ServerType.GameUdp, "127.0.0.1", ((IPEndPoint)udpServer.LocalEndPoint).Port, udp.HandleUdpReceived));
-			Assert.True(EngineLoop.RunUntil(() => udp.Connected, 5f));
-			udp.StartUdpHandshake();
-
-			byte[] datagram = new byte[100];
-			EndPoint client = new IPEndPoint(IPAddress.Any, 0);
-			int length = udpServer.ReceiveFrom(datagram, ref client);
-			Assert.Equal(MessageRegistry.Instance.classToEnum[typeof(UdpHello)], IPAddress.NetworkToHostOrder(BitConverter.ToInt32(datagram, 0)));
-			Assert.False(udp.Available);
-			udpServer.Connect(client);
-			new MessageFactory().Send(udpServer, new UdpReceived());
-
-			Assert.True(EngineLoop.RunUntil(() => udp.Available, 5f));
-		}
 	}
 }
