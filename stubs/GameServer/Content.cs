@@ -2,8 +2,8 @@
 // small Model: three characters with two skins and three skills each, two planets with two
 // missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
 // gacha and the settings the client reads), the string table, and the warehouse of that data
-// model's version (its index, the bundle dependency tree, one bundle per skin model and one per
-// icon atlas of the characters and currencies).
+// model's version (its index, the bundle dependency tree, and a blank placeholder of each bundle
+// that the screens and the missions' loads ask for).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -32,22 +32,37 @@ namespace GameServer
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
-			// The icon atlases of the characters and currencies, which the screens show. No model
-			// art exists: a model's blank placeholder would lack the rigidbody and animator that the
-			// entity pool and the entities set up, so the skins' models are not served.
-			List<string> bundles = new List<string>();
+			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
+			// ask for: the icon atlases of the characters and currencies, each skin's model, each
+			// mission's arena and the generic effects. A model holds the components that the entity
+			// pool and the entities read from it and nothing else: a rigidbody, a collider and an
+			// animator (the engine stand-in gives a loaded object the components its bundle names).
+			Dictionary<string, string> bundles = new Dictionary<string, string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				bundles.Add(skin.IconAtlas);
+				bundles[skin.IconAtlas] = skin.IconAtlas;
+				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator";
 			}
 			foreach (Currency currency in model.Currencies.Values)
 			{
-				bundles.Add(currency.IconAtlas);
+				bundles[currency.IconAtlas] = currency.IconAtlas;
 			}
-			foreach (string path in bundles)
+			foreach (Mission mission in model.Missions.Values)
 			{
-				string name = AssetId.MakeWarehouseName(path);
-				warehouse[name] = Encoding.UTF8.GetBytes(path);
+				string arena = "Assets/Asset Bundles/Environments/" + model.Maps[mission.MapId].MapAsset + ".prefab";
+				bundles[arena] = arena;
+			}
+			foreach (string action in new[] { GenericVfxManager.DamageAction, GenericVfxManager.DefeatAction, GenericVfxManager.KnockbackAction,
+				GenericVfxManager.SwapInAction, GenericVfxManager.SwapOutAction, GenericVfxManager.HealEffect, GenericVfxManager.StunEffect,
+				GenericVfxManager.BuffEffect, GenericVfxManager.DebuffEffect })
+			{
+				string effect = "Assets/Asset Bundles/VFX/Generic/default_" + action + "_fx_package.prefab";
+				bundles[effect] = effect;
+			}
+			foreach (KeyValuePair<string, string> bundle in bundles)
+			{
+				string name = AssetId.MakeWarehouseName(bundle.Key);
+				warehouse[name] = Encoding.UTF8.GetBytes(bundle.Value);
 				dependencies.Tree[name] = new List<string>();
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");

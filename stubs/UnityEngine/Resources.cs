@@ -48,13 +48,24 @@ namespace UnityEngine {
     }
 
     // A bundle file that exists opens; what is loaded from it is a placeholder of the asked type.
+    // A GameObject holds the engine components that the file names, one a line (as a prefab holds
+    // its components); a line that names none adds nothing.
     public sealed class AssetBundle : Object {
+        string[] lines;
+
         public static AssetBundle CreateFromFile(string path) {
-            return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+            return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path), lines = File.ReadAllLines(path) } : null;
         }
 
         public Object Load(string name, Type type) {
-            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true);
+            if (type == typeof(GameObject) || type == typeof(Object)) {
+                GameObject go = new GameObject(name, true);
+                foreach (string line in lines) {
+                    Type component = typeof(Component).Assembly.GetType("UnityEngine." + line);
+                    if (component != null && typeof(Component).IsAssignableFrom(component)) go.AddComponent(component);
+                }
+                return go;
+            }
             if (typeof(Component).IsAssignableFrom(type)) return new GameObject(name, true).AddComponent(type);
             Object asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
