@@ -76,7 +76,14 @@ public class StartupManager : Singleton<StartupManager>
 		globalsPrefab.AddComponent<AchievementManager>();
 		// It held the tutorial's, the party's and the audio managers too, which the screens reach by
 		// their Instance.
-		globalsPrefab.AddComponent<CinemaManager>();
+		// Its CinemaManager mapped the FTUE's sections, the first and then the last, to the
+		// tutorial's scene.
+		CinemaManager cinema = globalsPrefab.AddComponent<CinemaManager>();
+		cinema.sceneMap = new[]
+		{
+			new CinemaManager.CinematicSectionScene { sectionType = CinemaManager.CinematicSectionScene.Type.FTUE, sectionId = cinema.FirstFtueSectionId, sceneId = SceneRegistry.Scene.Tutorial1Scene },
+			new CinemaManager.CinematicSectionScene { sectionType = CinemaManager.CinematicSectionScene.Type.FTUE, sectionId = cinema.LastFtueSectionId, sceneId = SceneRegistry.Scene.Tutorial1Scene },
+		};
 		globalsPrefab.AddComponent<PartyMatchMakingManager>();
 		globalsPrefab.AddComponent<AudioManager>();
 		

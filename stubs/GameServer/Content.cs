@@ -1,9 +1,9 @@
 // Game server stand-in: the files that the client downloads, made in code. The data model (a
 // small Model: three characters with two skins and three skills each, two planets with two
-// missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
-// gacha and the settings the client reads), the string table, and the warehouse of that data
-// model's version (its index, the bundle dependency tree, and a blank placeholder of each bundle
-// that the screens and the missions' loads ask for).
+// missions each, the tutorial's first mission, three currencies, levels, a season, daily login
+// bonuses, an achievement, a basic gacha and the settings the client reads), the string table, and
+// the warehouse of that data model's version (its index, the bundle dependency tree, and a blank
+// placeholder of each bundle that the screens and the missions' loads ask for).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -213,6 +213,14 @@ namespace GameServer
 					m.Missions[mission.MissionId] = mission;
 				}
 			}
+
+			// The tutorial's first mission (CinemaManager.FirstFtueMissionId), on a planet of its own
+			// that no season lists.
+			m.Missions["ftue_m01"] = new Mission
+			{
+				MissionId = "ftue_m01", PlanetId = "tutorial", Name = "ftue_m01_name", WaveGroupId = "ftue_waves1", SpawnGroupId = "ftue_spawns",
+				MapId = "ftue_map", Path = "Missions/tutorial", Sprite = "ftue_m01", MaximumBots = 0,
+			};
 
 			m.Currencies[DataModelConstants.Iso8] = new Currency { CurrencyId = DataModelConstants.Iso8, IconAtlas = "Currency", IconSprite = "iso8" };
 			m.Currencies[DataModelConstants.Asc] = new Currency { CurrencyId = DataModelConstants.Asc, IconAtlas = "Currency", IconSprite = "asc" };

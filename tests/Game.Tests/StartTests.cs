@@ -30,6 +30,21 @@ public class StartTests : BootedTests
 	}
 
 	[Fact]
+	public void ANewPlayersSplashGoesThroughTheWelcomeIntoTheTutorialsFirstMission()
+	{
+		SessionManager session = Boot();
+		// The splash scene: its controller, the logo and the spinner (an animation).
+		GameObject splash = new GameObject("OpeningSplash");
+		new GameObject("spinner").AddComponent<Animation>().transform.parent = splash.transform;
+		splash.AddComponent<OpeningSplashSceneController>().bridafenSplash = new GameObject("logo");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
+
+		new GameObject("WelcomeScene").AddComponent<WelcomeController>().SendMessage("OnContinue");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene" && session.CurrGameTokenResponse != null, 10f));
+		Assert.Equal(CinemaManager.Instance.FirstFtueMissionId, session.CurrGameTokenResponse.MissionId);
+	}
+
+	[Fact]
 	public void AUrlConfigWithoutABlockForThisClientShowsTheNetworkErrorThatQuits()
 	{
 		EngineLoop.Reset();
