@@ -1,9 +1,9 @@
 // Game server stand-in: the files that the client downloads, made in code. The data model (a
 // small Model: three characters with two skins and three skills each, two planets with two
-// missions each, three currencies, levels, a season, daily login bonuses, an achievement, a basic
-// gacha and the settings the client reads), the string table, and the warehouse of that data
-// model's version (its index, the bundle dependency tree, one bundle per skin model and one per
-// icon atlas of the characters and currencies).
+// missions each, the tutorial's first mission, three currencies, levels, a season, daily login
+// bonuses, an achievement, a basic gacha and the settings the client reads), the string table, and
+// the warehouse of that data model's version (its index, the bundle dependency tree, and a blank
+// placeholder of each bundle that the screens and the missions' loads ask for).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -32,22 +32,37 @@ namespace GameServer
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
-			// The icon atlases of the characters and currencies, which the screens show. No model
-			// art exists: a model's blank placeholder would lack the rigidbody and animator that the
-			// entity pool and the entities set up, so the skins' models are not served.
-			List<string> bundles = new List<string>();
+			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
+			// ask for: the icon atlases of the characters and currencies, each skin's model, each
+			// mission's arena and the generic effects. A model holds the components that the entity
+			// pool and the entities read from it and nothing else: a rigidbody, a collider and an
+			// animator (the engine stand-in gives a loaded object the components its bundle names).
+			Dictionary<string, string> bundles = new Dictionary<string, string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				bundles.Add(skin.IconAtlas);
+				bundles[skin.IconAtlas] = skin.IconAtlas;
+				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator";
 			}
 			foreach (Currency currency in model.Currencies.Values)
 			{
-				bundles.Add(currency.IconAtlas);
+				bundles[currency.IconAtlas] = currency.IconAtlas;
 			}
-			foreach (string path in bundles)
+			foreach (Mission mission in model.Missions.Values)
 			{
-				string name = AssetId.MakeWarehouseName(path);
-				warehouse[name] = Encoding.UTF8.GetBytes(path);
+				string arena = "Assets/Asset Bundles/Environments/" + model.Maps[mission.MapId].MapAsset + ".prefab";
+				bundles[arena] = arena;
+			}
+			foreach (string action in new[] { GenericVfxManager.DamageAction, GenericVfxManager.DefeatAction, GenericVfxManager.KnockbackAction,
+				GenericVfxManager.SwapInAction, GenericVfxManager.SwapOutAction, GenericVfxManager.HealEffect, GenericVfxManager.StunEffect,
+				GenericVfxManager.BuffEffect, GenericVfxManager.DebuffEffect })
+			{
+				string effect = "Assets/Asset Bundles/VFX/Generic/default_" + action + "_fx_package.prefab";
+				bundles[effect] = effect;
+			}
+			foreach (KeyValuePair<string, string> bundle in bundles)
+			{
+				string name = AssetId.MakeWarehouseName(bundle.Key);
+				warehouse[name] = Encoding.UTF8.GetBytes(bundle.Value);
 				dependencies.Tree[name] = new List<string>();
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
@@ -199,6 +214,14 @@ namespace GameServer
 				}
 			}
 
+			// The tutorial's first mission (CinemaManager.FirstFtueMissionId), on a planet of its own
+			// that no season lists.
+			m.Missions["ftue_m01"] = new Mission
+			{
+				MissionId = "ftue_m01", PlanetId = "tutorial", Name = "ftue_m01_name", WaveGroupId = "ftue_waves1", SpawnGroupId = "ftue_spawns",
+				MapId = "ftue_map", Path = "Missions/tutorial", Sprite = "ftue_m01", MaximumBots = 0,
+			};
+
 			m.Currencies[DataModelConstants.Iso8] = new Currency { CurrencyId = DataModelConstants.Iso8, IconAtlas = "Currency", IconSprite = "iso8" };
 			m.Currencies[DataModelConstants.Asc] = new Currency { CurrencyId = DataModelConstants.Asc, IconAtlas = "Currency", IconSprite = "asc" };
 			m.Currencies[DataModelConstants.BattleEnergy] = new Currency
@@ -228,7 +251,9 @@ namespace GameServer
 			m.Gacha["basic"] = new Gacha { GachaId = "basic", DisplayOrder = 1, EndAt = endOfTime };
 
 			m.NumericalSettings["assetsVersion"] = version;
-			m.NumericalSettings["useUdpTransport"] = 0;
+			// Mission play starts the game port's datagram channel, and the player's intents go over it.
+			m.NumericalSettings["useUdpTransport"] = 1;
+			m.MessageTransportRules["PlayerIntent"] = new MessageTransportRule("PlayerIntent", ChannelType.RouteLocal, ChannelType.RouteLocal);
 			m.NumericalSettings["gamerTagMinLength"] = 3;
 			m.NumericalSettings["gamerTagMaxLength"] = 16;
 			m.NumericalSettings["squadSize"] = 3;

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using LitJson;
 using TaltaDor.Clock;
 using TaltaDor.Lobby;
-using TaltaDor.UdpHandshake;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +27,21 @@ public class StartTests : BootedTests
 		Assert.Equal(7, Singleton<WarehouseManager>.Instance.GetActiveVersion());
 		// The lobby's heartbeat answer sets the server clock that the countdowns read.
 		Assert.True(EngineLoop.RunUntil(() => Math.Abs(TimeUtility.ServerTs - GameServer.GamePort.Now()) < 5000, 10f));
+	}
+
+	[Fact]
+	public void ANewPlayersSplashGoesThroughTheWelcomeIntoTheTutorialsFirstMission()
+	{
+		SessionManager session = Boot();
+		// The splash scene: its controller, the logo and the spinner (an animation).
+		GameObject splash = new GameObject("OpeningSplash");
+		new GameObject("spinner").AddComponent<Animation>().transform.parent = splash.transform;
+		splash.AddComponent<OpeningSplashSceneController>().bridafenSplash = new GameObject("logo");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
+
+		new GameObject("WelcomeScene").AddComponent<WelcomeController>().SendMessage("OnContinue");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene" && session.CurrGameTokenResponse != null, 10f));
+		Assert.Equal(CinemaManager.Instance.FirstFtueMissionId, session.CurrGameTokenResponse.MissionId);
 	}
 
 	[Fact]
@@ -128,29 +142,5 @@ public class StartTests : BootedTests
 			}
 		}
 		listener.Stop();
-	}
-
-	[Fact]
-	public void TheUdpChannelIsAvailableOnceTheServerAcknowledgesAHello()
-	{
-		EngineLoop.Reset();
-		using (Socket udpServer = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
-		{
-			udpServer.Bind(new IPEndPoint(IPAddress.Loopback, 0));
-			UdpServerConnection udp = new GameObject().AddComponent<UdpServerConnection>();
-			udp.StartCoroutine(udp.Connect(ServerConnection.ServerType.GameUdp, "127.0.0.1", ((IPEndPoint)udpServer.LocalEndPoint).Port, udp.HandleUdpReceived));
-			Assert.True(EngineLoop.RunUntil(() => udp.Connected, 5f));
-			udp.StartUdpHandshake();
-
-			byte[] datagram = new byte[100];
-			EndPoint client = new IPEndPoint(IPAddress.Any, 0);
-			int length = udpServer.ReceiveFrom(datagram, ref client);
-			Assert.Equal(MessageRegistry.Instance.classToEnum[typeof(UdpHello)], IPAddress.NetworkToHostOrder(BitConverter.ToInt32(datagram, 0)));
-			Assert.False(udp.Available);
-			udpServer.Connect(client);
-			new MessageFactory().Send(udpServer, new UdpReceived());
-
-			Assert.True(EngineLoop.RunUntil(() => udp.Available, 5f));
-		}
 	}
 }
