@@ -250,10 +250,11 @@ namespace GameServer
 			List<string> open = model.ArraySettings["defaultPlanets"];
 			foreach (string planet in model.Seasons["default"].PlanetIds)
 			{
+				MissionUnlock unlock = model.GetMissionUnlockFor(model.Seasons["default"], 1, planet);
 				profile.MissionProgress[planet] = new MissionProgress
 				{
-					PlanetId = planet, SeasonId = "default", MasteryLevel = 1, PlayerWins = 0, WinsRequired = 3,
-					Locked = !open.Contains(planet), IsBossPlanet = false, EpMultiplier = 1,
+					PlanetId = planet, SeasonId = "default", MasteryLevel = 1, PlayerWins = 0, WinsRequired = unlock.WinsRequired,
+					Locked = !open.Contains(planet), IsBossPlanet = planet == unlock.BossPlanetId, EpMultiplier = unlock.EpMultiplier,
 				};
 			}
 			foreach (string skinId in model.ArraySettings["startingSkins"])

@@ -1,9 +1,10 @@
 // Game server stand-in: what mission play adds to the data model. Two enemies (each a character,
 // its skin and its strike): drones, which the first default planet's missions send in a pair, and
 // a brute that fells a hero a blow, alone on the other planets. A map and a wave for every mission,
-// which has no bots (the stand-in makes none). The class advantages that scale damage, a bracket
-// of event points by rank, the celebration time before the results, and the generic effects list
-// that every skin needs for a mission to load (empty: there are no effects).
+// which has no bots (the stand-in makes none). The planets' unlocks by mastery, the class
+// advantages that scale damage, a bracket of event points by rank, the celebration time before the
+// results, and the generic effects list that every skin needs for a mission to load (empty: there
+// are no effects).
 using System.Collections.Generic;
 
 using TaltaDor.DataModel;
@@ -30,6 +31,18 @@ namespace GameServer
 				m.Maps[mission.MapId] = new MissionMap { MapAsset = mission.MapId };
 				m.MissionWaveList.Add(new MissionWave(mission.WaveGroupId, mission.WaveGroupId + "_1", new List<string> { drones ? "drone1" : "brute1" },
 					drones ? 2 : 1, 1, 0, "arena", SpawnType.Random, WaveType.EnemyWave));
+			}
+
+			// At each of two mastery levels the default planets but the last, then the last as its
+			// boss, each won three times; the planet screen lists them.
+			List<string> planets = m.ArraySettings["defaultPlanets"];
+			for (int mastery = 1; mastery <= 2; mastery++)
+			{
+				m.MissionUnlocks.Add(new MissionUnlock
+				{
+					SeasonId = "default", MasteryLevel = mastery, PlanetIds = planets.GetRange(0, planets.Count - 1),
+					BossPlanetId = planets[planets.Count - 1], WinsRequired = 3, EpMultiplier = 1,
+				});
 			}
 
 			// Each class beats one other: blasters outgun bruisers, bruisers crush tacticians,
