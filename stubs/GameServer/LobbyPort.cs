@@ -1,6 +1,7 @@
 // Game server stand-in: the lobby port. It keeps a profile per player (made from the data model's
 // starting skins, character defaults and starting currencies on the first join) and answers the
-// boot's and the screens' requests from each request and that profile.
+// boot's and the screens' requests from each request and that profile. A mission's battle energy
+// and rewards are in LobbyMission.
 using System;
 using System.Collections.Generic;
 
@@ -18,7 +19,7 @@ using TaltaDor.XpRewards;
 
 namespace GameServer
 {
-	public class LobbyPort
+	public partial class LobbyPort
 	{
 		private class Player
 		{
@@ -143,13 +144,13 @@ namespace GameServer
 					c.Send(new UpdateCharacterResponse { Success = updated != null, Characters = updated ?? new List<CharacterState>() });
 					break;
 				case MatchmakingRequest request:
-					Match(c, profile, request.PlanetId, null);
+					Match(new List<Connection> { c }, request.PlanetId, null, planetBattleEnergy);
 					break;
 				case ForcedMatchRequest request:
-					Match(c, profile, request.PlanetId, request.MissionId);
+					Match(new List<Connection> { c }, request.PlanetId, request.MissionId, request.Boost);
 					break;
 				case SinglePlayerMatch request:
-					Match(c, profile, null, request.MissionId);
+					Match(new List<Connection> { c }, null, request.MissionId, 0);
 					break;
 				case GetStoreOffers request:
 					c.Send(StoreOffers(player));
@@ -320,11 +321,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The asked mission, or else the planet's mission after the ones the player has won there;
-		/// the match waits on the game port for the player's squad.
+		/// The asked mission, or else the planet's mission after the ones the first player has won
+		/// there; each player who can pay the battle energy is in the match, which waits on the game
+		/// port for their squads.
 		/// </summary>
-		private void Match(Connection c, Profile profile, string planetId, string missionId)
+		private void Match(List<Connection> party, string planetId, string missionId, int battleEnergy)
 		{
+			Profile profile = ProfileOf(party[0].playerId);
 			Mission mission = null;
 			if (missionId != null)
 			{
@@ -346,26 +349,35 @@ namespace GameServer
 				mission = onPlanet.Count == 0 ? null : onPlanet[(progress == null ? 0 : progress.PlayerWins) % onPlanet.Count];
 			}
 
-			c.Send(new MatchmakingResponse { Success = mission != null });
-			if (mission == null)
+			List<Connection> matched = party.FindAll(c => mission != null && SpendBattleEnergy(c.playerId, battleEnergy));
+			foreach (Connection c in party)
+			{
+				c.Send(new MatchmakingResponse { Success = matched.Contains(c) });
+			}
+			if (matched.Count == 0)
 			{
 				return;
 			}
-			List<CharacterState> squad = profile.Squad.ConvertAll(id => profile.Characters[id]);
 			MatchResult match = new MatchResult
 			{
 				Success = true, Token = Guid.NewGuid().ToString("N"), ServerAddress = Server.host, MissionId = mission.MissionId,
-				MissionLevel = profile.MissionMasteryLevel, Players = new List<long> { profile.PlayerId },
-				Squads = new Dictionary<long, List<CharacterState>> { { profile.PlayerId, squad } },
-				Names = new Dictionary<long, string> { { profile.PlayerId, profile.GamerTag ?? string.Empty } },
+				MissionLevel = profile.MissionMasteryLevel, Players = new List<long>(),
+				Squads = new Dictionary<long, List<CharacterState>>(), Names = new Dictionary<long, string>(),
 			};
+			foreach (Connection c in matched)
+			{
+				Profile player = ProfileOf(c.playerId);
+				match.Players.Add(player.PlayerId);
+				match.Squads[player.PlayerId] = player.Squad.ConvertAll(id => player.Characters[id]);
+				match.Names[player.PlayerId] = player.GamerTag ?? string.Empty;
+			}
 			lock (server.matches)
 			{
 				match.GameId = nextGameId++;
 				server.matches[match.GameId] = match;
 			}
-			Server.Log("lobby: player {0} matched to {1}, game {2}", profile.PlayerId, mission.MissionId, match.GameId);
-			c.Send(match);
+			Server.Log("lobby: players {0} matched to {1}, game {2}", string.Join(", ", match.Players), mission.MissionId, match.GameId);
+			matched.ForEach(c => c.Send(match));
 		}
 
 		private StoreOffersResponse StoreOffers(Player player)

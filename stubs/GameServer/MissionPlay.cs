@@ -4,9 +4,10 @@
 // strike them. A player's intents (PlayerIntent) move its character and use its skills; a skill
 // hits what stands in its effect area, for the caster's base damage times the skill's multiplier
 // times the class advantage (all from the data model). A unit at no stamina is defeated and goes;
-// a player whose whole squad is down is dead until it revives or spectates. The mission ends with
-// success when the wave is down, or without when its time is up; each player's rewards follow
-// from the damage it did and the enemies it defeated.
+// a player whose whole squad is down is dead until it revives or spectates. A revive and a boost
+// (PlayerBoostRequest) take their battle energy from the player's profile in the lobby. The
+// mission ends with success when the wave is down, or without when its time is up; each player's
+// rewards follow from the damage it did and the enemies it defeated, and go into its profile.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -59,6 +60,7 @@ namespace GameServer
 		}
 
 		private readonly Model model;
+		private readonly LobbyPort lobby;
 		private readonly MatchResult match;
 		private readonly MissionWave wave;
 		private readonly List<Player> players = new List<Player>();
@@ -74,6 +76,7 @@ namespace GameServer
 		public MissionPlay(Server server, MatchResult match)
 		{
 			this.model = server.content.model;
+			lobby = server.lobby;
 			this.match = match;
 			Mission mission = model.Missions[match.MissionId];
 			wave = model.MissionWaveList.Find(it => it.WaveGroupId == mission.WaveGroupId);
@@ -133,6 +136,10 @@ namespace GameServer
 				else if (message is ReviveSquadRequest)
 				{
 					Revive(player, ((ReviveSquadRequest)message).BattleEnergy);
+				}
+				else if (message is PlayerBoostRequest)
+				{
+					lobby.SpendBattleEnergy(player.playerId, ((PlayerBoostRequest)message).Boost);
 				}
 				else if (message is SpectateGameRequest)
 				{
@@ -368,10 +375,10 @@ namespace GameServer
 			SendStatus(player);
 		}
 
-		/// <summary>A dead player's squad comes back at full stamina for some battle energy.</summary>
+		/// <summary>A dead player's squad comes back at full stamina for the battle energy it pays.</summary>
 		private void Revive(Player player, short battleEnergy)
 		{
-			bool success = player.state == PlayerState.Dead && battleEnergy > 0;
+			bool success = player.state == PlayerState.Dead && battleEnergy > 0 && lobby.SpendBattleEnergy(player.playerId, battleEnergy);
 			player.connection.Send(new ReviveSquadResponse { Success = success });
 			if (!success)
 			{
@@ -390,7 +397,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Every player's rewards: experience for its damage, iso-8 for its defeats, and on success
-		/// the event points of its rank by damage in the match's reward bracket.
+		/// the event points of its rank by damage in the match's reward bracket. They go into its
+		/// profile in the lobby before the end is told.
 		/// </summary>
 		private void End(bool success)
 		{
@@ -421,6 +429,7 @@ namespace GameServer
 				ends.DamageDone[player.playerId] = player.damageDone;
 				ends.SkillDamageDone[player.playerId] = player.skillDamageDone;
 				ends.AutoDamageDone[player.playerId] = player.autoDamageDone;
+				lobby.Reward(player.playerId, match.MissionId, success, rewards);
 			}
 			Server.Log("game: game {0} ends, {1}", match.GameId, success ? "won" : "lost");
 			Send(ends);

@@ -147,6 +147,20 @@ public partial class MissionTests : BootedTests
 		return EntityManager.Instance.GetAllActiveEntities().Where(it => it.type == IntentEntity.Type.Enemy).ToArray();
 	}
 
+	// The hero's active skill, whenever its button is ready, until the wave is down or the mission
+	// has ended: unaimed, it fires at the nearest enemy once the aim times out.
+	static void StrikeUntilTheWaveIsDown(Func<bool> ended)
+	{
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
+		while (!ended() && Enemies().Length > 0)
+		{
+			int standing = Enemies().Length;
+			Assert.True(EngineLoop.RunUntil(() => button.collider.enabled, 10f));
+			button.SendMessage("OnSkillSelected");
+			Assert.True(EngineLoop.RunUntil(() => Enemies().Length < standing || ended(), 10f));
+		}
+	}
+
 	[Fact]
 	public void AMissionPlaysFromTheMatchToTheResults()
 	{
@@ -166,20 +180,11 @@ public partial class MissionTests : BootedTests
 		Position sent = lastSnapshot.Entities.Find(it => it.Id == lostId).Position;
 		Assert.Equal(NetworkStreamUtils.DecodeWorldPosition(sent.X, sent.Y), EntityManager.Instance.GetEntity(lostId).transform.position);
 
-		// The hero's active skill, whenever its button is ready, until the wave is down: unaimed, it
-		// fires at the nearest enemy once the aim times out.
 		foreach (IntentEntity enemy in Enemies())
 		{
 			enemy.Defeated += it => defeated++;
 		}
-		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
-		while (won == null && Enemies().Length > 0)
-		{
-			int standing = Enemies().Length;
-			Assert.True(EngineLoop.RunUntil(() => button.collider.enabled, 10f));
-			button.SendMessage("OnSkillSelected");
-			Assert.True(EngineLoop.RunUntil(() => Enemies().Length < standing || won != null, 10f));
-		}
+		StrikeUntilTheWaveIsDown(() => won != null);
 
 		Assert.True(EngineLoop.RunUntil(() => won != null, 5f));
 		Assert.True(won.Value);
@@ -189,6 +194,29 @@ public partial class MissionTests : BootedTests
 		Assert.Equal("MISSION COMPLETED!", results.title.text);
 		// The most damage in the match earns the top rank's event points.
 		Assert.Equal("100 EP", results.slots[0].eP.text);
+	}
+
+	[Fact]
+	public void AWonMissionsRewardsAreInTheProfileAndThePlanetThenGivesItsNextMission()
+	{
+		MissionEnds ends = null;
+		StartMission("rocky", 3);
+		SessionManager session = SessionManager.Instance;
+		session.gameResponseProcessor.AddHandler(GameConstants.moduleId, TaltaDor.Game.MessageType.MissionEnds, m => ends = (MissionEnds)m.body);
+		StrikeUntilTheWaveIsDown(() => ends != null);
+
+		Assert.True(EngineLoop.RunUntil(() => ends != null && session.UserProfile.MissionProgress["rocky"].PlayerWins == 1, 10f));
+		Rewards rewards = ends.MissionRewards[session.localPlayerId];
+		// As the rewards screen compares them: the profile cached before the mission and the new one.
+		TaltaDor.Profile.Profile before = session.GetCachedProfile(), after = session.UserProfile;
+		Assert.All(after.Squad, id => Assert.Equal(rewards.Experience, after.Characters[id].Experience - before.Characters[id].Experience));
+		Assert.Equal(rewards.EventPoints, after.EventPoints - before.EventPoints);
+		string iso8 = DataModelConstants.Iso8;
+		Assert.Equal(rewards.Currency[iso8], after.GetCurrency(iso8) - before.GetCurrency(iso8));
+
+		MinigameSceneController.GotoPlanet((PlanetId)"rocky");
+		Assert.True(EngineLoop.RunUntil(() => session.CurrGameTokenResponse != null, 5f));
+		Assert.Equal("rocky_mission2", session.CurrGameTokenResponse.MissionId);
 	}
 
 	[Fact]
@@ -225,8 +253,10 @@ public partial class MissionTests : BootedTests
 
 		Assert.True(EngineLoop.RunUntil(() => death.gameObject.activeSelf, 20f));
 		Assert.Equal(PlayerState.Dead, GameManager.Instance.PlayerStatusDict[me].State);
+		int energy = SessionManager.Instance.UserProfile.GetBattleEnergy();
 		death.OnBEChoice(1);
 		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.PlayerStatusDict[me].State == PlayerState.Playing, 5f));
+		Assert.True(EngineLoop.RunUntil(() => SessionManager.Instance.UserProfile.GetBattleEnergy() == energy - 1, 5f));
 		Assert.True(EngineLoop.RunUntil(() => EntityManager.Instance.GetPlayerEntity() != null, 5f));
 
 		Assert.True(EngineLoop.RunUntil(() => death.gameObject.activeSelf, 20f));
