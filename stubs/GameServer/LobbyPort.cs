@@ -1,7 +1,7 @@
 // Game server stand-in: the lobby port. It keeps a profile per player (made from the data model's
 // starting skins, character defaults and starting currencies on the first join) and answers the
-// boot's and the screens' requests from each request and that profile. A mission's battle energy
-// and rewards are in LobbyMission.
+// boot's and the screens' requests from each request and that profile. Parties are in LobbyParty,
+// a mission's battle energy and rewards in LobbyMission.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,7 @@ using TaltaDor.Clock;
 using TaltaDor.DailyLoginBonus;
 using TaltaDor.DataModel;
 using TaltaDor.Division;
+using TaltaDor.FriendsMatchmaking;
 using TaltaDor.Gacha;
 using TaltaDor.Lobby;
 using TaltaDor.Matchmaking;
@@ -151,6 +152,27 @@ namespace GameServer
 					break;
 				case SinglePlayerMatch request:
 					Match(new List<Connection> { c }, null, request.MissionId, 0);
+					break;
+				case CreateParty request:
+					c.Send(new CreatePartyResponse { Success = CreateParty(c.playerId, profile, request.PlanetId) });
+					break;
+				case GetStatus request:
+					c.Send(StatusOf(PartyOf(request.LeaderId, request.PlanetId, c.playerId)));
+					break;
+				case Invite request:
+					c.Send(new InviteResponse { Success = Invite(c.playerId, request) });
+					break;
+				case AcceptInvite request:
+					AcceptInvite(c, request);
+					break;
+				case DeclineInvite request:
+					DeclineInvite(c.playerId, request);
+					break;
+				case LeaveParty request:
+					LeaveParty(c.playerId, request);
+					break;
+				case StartGame request:
+					StartGame(c, request);
 					break;
 				case GetStoreOffers request:
 					c.Send(StoreOffers(player));

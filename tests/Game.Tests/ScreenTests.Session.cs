@@ -381,6 +381,48 @@ public partial class ScreenTests
 	}
 
 	[Fact]
+	public void APartyMadeOnAPlanetOfThePlanetScreenIsMatchedIntoItsMissionOnTheLeadersStart()
+	{
+		SessionManager session = Boot();
+		int energy = session.UserProfile.GetBattleEnergy();
+		GameObject root = new GameObject("PlanetSelect");
+		root.SetActive(false);
+		ChoosePlanetController planets = root.AddComponent<ChoosePlanetController>();
+		planets.pane = Make<UIWidget>("pane", Make<UIWidget>("frame", Make<UIWidget>("screen", planets)));
+		planets.rows = Make<RowPool>("rows", planets);
+		planets.rows.scroller = Scroller("scroller", planets.rows);
+		// An open planet's row shows the planet and is its button; a locked placeholder is bare.
+		UIWidget open = Make<UIWidget>("planet", planets.rows.scroller.contents);
+		open.gameObject.AddComponent<PlanetInfoDisplay>();
+		open.gameObject.AddComponent<ButtonController>();
+		UIWidget locked = Make<UIWidget>("locked", planets.rows.scroller.contents);
+		planets.rows.templates = new[] { open, open, locked, locked };
+		root.SetActive(true);
+
+		Assert.True(EngineLoop.RunUntil(() => planets.rows.scroller.camera.enabled, 5f));
+		ReferenceKey[] listed = planets.rows.scroller.contents.GetComponentsInChildren<ReferenceKey>();
+		Assert.Equal(new[] { "rocky", "frozen" }, Array.ConvertAll(listed, it => it.key));
+		listed[0].SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => NavStack.current is PartyMatchMakingController.NavEntry, 5f));
+
+		GameObject screen = new GameObject("PartyMatchMakingScene");
+		screen.SetActive(false);
+		PartyMatchMakingController party = screen.AddComponent<PartyMatchMakingController>();
+		party.slots = new[] { Make<PartyMatchMakingSlot>("slot", party) };
+		party.playNowButton = Make<UIWidget>("play now", party).gameObject;
+		screen.SetActive(true);
+		screen.SendMessage("OnReady");
+		// The party's status puts its leader in the first slot.
+		Assert.True(EngineLoop.RunUntil(() => party.slots[0].playerId == session.localPlayerId, 5f));
+		party.PlayNowTap();
+
+		Assert.True(EngineLoop.RunUntil(() => session.CurrGameTokenResponse != null && Application.loadedLevelName == "CoreGameScene", 5f));
+		Assert.Equal("rocky_mission1", session.CurrGameTokenResponse.MissionId);
+		// The planet's battle energy is taken.
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetBattleEnergy() == energy - 1, 5f));
+	}
+
+	[Fact]
 	public void ARealMoneyOfferGoesToTheBankAndAnUnpaidPurchaseGivesNothing()
 	{
 		SessionManager session = Boot();
