@@ -36,9 +36,11 @@ namespace GameServer
 				Currency currency = model.Currencies[DataModelConstants.BattleEnergy];
 				int value = energy.Value;
 				Timestamp lastUpdate = energy.LastUpdate;
-				int fromItems = Math.Max(0, amount - Regeneration.GetCurrentValue(value, lastUpdate, GamePort.Now(), currency.MaxRecharge, currency.RechargeRate, Regeneration.kSecondsScale));
+				long now = GamePort.Now();
+				int have = Regeneration.GetCurrentValue(value, lastUpdate, now, currency.MaxRecharge, currency.RechargeRate, Regeneration.kSecondsScale);
+				int fromItems = Math.Max(0, amount - have);
 				if (fromItems > energy.Refills
-					|| !Regeneration.SpendValue(amount - fromItems, ref value, ref lastUpdate, GamePort.Now(), currency.MaxRecharge, currency.RechargeRate, Regeneration.kSecondsScale))
+					|| !Regeneration.SpendValue(amount - fromItems, ref value, ref lastUpdate, now, currency.MaxRecharge, currency.RechargeRate, Regeneration.kSecondsScale))
 				{
 					return false;
 				}
