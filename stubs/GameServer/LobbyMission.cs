@@ -72,9 +72,11 @@ namespace GameServer
 				{
 					Grant(profile, true, currency.Key, currency.Value);
 				}
-				if (success)
+				MissionProgress progress;
+				// The tutorial's planet has no progress.
+				if (success && profile.MissionProgress.TryGetValue(model.Missions[missionId].PlanetId, out progress))
 				{
-					profile.MissionProgress[model.Missions[missionId].PlanetId].PlayerWins++;
+					progress.PlayerWins++;
 					int wins;
 					profile.TrackedStats.TryGetValue("wins", out wins);
 					profile.TrackedStats["wins"] = wins + 1;
