@@ -152,7 +152,7 @@ namespace GameServer
 				{
 					Skill skill = new Skill
 					{
-						SkillId = id + "_skill" + s, KnockbackDistance = 0, ReadyTime = 100 * s, ActivationTime = 200,
+						SkillId = id + "_skill" + s + "_lv1", KnockbackDistance = 0, ReadyTime = 100 * s, ActivationTime = 200,
 						CastDuration = 300 * s, StepInDistance = 0, DamageMultiplier = s, EffectType = EffectType.None, EffectDuration = 0,
 						EffectRadius = s, EffectOffset = 0, EffectDistance = 2 * s, CooldownTime = 2000 * (s - 1), TargetRadius = s,
 						TargetOffset = 0, TargetDistance = 4 * s, ModelAnim = "attack" + s, FollowthroughDistance = 0, FollowthroughSpeed = 1,
@@ -243,6 +243,7 @@ namespace GameServer
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
 			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };
 			MissionContent.AddTo(m);
+			StoreContent.AddTo(m);
 			return m;
 		}
 	}

@@ -18,7 +18,7 @@ using TaltaDor.XpRewards;
 
 namespace GameServer
 {
-	public class LobbyPort
+	public partial class LobbyPort
 	{
 		private class Player
 		{
@@ -27,6 +27,8 @@ namespace GameServer
 			public int logins;
 			public DateTime lastLoginBonus;
 			public Dictionary<string, DateTime> lastFreeSpin = new Dictionary<string, DateTime>();
+			// The offer that the player is at in each premium gacha, once it has spun one.
+			public Dictionary<string, string> premiumSteps = new Dictionary<string, string>();
 		}
 
 		private readonly Server server;
@@ -198,6 +200,29 @@ namespace GameServer
 				case XpCharItemsRequest request:
 					c.Send(new XpCharItemsResponse { XpItems = profile.XpCharItems ?? new Dictionary<string, int>() });
 					break;
+				case SpinGacha request:
+					Spin(c, player, request);
+					break;
+				case SpinPremiumGacha request:
+					SpinPremium(c, player, request);
+					break;
+				case PurchaseStoreItemRequest request:
+					PurchaseItem(c, profile, request);
+					break;
+				case PurchaseCharacterSkillLevelRequest request:
+					PurchaseSkillLevel(c, profile, request);
+					break;
+				case XpCharItemsSpend request:
+					SpendXpItem(c, profile, request);
+					break;
+				case TaltaDor.Debug.CurrencyCreditRefillRequest _:
+				case TaltaDor.Debug.AdvanceMissionMasteryLevelRequest _:
+				case TaltaDor.Debug.ForceCharacterLevel _:
+				case TaltaDor.Debug.AddCharacterDefaults _:
+				case TaltaDor.Debug.ResetCharacterDefaults _:
+				case TaltaDor.Debug.ResetLoginBonusTimeRequest _:
+					DebugRequest(c, player, message);
+					break;
 				default:
 					Server.Log("lobby: no answer to {0}", message);
 					break;
@@ -259,11 +284,7 @@ namespace GameServer
 			foreach (string skinId in model.ArraySettings["startingSkins"])
 			{
 				CharacterSkin skin = model.Skins[skinId];
-				CharacterDefault defaults = model.CharacterDefaults[skin.CharacterId];
-				profile.Characters[skin.CharacterId] = new CharacterState(skin.CharacterId, skinId, new List<string>(defaults.ActiveSkillIds))
-				{
-					Skins = new List<string> { skinId }, Skills = new List<string>(defaults.Skills), Experience = 0,
-				};
+				profile.Characters[skin.CharacterId] = DefaultState(skin);
 				if (profile.Squad.Count < model.NumericalSettings["squadSize"])
 				{
 					profile.Squad.Add(skin.CharacterId);
@@ -274,6 +295,10 @@ namespace GameServer
 				double start;
 				model.NumericalSettings.TryGetValue("startingCurrency_" + currency, out start);
 				profile.Currencies[currency] = new CurrencyValue { CurrencyId = currency, Value = (int)start, LastUpdate = GamePort.Now() };
+			}
+			foreach (string item in model.CharacterXpItems.Keys)
+			{
+				profile.XpCharItems[item] = (int)model.NumericalSettings["startingXpItems"];
 			}
 			return profile;
 		}
@@ -374,6 +399,12 @@ namespace GameServer
 			StoreOffersResponse response = new StoreOffersResponse { Success = true, BasicOffers = new List<BasicGachaOffer>(), PremiumOffers = new List<PremiumGachaOffer>(), GachaTimeLeft = new Dictionary<string, long>() };
 			foreach (Gacha gacha in gachas)
 			{
+				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now();
+				if (IsPremium(gacha))
+				{
+					response.PremiumOffers.Add(PremiumOffer(player, gacha));
+					continue;
+				}
 				DateTime last;
 				long wait = player.lastFreeSpin.TryGetValue(gacha.GachaId, out last)
 					? Math.Max(0, (long)(last.AddSeconds(model.NumericalSettings["freeGachaCooldown"]) - DateTime.Now).TotalSeconds) : 0;
@@ -385,10 +416,8 @@ namespace GameServer
 						Description = "gacha_" + gacha.GachaId + "_description", Skins = new List<string>(model.Skins.Keys),
 					},
 					FreeAvailable = wait > 0 ? GamePort.Now() + wait * 1000 : 0,
-					SmallOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaSmallCost"], NumGiven = 1 },
-					LargeOption = new OfferCurrencyOption { CurrencyId = DataModelConstants.Asc, Cost = (int)model.NumericalSettings["gachaLargeCost"], NumGiven = 10 },
+					SmallOption = BasicOption(BasicGachaType.smallPaid), LargeOption = BasicOption(BasicGachaType.largePaid),
 				});
-				response.GachaTimeLeft[gacha.GachaId] = gacha.EndAt - GamePort.Now();
 			}
 			return response;
 		}

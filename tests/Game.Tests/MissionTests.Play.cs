@@ -172,7 +172,7 @@ public partial class MissionTests : BootedTests
 		{
 			enemy.Defeated += it => defeated++;
 		}
-		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3_lv1");
 		while (won == null && Enemies().Length > 0)
 		{
 			int standing = Enemies().Length;
