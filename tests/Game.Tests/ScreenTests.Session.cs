@@ -402,20 +402,29 @@ public partial class ScreenTests
 		Assert.Null(LCD.LCDSDK.reportedEvents.Find(it => it.eventId == "ASCPURCHASECONFIRM"));
 	}
 
-	[Fact]
-	public void TheGachaRevealBuildsAPagePerRewardOfAGachaRewards()
+	/// <summary>A reveal page's content as the reveal scene holds it: its two sides on a panel.</summary>
+	static T RevealPage<T>(string name, Component panel) where T : RevealSubcontroller
 	{
-		Boot();
+		T page = Make<T>(name, panel);
+		page.left = new RevealSubcontroller.Side { background = Make<UIWidget>("background", page), flat = Make<UIWidget>("left", page), overlay = Make<UIWidget>("overlay", page) };
+		page.right = new RevealSubcontroller.Side { background = Make<UIWidget>("background", page), flat = Make<UIWidget>("right", page), overlay = Make<UIWidget>("overlay", page) };
+		page.flipStartingItems = new GameObject[0];
+		page.flipEndedItems = new GameObject[0];
+		return page;
+	}
+
+	/// <summary>The reveal scene, inactive, with a page template for currency rewards.</summary>
+	static GachaRevealController RevealScene(out RevealCurrency currency)
+	{
+		// The pages' texts come from the strings, which arrive beside the data model.
+		string text;
+		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("gacha_result_iso8_currency_description", out text), 5f));
 		GameObject root = new GameObject("GachaRevealScene");
 		root.SetActive(false);
 		GachaRevealController reveal = root.AddComponent<GachaRevealController>();
 		reveal.leftPage = Make<UIWidget>("left page", reveal);
 		reveal.rightPage = Make<UIWidget>("right page", reveal);
-		RevealCurrency currency = Make<RevealCurrency>("currency", Make<UIPanel>("panel", reveal));
-		currency.left = new RevealSubcontroller.Side { background = Make<UIWidget>("background", currency), flat = Make<UIWidget>("left", currency), overlay = Make<UIWidget>("overlay", currency) };
-		currency.right = new RevealSubcontroller.Side { background = Make<UIWidget>("background", currency), flat = Make<UIWidget>("right", currency), overlay = Make<UIWidget>("overlay", currency) };
-		currency.flipStartingItems = new GameObject[0];
-		currency.flipEndedItems = new GameObject[0];
+		currency = RevealPage<RevealCurrency>("currency", Make<UIPanel>("panel", reveal));
 		currency.description = Make<UILabel>("description", currency.left.flat);
 		currency.icon = Make<UISprite>("icon", currency.right.flat).gameObject.AddComponent<UISpriteProxy>();
 		reveal.templates = new[] { new GachaRevealController.Display { type = RewardType.Currency, template = currency } };
@@ -429,11 +438,22 @@ public partial class ScreenTests
 		}
 		reveal.firstPageAnims = new ParticleSystem[0];
 		reveal.firstPageChunks = new GameObject[0];
+		// Shown once a page has turned.
 		reveal.confirmButton = Button("confirm", reveal, root, "OnContinue");
+		reveal.confirmButton.SetActive(false);
 		reveal.renderCamera = Make<Camera>("render camera", reveal);
 		reveal.directionalLight = Make<Light>("light", reveal);
 		reveal.autoContinue = 0;
-		root.SetActive(true);
+		return reveal;
+	}
+
+	[Fact]
+	public void TheGachaRevealBuildsAPagePerRewardOfAGachaRewards()
+	{
+		Boot();
+		RevealCurrency currency;
+		GachaRevealController reveal = RevealScene(out currency);
+		reveal.gameObject.SetActive(true);
 		EngineLoop.RunFrame();
 
 		GachaRewards rewards = new GachaRewards(true, new List<Reward>
