@@ -151,7 +151,7 @@ public partial class MissionTests : BootedTests
 	// has ended: unaimed, it fires at the nearest enemy once the aim times out.
 	static void StrikeUntilTheWaveIsDown(Func<bool> ended)
 	{
-		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3_lv1");
 		while (!ended() && Enemies().Length > 0)
 		{
 			int standing = Enemies().Length;
@@ -204,7 +204,7 @@ public partial class MissionTests : BootedTests
 		Assert.True(EngineLoop.RunUntil(() => udp.Available, 5f));
 		long sent = udp.messageFactory.BytesSent;
 
-		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3");
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3_lv1");
 		Assert.True(EngineLoop.RunUntil(() => button.collider.enabled, 10f));
 		button.SendMessage("OnSkillSelected");
 		Assert.True(EngineLoop.RunUntil(() => Enemies().Length < 2, 10f));
