@@ -7,11 +7,14 @@ cd "$(dirname "$0")"
 dotnet build stubs/GameServer/GameServer.csproj -nologo -v:q -clp:NoSummary
 dotnet build example/Example.csproj -nologo -v:q -clp:NoSummary
 port=${GAME_SERVER_HTTP_PORT:-18080}
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll &
+# The stand-in's log is read until its own "started" line (its HTTP listener fails to start when a
+# connection is already waiting), then shown as it comes.
+exec 3< <(exec dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll)
 server=$!
 trap 'kill $server' EXIT
-for i in $(seq 100); do
-	(exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break
-	sleep 0.2
+while read -r line <&3; do
+	echo "$line"
+	[[ $line == "GameServer: started;"* ]] && break
 done
+cat <&3 &
 dotnet example/bin/Debug/net10.0/Example.dll "http://127.0.0.1:$port/url-config.json"
