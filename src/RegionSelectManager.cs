@@ -1,12 +1,13 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
-/// Picks the server to play on: each region URL of the environment is fetched at once, and the
-/// host of the first to answer becomes bestServer. When no region answers, the environment's own
-/// url is used.
+/// Picks the server to play on: each region of the environment is a server host, as the debug
+/// panel reads it; a connection is opened to each one's lobby port at once, and the first host to
+/// answer becomes bestServer. When no region answers, the environment's own url is used.
 /// </summary>
 public class RegionSelectManager : Singleton<RegionSelectManager>
 {
@@ -19,28 +20,31 @@ public class RegionSelectManager : Singleton<RegionSelectManager>
 		AppConfig.ServerEnvironment environment = AppConfig.serverEnvironment;
 		bestServer = environment.Url;
 
-		List<WWW> pings = new List<WWW>();
-		foreach (string url in environment.RegionUrls)
+		Dictionary<Task, string> pings = new Dictionary<Task, string>();
+		foreach (string host in environment.RegionUrls)
 		{
-			pings.Add(new WWW(url));
+			Socket socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
+			Task ping = socket.ConnectAsync(host, environment.LobbyPort);
+			ping.ContinueWith(done => socket.Close());
+			pings[ping] = host;
 		}
 
 		float start = Time.realtimeSinceStartup;
 		while (pings.Count > 0 && Time.realtimeSinceStartup - start < pingTimeout)
 		{
-			foreach (WWW ping in pings.ToArray())
+			foreach (Task ping in new List<Task>(pings.Keys))
 			{
-				if (!ping.isDone)
+				if (!ping.IsCompleted)
 				{
 					continue;
 				}
-				if (ping.error == null)
+				if (!ping.IsFaulted)
 				{
-					bestServer = new Uri(ping.url).Host;
-					Log.Debug("RegionSelectManager: {0} answered first, after {1:0.000}s", ping.url, Time.realtimeSinceStartup - start);
+					bestServer = pings[ping];
+					Log.Debug("RegionSelectManager: {0} answered first, after {1:0.000}s", bestServer, Time.realtimeSinceStartup - start);
 					yield break;
 				}
-				Log.Warning("RegionSelectManager: {0} failed: {1}", ping.url, ping.error);
+				Log.Warning("RegionSelectManager: {0} failed: {1}", pings[ping], ping.Exception.GetBaseException().Message);
 				pings.Remove(ping);
 			}
 			yield return null;

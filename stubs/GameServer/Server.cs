@@ -151,17 +151,12 @@ namespace GameServer
 
 		private byte[] Find(string path)
 		{
-			string[] parts = path.Trim('/').Split('/');
 			string dataFolder = "data/" + content.version + "/";
 			string warehouseFolder = "warehouse/build_" + content.version + "/";
 			byte[] file;
 			if (path == "/url-config.json")
 			{
 				return System.Text.Encoding.UTF8.GetBytes(UrlConfig());
-			}
-			if (parts[0] == "region")
-			{
-				return System.Text.Encoding.UTF8.GetBytes("ok");
 			}
 			if (path == "/" + dataFolder + "data_model.bin")
 			{
@@ -189,7 +184,7 @@ namespace GameServer
 		{
 			return "[ { \"version\": \"0.0.0\", \"url-config\": { \"" + AppConfig.specName + "\": { "
 				+ "\"url\": \"" + host + "\", \"lobbyPort\": " + lobbyPort + ", \"gamePort\": " + gamePort
-				+ ", \"gameUdpPort\": 0, \"regionUrls\": [ \"http://" + host + ":" + httpPort + "/region/local\" ] } } } ]";
+				+ ", \"gameUdpPort\": 0, \"regionUrls\": [ \"" + host + "\" ] } } } ]";
 		}
 	}
 }
