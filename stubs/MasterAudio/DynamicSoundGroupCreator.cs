@@ -1,5 +1,5 @@
 // Stand-in for the audio middleware (Master Audio): a creator that adds its sound groups (its
-// children, one per group) and its playlists to Master Audio, and removes them again.
+// children, one per group) and its playlists to Master Audio when it awakes, and removes them again.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +10,11 @@ public class DynamicSoundGroupCreator : MonoBehaviour
 
 	readonly List<string> createdGroups = new List<string>();
 	bool created;
+
+	void Awake()
+	{
+		CreateItems();
+	}
 
 	public void CreateItems()
 	{

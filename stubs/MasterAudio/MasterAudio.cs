@@ -6,6 +6,7 @@ using UnityEngine;
 
 public class MasterAudio : MonoBehaviour
 {
+	[System.Serializable]
 	public class Playlist
 	{
 		public string playlistName;
