@@ -208,8 +208,9 @@ public class HomeController : SceneControllerBase
     {
         Log.Debug("Home Starting!");
 
-        // Reaching Home records the EULA as agreed in PlayerPrefs.
-        PlayerPrefs.SetInt(kEULA_Agreed, 1);
+        // Reaching Home records in PlayerPrefs the EULA version agreed to: the data model's, where
+        // OpeningSplash counts a missing or zero setting as version 1.
+        PlayerPrefs.SetInt(kEULA_Agreed, Mathf.Max(1, Model.Instance.GetIntSetting(Model.Setting.eulaVersion, 0)));
 
         if (UIToggle.list != null && navigationToggle != null)
         {
