@@ -439,7 +439,7 @@ namespace GameServer
 		private GamerTagSetResponse SetGamerTag(Profile profile, GamerTagSetRequest request)
 		{
 			int min = (int)model.NumericalSettings["gamerTagMinLength"], max = (int)model.NumericalSettings["gamerTagMaxLength"];
-			string text = request.Text.Trim();
+			string text = request.Text;
 			if (text.Length < min)
 			{
 				return new GamerTagSetResponse { Success = false, MsgCode = "gamer_tag_too_short", MsgParameter = min.ToString() };
