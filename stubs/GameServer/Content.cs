@@ -23,10 +23,10 @@ namespace GameServer
 		// Warehouse files of the model's version by warehouse name; the index lists their names.
 		public readonly Dictionary<string, byte[]> warehouse = new Dictionary<string, byte[]>();
 
-		public Content(int version)
+		public Content(int version, string minimumClientVersion)
 		{
 			this.version = version;
-			model = BuildModel(version);
+			model = BuildModel(version, minimumClientVersion);
 			dataModelFile = Save(model, "data model");
 			stringsFile = Save(new StringTable { Table = Strings() }, "strings");
 
@@ -120,7 +120,7 @@ namespace GameServer
 		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
 		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
 
-		private static Model BuildModel(int version)
+		private static Model BuildModel(int version, string minimumClientVersion)
 		{
 			Model m = new Model
 			{
@@ -261,7 +261,7 @@ namespace GameServer
 			m.NumericalSettings["freeGachaCooldown"] = 4 * 3600;
 			m.NumericalSettings["gachaSmallCost"] = 10;
 			m.NumericalSettings["gachaLargeCost"] = 90;
-			m.StringSettings["minimumClientVersion"] = "1.0.0";
+			m.StringSettings["minimumClientVersion"] = m.StringSettings["minimumClientVersionAndroid"] = minimumClientVersion;
 			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
 			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };

@@ -32,12 +32,12 @@ namespace GameServer
 		private TcpListener gameListener;
 		private volatile bool stopping;
 
-		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion)
+		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion, string minimumClientVersion)
 		{
 			this.httpPort = httpPort;
 			this.lobbyPort = lobbyPort;
 			this.gamePort = gamePort;
-			content = new Content(dataModelVersion);
+			content = new Content(dataModelVersion, minimumClientVersion);
 			lobby = new LobbyPort(this);
 			game = new GamePort(this);
 		}

@@ -42,6 +42,9 @@ namespace UnityEngine {
 
         public static string loadedLevelName { get; internal set; } = "";
 
+        // The address that the game opened last; null when it has opened none.
+        public static string openedURL { get; private set; }
+
         // A folder of its own under the temporary folder, made on first use.
         public static string persistentDataPath {
             get {
@@ -64,8 +67,9 @@ namespace UnityEngine {
             return Engine.QueueLevel(levelName, 0, true);
         }
 
-        // No browser: the address is only logged.
+        // No browser: the address is only kept and logged.
         public static void OpenURL(string url) {
+            openedURL = url;
             Console.WriteLine("Application.OpenURL: " + url);
         }
 
@@ -76,6 +80,7 @@ namespace UnityEngine {
 
         internal static void Reset() {
             loadedLevelName = "";
+            openedURL = null;
             targetFrameRate = -1;
         }
     }

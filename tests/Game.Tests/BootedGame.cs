@@ -12,7 +12,7 @@ public sealed class BootedGame : IDisposable
 	/// <summary>Whether the session had the player's profile when the start's callbacks ran.</summary>
 	public bool profileWhenStarted;
 
-	public BootedGame()
+	public BootedGame(string minimumClientVersion = "1.0.0")
 	{
 		EngineLoop.Reset();
 		string warehouse = Path.Combine(Application.persistentDataPath, "warehouse");
@@ -21,7 +21,7 @@ public sealed class BootedGame : IDisposable
 			Directory.Delete(warehouse, true);
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
-		server = new GameServer.Server(0, 0, 0, 7);
+		server = new GameServer.Server(0, 0, 0, 7, minimumClientVersion);
 		server.Start();
 		AppConfig.urlConfigUrl = server.UrlConfigUrl;
 		AppConfig.warehouseServer = server.WarehouseUrl;
@@ -53,8 +53,9 @@ public sealed class BootedGame : IDisposable
 		{
 			PopupManager.Hide(PopupManager.CurrentPopupDM);
 		}
+		// A game that quit has destroyed it, while its handler stays attached.
 		LocalizedMajorErrorSceneController errors = Singleton<LocalizedMajorErrorSceneController>.FindInstance();
-		if (errors != null)
+		if ((object)errors != null)
 		{
 			MajorErrorManager.Handlers -= errors.Handler;
 		}

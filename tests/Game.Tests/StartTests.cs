@@ -44,6 +44,21 @@ public class StartTests : BootedTests
 	}
 
 	[Fact]
+	public void AnObsoleteClientGetsTheUpdateRequiredPopupWhoseButtonOpensTheStoreAndQuits()
+	{
+		game = new BootedGame("99.0.0");
+		// The popup waits for the translations of a scene.
+		new GameObject("TranslateScene").AddComponent<TranslateScene>();
+
+		Assert.True(EngineLoop.RunUntil(() => PopupManager.CurrentPopupDM != null, 30f));
+		StandardPopupDataModel popup = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
+		Assert.Equal("Update Required", popup.title);
+		popup.rightAction();
+		Assert.Equal("https://itunes.apple.com", Application.openedURL);
+		Assert.True(EngineLoop.IsQuitting);
+	}
+
+	[Fact]
 	public void ALostLobbyIsJoinedAgainThroughTheSessionsReconnectHandling()
 	{
 		SessionManager session = Boot();
