@@ -23,10 +23,10 @@ namespace GameServer
 		// Warehouse files of the model's version by warehouse name; the index lists their names.
 		public readonly Dictionary<string, byte[]> warehouse = new Dictionary<string, byte[]>();
 
-		public Content(int version)
+		public Content(int version, string minimumClientVersion)
 		{
 			this.version = version;
-			model = BuildModel(version);
+			model = BuildModel(version, minimumClientVersion);
 			dataModelFile = Save(model, "data model");
 			stringsFile = Save(new StringTable { Table = Strings() }, "strings");
 
@@ -90,13 +90,36 @@ namespace GameServer
 			{
 				{ "quit_app_button", "Quit" },
 				{ "quit_app_message", "Leave the game now?" },
+				{ "quit_app_title", "Quit" },
+				{ "coregame_exit_title", "Leave Mission" },
+				{ "coregame_exit_message", "Leave the mission now?" },
 				{ "default_ok_label", "OK" },
 				{ "ok_label", "OK" },
+				{ "default_cancel_label", "Cancel" },
+				{ "default_yes_label", "Yes" },
+				{ "default_no_label", "No" },
 				{ "network_error_title", "Network Error" },
 				{ "network_error_message", "The server can't be reached." },
 				{ "server_unavailable_title", "Server Unavailable" },
 				{ "server_unavailable_message", "The server can't be reached. Try again later." },
 				{ "reconnecting", "Reconnecting ..." },
+				{ "reconnecting_title", "Reconnecting" },
+				{ "reconnecting_message", "Reconnecting ..." },
+				{ "game_connection_lost_title", "Connection Lost" },
+				{ "game_connection_lost_message", "The connection to the mission was lost." },
+				{ "game_connection_lost_label", "OK" },
+				{ "update_required_title", "Update Required" },
+				{ "update_required_message", "A new version of the game is required." },
+				{ "update_required_label", "Update" },
+				{ "major_error_retry_title", "Try Again?" },
+				{ "major_error_retry_label", "Retry" },
+				{ "major_error_quit_label", "Quit" },
+				{ "major_error_region_download_failed_title", "Server List Unavailable" },
+				{ "major_error_OutOfSpace_title", "Out of Space" },
+				{ "major_error_OutOfSpace_message", "There is not enough free space on the device." },
+				{ "major_error_Error_title", "Error" },
+				{ "major_error_downloading_message", "A download failed." },
+				{ "cur_language", "English" },
 				{ "gamertag_hero_prefix", "Hero " },
 				{ "gamertag_bot_prefix", "Bot " },
 				{ "planet_rocky_name", "Rocky" },
@@ -112,7 +135,7 @@ namespace GameServer
 		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
 		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
 
-		private static Model BuildModel(int version)
+		private static Model BuildModel(int version, string minimumClientVersion)
 		{
 			Model m = new Model
 			{
@@ -263,7 +286,7 @@ namespace GameServer
 			m.NumericalSettings["freeGachaCooldown"] = 4 * 3600;
 			m.NumericalSettings["gachaSmallCost"] = 10;
 			m.NumericalSettings["gachaLargeCost"] = 90;
-			m.StringSettings["minimumClientVersion"] = "1.0.0";
+			m.StringSettings["minimumClientVersion"] = m.StringSettings["minimumClientVersionAndroid"] = minimumClientVersion;
 			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
 			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };

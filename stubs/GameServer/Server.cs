@@ -34,12 +34,12 @@ namespace GameServer
 		private UdpPort udp;
 		private volatile bool stopping;
 
-		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion)
+		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion, string minimumClientVersion)
 		{
 			this.httpPort = httpPort;
 			this.lobbyPort = lobbyPort;
 			this.gamePort = gamePort;
-			content = new Content(dataModelVersion);
+			content = new Content(dataModelVersion, minimumClientVersion);
 			lobby = new LobbyPort(this);
 			game = new GamePort(this);
 		}
@@ -157,17 +157,12 @@ namespace GameServer
 
 		private byte[] Find(string path)
 		{
-			string[] parts = path.Trim('/').Split('/');
 			string dataFolder = "data/" + content.version + "/";
 			string warehouseFolder = "warehouse/build_" + content.version + "/";
 			byte[] file;
 			if (path == "/url-config.json")
 			{
 				return System.Text.Encoding.UTF8.GetBytes(UrlConfig());
-			}
-			if (parts[0] == "region")
-			{
-				return System.Text.Encoding.UTF8.GetBytes("ok");
 			}
 			if (path == "/" + dataFolder + "data_model.bin")
 			{
@@ -195,7 +190,7 @@ namespace GameServer
 		{
 			return "[ { \"version\": \"0.0.0\", \"url-config\": { \"" + AppConfig.specName + "\": { "
 				+ "\"url\": \"" + host + "\", \"lobbyPort\": " + lobbyPort + ", \"gamePort\": " + gamePort
-				+ ", \"gameUdpPort\": " + gameUdpPort + ", \"regionUrls\": [ \"http://" + host + ":" + httpPort + "/region/local\" ] } } } ]";
+				+ ", \"gameUdpPort\": " + gameUdpPort + ", \"regionUrls\": [ \"" + host + "\" ] } } } ]";
 		}
 	}
 }

@@ -58,6 +58,23 @@ public class StartTests : BootedTests
 	}
 
 	[Fact]
+	public void AnObsoleteClientGetsTheUpdateRequiredPopupWhoseButtonOpensTheStoreAndQuits()
+	{
+		game = new BootedGame("99.0.0");
+		// The popup waits for the translations of a scene; the strings arrive beside the data model.
+		string title;
+		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("update_required_title", out title), 5f));
+		new GameObject("TranslateScene").AddComponent<TranslateScene>();
+
+		Assert.True(EngineLoop.RunUntil(() => PopupManager.CurrentPopupDM != null, 30f));
+		StandardPopupDataModel popup = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
+		Assert.Equal("Update Required", popup.title);
+		popup.rightAction();
+		Assert.Equal("https://itunes.apple.com", Application.openedURL);
+		Assert.True(EngineLoop.IsQuitting);
+	}
+
+	[Fact]
 	public void ALostLobbyIsJoinedAgainThroughTheSessionsReconnectHandling()
 	{
 		SessionManager session = Boot();
