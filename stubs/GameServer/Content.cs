@@ -23,10 +23,10 @@ namespace GameServer
 		// Warehouse files of the model's version by warehouse name; the index lists their names.
 		public readonly Dictionary<string, byte[]> warehouse = new Dictionary<string, byte[]>();
 
-		public Content(int version, string minimumClientVersion)
+		public Content(int version, string minimumClientVersion, int warmupDelay)
 		{
 			this.version = version;
-			model = BuildModel(version, minimumClientVersion);
+			model = BuildModel(version, minimumClientVersion, warmupDelay);
 			dataModelFile = Save(model, "data model");
 			stringsFile = Save(new StringTable { Table = Strings() }, "strings");
 
@@ -135,7 +135,7 @@ namespace GameServer
 		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
 		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
 
-		private static Model BuildModel(int version, string minimumClientVersion)
+		private static Model BuildModel(int version, string minimumClientVersion, int warmupDelay)
 		{
 			Model m = new Model
 			{
@@ -286,6 +286,7 @@ namespace GameServer
 			m.NumericalSettings["freeGachaCooldown"] = 4 * 3600;
 			m.NumericalSettings["gachaSmallCost"] = 10;
 			m.NumericalSettings["gachaLargeCost"] = 90;
+			m.NumericalSettings["warmupDelay"] = warmupDelay;
 			m.StringSettings["minimumClientVersion"] = m.StringSettings["minimumClientVersionAndroid"] = minimumClientVersion;
 			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);

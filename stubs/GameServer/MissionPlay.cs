@@ -125,11 +125,11 @@ namespace GameServer
 						Begin();
 					}
 				}
-				else if (message is PlayerIntent && started && player.state == PlayerState.Playing)
+				else if (message is PlayerIntent && player.active != null && player.state == PlayerState.Playing)
 				{
 					Intent(player, (PlayerIntent)message);
 				}
-				else if (message is PlayerSelectEntity && started && player.state == PlayerState.Playing)
+				else if (message is PlayerSelectEntity && player.active != null && player.state == PlayerState.Playing)
 				{
 					Select(player, ((PlayerSelectEntity)message).EntityId);
 				}
@@ -160,6 +160,12 @@ namespace GameServer
 		{
 			started = true;
 			Send(new WarmUpStarted());
+			new Thread(Run) { IsBackground = true, Name = "GameServer mission " + match.GameId }.Start();
+		}
+
+		/// <summary>The warm-up's end: each player's first squad member and the wave come in.</summary>
+		private void EndWarmUp()
+		{
 			Send(new WarmUpEnded());
 			for (int i = 0; i < players.Count; i++)
 			{
@@ -177,11 +183,19 @@ namespace GameServer
 			}
 			Send(new WaveAnnounce { WaveId = wave.WaveId });
 			Flush();
-			new Thread(Run) { IsBackground = true, Name = "GameServer mission " + match.GameId }.Start();
 		}
 
 		private void Run()
 		{
+			// The warm-up lasts the data model's warmupDelay (seconds); a boost may be chosen in it.
+			Thread.Sleep(1000 * model.GetIntSetting(Model.Setting.warmupDelay));
+			lock (this)
+			{
+				if (!ended)
+				{
+					EndWarmUp();
+				}
+			}
 			while (!ended)
 			{
 				Thread.Sleep(tickMilliseconds);

@@ -34,12 +34,12 @@ namespace GameServer
 		private UdpPort udp;
 		private volatile bool stopping;
 
-		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion, string minimumClientVersion)
+		public Server(int httpPort, int lobbyPort, int gamePort, int dataModelVersion, string minimumClientVersion, int warmupDelay)
 		{
 			this.httpPort = httpPort;
 			this.lobbyPort = lobbyPort;
 			this.gamePort = gamePort;
-			content = new Content(dataModelVersion, minimumClientVersion);
+			content = new Content(dataModelVersion, minimumClientVersion, warmupDelay);
 			lobby = new LobbyPort(this);
 			game = new GamePort(this);
 		}

@@ -12,7 +12,7 @@ public sealed class BootedGame : IDisposable
 	/// <summary>Whether the session had the player's profile when the start's callbacks ran.</summary>
 	public bool profileWhenStarted;
 
-	public BootedGame(string minimumClientVersion = "1.0.0")
+	public BootedGame(string minimumClientVersion = "1.0.0", int warmupDelay = 0)
 	{
 		EngineLoop.Reset();
 		string warehouse = Path.Combine(Application.persistentDataPath, "warehouse");
@@ -21,7 +21,7 @@ public sealed class BootedGame : IDisposable
 			Directory.Delete(warehouse, true);
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
-		server = new GameServer.Server(0, 0, 0, 7, minimumClientVersion);
+		server = new GameServer.Server(0, 0, 0, 7, minimumClientVersion, warmupDelay);
 		server.Start();
 		AppConfig.urlConfigUrl = server.UrlConfigUrl;
 		AppConfig.warehouseServer = server.WarehouseUrl;

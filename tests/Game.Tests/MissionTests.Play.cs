@@ -283,6 +283,23 @@ public partial class MissionTests : BootedTests
 	}
 
 	[Fact]
+	public void ABoostChosenOnTheUpsellDuringTheWarmUpTakesBattleEnergy()
+	{
+		game = new BootedGame(warmupDelay: 3);
+		MinigameSceneController.GotoPlanet((PlanetId)"rocky");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene", 10f));
+		BuildCoreGameScene();
+		UpsellController upsell = Build<UpsellController>(new GameObject("UpsellSubscreen"));
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Warmup, 20f));
+		int energy = SessionManager.Instance.UserProfile.GetBattleEnergy();
+
+		Assert.True(upsell.beChoiceParent.activeSelf);
+		upsell.SendMessage("OnBEChoice", 2);
+		Assert.True(EngineLoop.RunUntil(() => SessionManager.Instance.UserProfile.GetBattleEnergy() == energy - 1, 5f));
+		Assert.Equal(GameManager.GameStatus.Warmup, GameManager.Instance.CurrentGameStatus);
+	}
+
+	[Fact]
 	public void TheQuitButtonAsksOnceThenLeavesTheMission()
 	{
 		StartMission("rocky", 3);
