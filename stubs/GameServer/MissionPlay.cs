@@ -287,8 +287,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The caster first steps into reach of the aimed place, then the skill hits the other side
-		/// in its effect area.
+		/// The caster first steps into reach of the aimed place (a little inside, so that float
+		/// rounding leaves the place in the area), then the skill hits the other side in its effect
+		/// area.
 		/// </summary>
 		private void UseSkill(Unit caster, Skill skill, Vector3 aim)
 		{
@@ -296,7 +297,7 @@ namespace GameServer
 			Vector3 facing = toAim.magnitude > 0.01f ? toAim.normalized : Vector3.forward;
 			if (toAim.magnitude > Reach(skill))
 			{
-				caster.position = aim - facing * Reach(skill);
+				caster.position = aim - facing * (Reach(skill) - 0.01f);
 			}
 			Event initiate = new Event { Type = EventType.InitiateSkill, EntityId = caster.id, Position = Encode(caster.position), Target = Encode(aim), SkillId = skill.SkillId };
 			pending.Add(initiate);

@@ -235,6 +235,18 @@ public partial class MissionTests : BootedTests
 	}
 
 	[Fact]
+	public void ATappedEnemyOutOfReachIsReachedAndDamaged()
+	{
+		StartMission("rocky", 3);
+		IntentEntity hero = EntityManager.Instance.GetPlayerEntity(), drone = Enemies()[0];
+		float stamina = drone.GetStat(EntityStatId.Stamina);
+		Assert.True(Vector3.Distance(hero.transform.position, drone.transform.position) > 2);
+		// As EntityInput sends a tap on an enemy: the hero goes for it with its strike.
+		SessionManager.Instance.SendGameMessage(new PlayerIntent { EntityId = hero.entityId, TargetId = drone.entityId });
+		Assert.True(EngineLoop.RunUntil(() => drone.GetStat(EntityStatId.Stamina) < stamina, 5f));
+	}
+
+	[Fact]
 	public void AnEntityLosesStaminaToDamageAndIsDefeatedAtNone()
 	{
 		Boot();
