@@ -412,8 +412,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Every player's rewards: experience for its damage, iso-8 for its defeats, and on success
-		/// the event points of its rank by damage in the match's reward bracket. They go into its
-		/// profile in the lobby before the end is told.
+		/// the event points of its rank by damage in the match's reward bracket, times one plus the
+		/// planet's unlock's multiplier at the match's mastery level. They go into its profile in
+		/// the lobby before the end is told.
 		/// </summary>
 		private void End(bool success)
 		{
@@ -427,6 +428,7 @@ namespace GameServer
 			};
 			MissionRewardBracket bracket;
 			model.MissionRewardBrackets.TryGetValue(match.BucketLevel.ToString(), out bracket);
+			MissionUnlock unlock = model.GetMissionUnlockFor(model.Seasons["default"], match.MissionLevel, model.Missions[match.MissionId].PlanetId);
 			List<Player> ranked = new List<Player>(players);
 			ranked.Sort((x, y) => y.damageDone.CompareTo(x.damageDone));
 			foreach (Player player in ranked)
@@ -434,7 +436,7 @@ namespace GameServer
 				int eventPoints = success && bracket != null ? bracket.RankEP[Math.Min(ranked.IndexOf(player), bracket.RankEP.Count - 1)] : 0;
 				Rewards rewards = Rewards.Alloc();
 				rewards.Experience = player.damageDone / 2;
-				rewards.EventPoints = eventPoints;
+				rewards.EventPoints = unlock == null ? eventPoints : (int)Math.Round(eventPoints * (1 + unlock.EpMultiplier));
 				rewards.BaseEventPoints = eventPoints;
 				if (player.defeats > 0)
 				{

@@ -192,8 +192,8 @@ public partial class MissionTests : BootedTests
 		ResultController results = Subscreen<ResultController>.Instance;
 		Assert.True(EngineLoop.RunUntil(() => results.gameObject.activeInHierarchy && !string.IsNullOrEmpty(results.title.text), 5f));
 		Assert.Equal("MISSION COMPLETED!", results.title.text);
-		// The most damage in the match earns the top rank's event points.
-		Assert.Equal("100 EP", results.slots[0].eP.text);
+		// The most damage in the match earns the top rank's event points, times the planet's "2.0x".
+		Assert.Equal("200 EP", results.slots[0].eP.text);
 	}
 
 	[Fact]
