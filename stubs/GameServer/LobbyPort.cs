@@ -198,7 +198,12 @@ namespace GameServer
 					}
 					break;
 				case ClaimAchievementRewardRequest request:
-					c.Send(new ClaimAchievementRewardResponse { Success = ClaimAchievement(profile, request.GroupId, request.AchievementId), Profile = profile });
+					bool claimed = ClaimAchievement(profile, request.GroupId, request.AchievementId);
+					c.Send(new ClaimAchievementRewardResponse { Success = claimed, Profile = profile });
+					if (claimed)
+					{
+						c.Send(profile);
+					}
 					break;
 				case GamerTagSetRequest request:
 					c.Send(SetGamerTag(profile, request));

@@ -253,7 +253,7 @@ public partial class ScreenTests
 	}
 
 	[Fact]
-	public void AReachedAchievementCountsAsClaimableAndItsClaimIsGranted()
+	public void AReachedAchievementCountsAsClaimableAndItsGrantedClaimUpdatesTheClientsProfile()
 	{
 		SessionManager session = Boot();
 		ServerProfile(session).TrackedStats["wins"] = 1;
@@ -271,6 +271,10 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => granted != null, 5f));
 		Assert.True(granted);
 		Assert.Contains("first_wins", ServerProfile(session).AchievementProgress);
+		// The client's profile has the claim and its reward at once.
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.AchievementProgress.Contains("first_wins"), 5f));
+		Assert.Equal(ServerProfile(session).GetCurrency((CurrencyId)DataModelConstants.Asc), session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Asc));
+		Assert.Equal(0, AchievementManager.Instance.GetTotalClaimables());
 	}
 
 	[Fact]
