@@ -125,11 +125,11 @@ namespace GameServer
 						Begin();
 					}
 				}
-				else if (message is PlayerIntent && started && player.state == PlayerState.Playing)
+				else if (message is PlayerIntent && player.active != null && player.state == PlayerState.Playing)
 				{
 					Intent(player, (PlayerIntent)message);
 				}
-				else if (message is PlayerSelectEntity && started && player.state == PlayerState.Playing)
+				else if (message is PlayerSelectEntity && player.active != null && player.state == PlayerState.Playing)
 				{
 					Select(player, ((PlayerSelectEntity)message).EntityId);
 				}
@@ -160,6 +160,12 @@ namespace GameServer
 		{
 			started = true;
 			Send(new WarmUpStarted());
+			new Thread(Run) { IsBackground = true, Name = "GameServer mission " + match.GameId }.Start();
+		}
+
+		/// <summary>The warm-up's end: each player's first squad member and the wave come in.</summary>
+		private void EndWarmUp()
+		{
 			Send(new WarmUpEnded());
 			for (int i = 0; i < players.Count; i++)
 			{
@@ -177,11 +183,19 @@ namespace GameServer
 			}
 			Send(new WaveAnnounce { WaveId = wave.WaveId });
 			Flush();
-			new Thread(Run) { IsBackground = true, Name = "GameServer mission " + match.GameId }.Start();
 		}
 
 		private void Run()
 		{
+			// The warm-up lasts the data model's warmupDelay (seconds); a boost may be chosen in it.
+			Thread.Sleep(1000 * model.GetIntSetting(Model.Setting.warmupDelay));
+			lock (this)
+			{
+				if (!ended)
+				{
+					EndWarmUp();
+				}
+			}
 			while (!ended)
 			{
 				Thread.Sleep(tickMilliseconds);
@@ -273,8 +287,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The caster first steps into reach of the aimed place, then the skill hits the other side
-		/// in its effect area.
+		/// The caster first steps into reach of the aimed place (a little inside, so that float
+		/// rounding leaves the place in the area), then the skill hits the other side in its effect
+		/// area.
 		/// </summary>
 		private void UseSkill(Unit caster, Skill skill, Vector3 aim)
 		{
@@ -282,7 +297,7 @@ namespace GameServer
 			Vector3 facing = toAim.magnitude > 0.01f ? toAim.normalized : Vector3.forward;
 			if (toAim.magnitude > Reach(skill))
 			{
-				caster.position = aim - facing * Reach(skill);
+				caster.position = aim - facing * (Reach(skill) - 0.01f);
 			}
 			Event initiate = new Event { Type = EventType.InitiateSkill, EntityId = caster.id, Position = Encode(caster.position), Target = Encode(aim), SkillId = skill.SkillId };
 			pending.Add(initiate);
@@ -397,8 +412,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Every player's rewards: experience for its damage, iso-8 for its defeats, and on success
-		/// the event points of its rank by damage in the match's reward bracket. They go into its
-		/// profile in the lobby before the end is told.
+		/// the event points of its rank by damage in the match's reward bracket, times one plus the
+		/// planet's unlock's multiplier at the match's mastery level. They go into its profile in
+		/// the lobby before the end is told.
 		/// </summary>
 		private void End(bool success)
 		{
@@ -412,6 +428,7 @@ namespace GameServer
 			};
 			MissionRewardBracket bracket;
 			model.MissionRewardBrackets.TryGetValue(match.BucketLevel.ToString(), out bracket);
+			MissionUnlock unlock = model.GetMissionUnlockFor(model.Seasons["default"], match.MissionLevel, model.Missions[match.MissionId].PlanetId);
 			List<Player> ranked = new List<Player>(players);
 			ranked.Sort((x, y) => y.damageDone.CompareTo(x.damageDone));
 			foreach (Player player in ranked)
@@ -419,7 +436,7 @@ namespace GameServer
 				int eventPoints = success && bracket != null ? bracket.RankEP[Math.Min(ranked.IndexOf(player), bracket.RankEP.Count - 1)] : 0;
 				Rewards rewards = Rewards.Alloc();
 				rewards.Experience = player.damageDone / 2;
-				rewards.EventPoints = eventPoints;
+				rewards.EventPoints = unlock == null ? eventPoints : (int)Math.Round(eventPoints * (1 + unlock.EpMultiplier));
 				rewards.BaseEventPoints = eventPoints;
 				if (player.defeats > 0)
 				{

@@ -192,8 +192,8 @@ public partial class MissionTests : BootedTests
 		ResultController results = Subscreen<ResultController>.Instance;
 		Assert.True(EngineLoop.RunUntil(() => results.gameObject.activeInHierarchy && !string.IsNullOrEmpty(results.title.text), 5f));
 		Assert.Equal("MISSION COMPLETED!", results.title.text);
-		// The most damage in the match earns the top rank's event points.
-		Assert.Equal("100 EP", results.slots[0].eP.text);
+		// The most damage in the match earns the top rank's event points, times the planet's "2.0x".
+		Assert.Equal("200 EP", results.slots[0].eP.text);
 	}
 
 	[Fact]
@@ -232,6 +232,18 @@ public partial class MissionTests : BootedTests
 		MinigameSceneController.GotoPlanet((PlanetId)"rocky");
 		Assert.True(EngineLoop.RunUntil(() => session.CurrGameTokenResponse != null, 5f));
 		Assert.Equal("rocky_mission2", session.CurrGameTokenResponse.MissionId);
+	}
+
+	[Fact]
+	public void ATappedEnemyOutOfReachIsReachedAndDamaged()
+	{
+		StartMission("rocky", 3);
+		IntentEntity hero = EntityManager.Instance.GetPlayerEntity(), drone = Enemies()[0];
+		float stamina = drone.GetStat(EntityStatId.Stamina);
+		Assert.True(Vector3.Distance(hero.transform.position, drone.transform.position) > 2);
+		// As EntityInput sends a tap on an enemy: the hero goes for it with its strike.
+		SessionManager.Instance.SendGameMessage(new PlayerIntent { EntityId = hero.entityId, TargetId = drone.entityId });
+		Assert.True(EngineLoop.RunUntil(() => drone.GetStat(EntityStatId.Stamina) < stamina, 5f));
 	}
 
 	[Fact]
@@ -280,6 +292,23 @@ public partial class MissionTests : BootedTests
 		PopupManager.Hide(sure);
 		sure.rightAction();
 		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.PlayerStatusDict[me].State == PlayerState.Observing, 5f));
+	}
+
+	[Fact]
+	public void ABoostChosenOnTheUpsellDuringTheWarmUpTakesBattleEnergy()
+	{
+		game = new BootedGame(warmupDelay: 3);
+		MinigameSceneController.GotoPlanet((PlanetId)"rocky");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene", 10f));
+		BuildCoreGameScene();
+		UpsellController upsell = Build<UpsellController>(new GameObject("UpsellSubscreen"));
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Warmup, 20f));
+		int energy = SessionManager.Instance.UserProfile.GetBattleEnergy();
+
+		Assert.True(upsell.beChoiceParent.activeSelf);
+		upsell.SendMessage("OnBEChoice", 2);
+		Assert.True(EngineLoop.RunUntil(() => SessionManager.Instance.UserProfile.GetBattleEnergy() == energy - 1, 5f));
+		Assert.Equal(GameManager.GameStatus.Warmup, GameManager.Instance.CurrentGameStatus);
 	}
 
 	[Fact]
