@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Scene moves for the screens: pushes go through SceneTransitionManager; DoTransitionIn and
-/// DoTransitionOut play the SceneTransitions under a few objects without a scene change; FindScene
+/// DoTransitionOut play the SceneTransitions under a few objects without a scene change, showing
+/// the objects before theirs play in and hiding them after theirs have played out; FindScene
 /// and AddReference find and load the asset bundle that holds a subscreen's scene.
 /// </summary>
 public static class SceneHelper
@@ -64,6 +65,8 @@ public static class SceneHelper
 		List<SceneTransition> playing = new List<SceneTransition>();
 		foreach (GameObject root in roots)
 		{
+			if (direction == SceneTransition.Direction.In)
+				root.SetActive(true);
 			foreach (SceneTransition transition in root.GetComponentsInChildren<SceneTransition>(true))
 			{
 				if (transition.ShouldUseTransition(SceneTransitionManager.Type.Push, direction))
@@ -94,6 +97,13 @@ public static class SceneHelper
 		{
 			if (transition != null)
 				transition.EndTransition();
+		}
+		if (direction == SceneTransition.Direction.Out)
+		{
+			foreach (GameObject root in roots)
+			{
+				root.SetActive(false);
+			}
 		}
 
 		if (done != null)

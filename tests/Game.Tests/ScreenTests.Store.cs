@@ -9,7 +9,7 @@ using Xunit;
 public partial class ScreenTests
 {
 	[Fact]
-	public void ABasicSpinFromItsOfferEndsInTheRevealsPagesOfWhatTheStandInDrew()
+	public void ABasicSpinFromItsOfferGoesThroughTheRevealsPagesOfWhatTheStandInDrewToTheResultsWhoseOkBringsTheStoreBack()
 	{
 		SessionManager session = Boot();
 		Assert.True(EngineLoop.RunUntil(() => PolledStatsManager.Instance.store != null, 5f));
@@ -79,6 +79,14 @@ public partial class ScreenTests
 		}
 		reveal.confirmButton.SendMessage("OnClick");
 		Assert.True(EngineLoop.RunUntil(() => !reveal.gameObject.activeSelf, 5f));
+		Assert.True(store.results.parent.activeSelf);
+		Assert.False(store.tabBar.activeSelf);
+
+		// The results panel's OK button.
+		store.SendMessage("OnResponseConfirm");
+		Assert.True(EngineLoop.RunUntil(() => store.basicModelCamera.gameObject.activeSelf, 5f));
+		Assert.False(store.results.parent.activeSelf);
+		Assert.True(store.tabBar.activeSelf && store.basicGacha.parent.activeSelf);
 	}
 
 	[Fact]
