@@ -40,9 +40,10 @@ namespace UnityEngine {
 
         public static bool IsQuitting { get { return Engine.quitting; } }
 
-        // Destroys every object and clears the engine's state, for tests.
-        public static void Reset() {
-            Engine.Reset();
+        // Destroys every object and clears the engine's state, for tests; a relaunch on the same
+        // device keeps the PlayerPrefs.
+        public static void Reset(bool keepPlayerPrefs = false) {
+            Engine.Reset(keepPlayerPrefs);
         }
     }
 
@@ -126,7 +127,7 @@ namespace UnityEngine {
             }
         }
 
-        internal static void Reset() {
+        internal static void Reset(bool keepPlayerPrefs) {
             inFrame = false;
             // OnDestroy may make new objects; what is still left after a few rounds is dropped.
             for (int round = 0; round < 5 && scene.Count > 0; round++) {
@@ -149,7 +150,7 @@ namespace UnityEngine {
             quitRequested = false;
             Time.Reset();
             Application.Reset();
-            PlayerPrefs.DeleteAll();
+            if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
             Resources.Reset();
         }
 

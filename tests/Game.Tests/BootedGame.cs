@@ -12,9 +12,11 @@ public sealed class BootedGame : IDisposable
 	/// <summary>Whether the session had the player's profile when the start's callbacks ran.</summary>
 	public bool profileWhenStarted;
 
-	public BootedGame(string minimumClientVersion = "1.0.0")
+	/// <param name="keepPlayerPrefs">A relaunch on the same device: what a game left behind is
+	/// ended, its PlayerPrefs kept.</param>
+	public BootedGame(string minimumClientVersion = "1.0.0", bool keepPlayerPrefs = false)
 	{
-		EngineLoop.Reset();
+		Clear(keepPlayerPrefs);
 		string warehouse = Path.Combine(Application.persistentDataPath, "warehouse");
 		if (Directory.Exists(warehouse))
 		{
@@ -47,7 +49,7 @@ public sealed class BootedGame : IDisposable
 	/// Ends what a game left behind in this process: its popups, the error handler that a
 	/// StartupManager's start adds, and the scene.
 	/// </summary>
-	public static void Clear()
+	public static void Clear(bool keepPlayerPrefs = false)
 	{
 		while (PopupManager.CurrentPopupDM != null)
 		{
@@ -59,7 +61,7 @@ public sealed class BootedGame : IDisposable
 		{
 			MajorErrorManager.Handlers -= errors.Handler;
 		}
-		EngineLoop.Reset();
+		EngineLoop.Reset(keepPlayerPrefs);
 	}
 }
 

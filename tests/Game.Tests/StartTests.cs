@@ -33,15 +33,38 @@ public class StartTests : BootedTests
 	public void ANewPlayersSplashGoesThroughTheWelcomeIntoTheTutorialsFirstMission()
 	{
 		SessionManager session = Boot();
-		// The splash scene: its controller, the logo and the spinner (an animation).
+		SplashThroughTheWelcome();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene" && session.CurrGameTokenResponse != null, 10f));
+		Assert.Equal(CinemaManager.Instance.FirstFtueMissionId, session.CurrGameTokenResponse.MissionId);
+	}
+
+	[Fact]
+	public void APlayerWhoFinishedBothFtueSectionsStartsAtHomeOnTheNextLaunchOnTheDevice()
+	{
+		Boot();
+		CinemaManager cinema = CinemaManager.Instance;
+		// As the tutorial's sequencers start and end its sections.
+		foreach (string section in new[] { cinema.FirstFtueSectionId, cinema.LastFtueSectionId })
+		{
+			cinema.StartSection(section);
+			cinema.EndSection(section);
+		}
+		game.server.Stop();
+		game = new BootedGame(keepPlayerPrefs: true);
+
+		SplashThroughTheWelcome();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeScene", 10f));
+	}
+
+	// The splash scene (its controller, the logo and the spinner, an animation) goes to the
+	// welcome, whose continue button is pressed.
+	static void SplashThroughTheWelcome()
+	{
 		GameObject splash = new GameObject("OpeningSplash");
 		new GameObject("spinner").AddComponent<Animation>().transform.parent = splash.transform;
 		splash.AddComponent<OpeningSplashSceneController>().bridafenSplash = new GameObject("logo");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
-
 		new GameObject("WelcomeScene").AddComponent<WelcomeController>().SendMessage("OnContinue");
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene" && session.CurrGameTokenResponse != null, 10f));
-		Assert.Equal(CinemaManager.Instance.FirstFtueMissionId, session.CurrGameTokenResponse.MissionId);
 	}
 
 	[Fact]
