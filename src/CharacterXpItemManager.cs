@@ -126,11 +126,10 @@ public class CharacterXpItemManager : Singleton<CharacterXpItemManager>
         Character character;
         foreach (var pair in playerXpItemMap)
         {
-            // Any entry with a zero or negative count ends the search with false, even if a later
-            // entry would match.
+            // An entry with a zero or negative count is skipped; a later entry may still match.
             if (pair.Value <= 0)
             {
-                return false;
+                continue;
             }
             // An item fits when its CharacterClass equals the character's class in the data model.
             if (model.TryGetValue(pair.Key, out item) && charModel.TryGetValue(characterId.Value, out character)

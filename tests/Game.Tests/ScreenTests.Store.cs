@@ -1,3 +1,4 @@
+using System.Linq;
 using TaltaDor.DataModel;
 using TaltaDor.Gacha;
 using TaltaDor.Profile;
@@ -93,11 +94,7 @@ public partial class ScreenTests
 	public void AnXpItemSpentOnACharacterRaisesItsExperienceAndLevel()
 	{
 		SessionManager session = Boot();
-		CharacterXpItemDisplay display = Make<CharacterXpItemDisplay>("xp item");
-		display.itemLeftLabel = Make<UILabel>("left", display);
-		display.levelLabel = Make<UILabel>("level", display);
-		display.xpBar = Make<UIProgressBar>("bar", display);
-		Assert.True(EngineLoop.RunUntil(() => CharacterXpItemManager.Instance.playerXpItemMap != null, 5f));
+		CharacterXpItemDisplay display = XpItemDisplay();
 		display.SetCharacter((CharacterId)"striker");
 		Assert.Equal("LVL 1/5", display.levelLabel.text);
 
@@ -107,5 +104,37 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.Characters["striker"].Experience == display.curItem.Amt, 5f));
 		Assert.Equal(2, session.UserProfile.Characters["striker"].Level);
 		Assert.Equal(2, session.UserProfile.XpCharItems[display.curItem.XpItemId]);
+	}
+
+	[Fact]
+	public void ACharacterWhoseClasssXpItemComesAfterAnExhaustedOneCanLevel()
+	{
+		SessionManager session = Boot();
+		CharacterXpItemDisplay display = XpItemDisplay();
+		CharacterXpItemManager items = CharacterXpItemManager.Instance;
+		// The striker's class's item comes first in the player's; its three are spent.
+		display.SetCharacter((CharacterId)"striker");
+		Assert.Equal(display.curItem.XpItemId, items.playerXpItemMap.Keys.First());
+		for (int i = 0; i < 3; i++)
+		{
+			items.ApplyXpItem(display.curItem.XpItemId, (CharacterId)"striker");
+		}
+		Assert.True(EngineLoop.RunUntil(() => items.playerXpItemMap[display.curItem.XpItemId] == 0, 5f));
+
+		display.SetCharacter((CharacterId)"guardian");
+		display.SendMessage("OnLevelupButton");
+
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.Characters["guardian"].Level == 2, 5f));
+	}
+
+	// An XP item display (the count, the level and its bar) once the player's items have arrived.
+	static CharacterXpItemDisplay XpItemDisplay()
+	{
+		CharacterXpItemDisplay display = Make<CharacterXpItemDisplay>("xp item");
+		display.itemLeftLabel = Make<UILabel>("left", display);
+		display.levelLabel = Make<UILabel>("level", display);
+		display.xpBar = Make<UIProgressBar>("bar", display);
+		Assert.True(EngineLoop.RunUntil(() => CharacterXpItemManager.Instance.playerXpItemMap != null, 5f));
+		return display;
 	}
 }
