@@ -39,6 +39,7 @@ public class HomeController : SceneControllerBase
 
     public GameObject partyInviteBadge;
     public UILabel partyInviteBadgeText;
+    public PartyInviteInfoDisplay partyInviteCard;
 
     public UILabel subscreenTitleLabel;
     public GameObject subscreenTitle;
@@ -259,6 +260,9 @@ public class HomeController : SceneControllerBase
 
             // Listen for when we get party invites
             PartyMatchMakingManager.Instance.ReceivedPartyInvite += HandleReceivedPartyInvite;
+            PartyMatchMakingManager.Instance.AcceptedPartyInvite += HandleAnsweredPartyInvite;
+            PartyMatchMakingManager.Instance.DeclinedPartyInvite += HandleAnsweredPartyInvite;
+            UpdatePartyInviteBadge();
             UpdateBadges(SessionManager.Instance.UserProfile);
 
             OnShowedHome();
@@ -274,6 +278,8 @@ public class HomeController : SceneControllerBase
         SessionManager.Instance.ProfileUpdated -= OnProfileUpdate;
 
         PartyMatchMakingManager.Instance.ReceivedPartyInvite -= HandleReceivedPartyInvite;
+        PartyMatchMakingManager.Instance.AcceptedPartyInvite -= HandleAnsweredPartyInvite;
+        PartyMatchMakingManager.Instance.DeclinedPartyInvite -= HandleAnsweredPartyInvite;
 
         if (Subscreen<StoreController>.Instance != null)
         {
@@ -383,6 +389,11 @@ public class HomeController : SceneControllerBase
         UpdatePartyInviteBadge();
     }
 
+    void HandleAnsweredPartyInvite(long leaderId)
+    {
+        UpdatePartyInviteBadge();
+    }
+
     void UpdatePartyInviteBadge()
     {
         if (PartyMatchMakingManager.Instance == null)
@@ -395,8 +406,18 @@ public class HomeController : SceneControllerBase
             return;
         }
 
-        int count = PartyMatchMakingManager.Instance.GetPendingPartyInvites().Count;
+        var invites = PartyMatchMakingManager.Instance.GetPendingPartyInvites();
+        int count = invites.Count;
         Log.Debug("qqq Got {0} party invites waiting, bro!", count);
+        // The invite card shows the first pending invite, to join or decline.
+        if (partyInviteCard != null)
+        {
+            partyInviteCard.gameObject.SetActive(count > 0);
+            if (count > 0)
+            {
+                partyInviteCard.Initialize(invites[0]);
+            }
+        }
         if (partyInviteBadge != null)
         {
             // The count label is set only when positive; a hidden badge keeps its old text.

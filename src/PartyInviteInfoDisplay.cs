@@ -109,7 +109,7 @@ public class PartyInviteInfoDisplay : MonoBehaviour
 
   /// <summary>
   /// Input is blocked only after the energy check succeeds and is released when the accept event
-  /// comes back; the cancel path unblocks instead.
+  /// comes back, which opens the party screen; the cancel path unblocks instead.
   /// </summary>
   public void JoinPartyTap() {
     Log.Debug("qqq YOU WANNA JOIN A PARTY! =D");
@@ -138,6 +138,7 @@ public class PartyInviteInfoDisplay : MonoBehaviour
   private void HandleAcceptedPartyInvite(long leaderId) {
     PartyMatchMakingManager.Instance.AcceptedPartyInvite -= HandleAcceptedPartyInvite;
     _blocker.UnblockInput();
+    NavStack.RequestPush(new PartyMatchMakingController.NavEntry());
   }
 
   private void HandleDeclinedPartyInvite(long leaderId) {

@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using TaltaDor.DataModel;
+using TaltaDor.FriendsMatchmaking;
 using TaltaDor.Gacha;
+using TaltaDor.Lobby;
 using TaltaDor.Profile;
 using UnityEngine;
 using Xunit;
@@ -298,25 +302,8 @@ public partial class ScreenTests
 	public void HomesBadgesFollowTheNotificationsAndClaimableAchievementsAndATabPushesItsScreen()
 	{
 		SessionManager session = Boot();
-		GameObject root = new GameObject("HomeScene");
-		root.SetActive(false);
-		HomeController home = root.AddComponent<HomeController>();
-		home.shiftingContent = Make<UIWidget>("home tab", home).gameObject;
-		home.globalNav = Make<UIWidget>("global nav", home).gameObject;
-		home.hamburgerNav = Make<UIWidget>("hamburger nav", home).gameObject;
-		home.currencyHud = Make<UIWidget>("currencies", home).gameObject;
-		home.subscreenTitle = Make<UIWidget>("title", home).gameObject;
-		home.subscreenTitleLabel = Make<UILabel>("label", home.subscreenTitle.transform);
-		home.haveRewardsIndicator = Make<UIWidget>("rewards badge", home).gameObject;
-		home.claimableRewards = Make<UILabel>("count", home.haveRewardsIndicator.transform);
-		home.haveAchievementIndicator = Make<UIWidget>("achievements badge", home).gameObject;
-		home.claimableAchievement = Make<UILabel>("count", home.haveAchievementIndicator.transform);
-		home.tabButtons = new HomeController.TabButton[0];
-		home.hamburgerButtons = new HomeController.HamburgerButton[0];
-		home.advertScroller = Scroller("adverts", home);
-		home.advertTemplate = new GameObject("advert");
-		home.advertTemplate.transform.parent = home.advertScroller.contents;
-		home.advertPane = Make<UIWidget>("advert pane", home);
+		HomeController home = HomeScene();
+		GameObject root = home.gameObject;
 		root.SetActive(true);
 		EngineLoop.RunFrames(2);
 		Assert.False(home.haveRewardsIndicator.activeSelf);
@@ -337,6 +324,66 @@ public partial class ScreenTests
 
 		Assert.IsType<CharacterSelectController.NavEntry>(NavStack.current);
 		Assert.False(home.shiftingContent.activeSelf);
+	}
+
+	[Fact]
+	public void AnInviteFromASecondPlayerReachesHomesCardWhoseJoinOpensThePartyScreenWithBothMembers()
+	{
+		SessionManager session = Boot();
+		HomeController home = HomeScene();
+		PartyInviteInfoDisplay card = home.partyInviteCard = Make<PartyInviteInfoDisplay>("invite", home);
+		card.missionTitle = Make<UILabel>("planet", card);
+		home.gameObject.SetActive(true);
+		EngineLoop.RunFrames(2);
+		Assert.False(card.gameObject.activeSelf);
+
+		// A second player, on its own lobby connection, leads a party on its first planet and
+		// invites this one.
+		long leader = session.localPlayerId + 1;
+		using (Socket lobby = new Socket(SocketType.Stream, ProtocolType.Tcp))
+		{
+			lobby.Connect(IPAddress.Loopback, game.server.lobbyPort);
+			MessageFactory factory = new GameObject().AddComponent<MessageFactory>();
+			factory.Send(lobby, new JoinLobbyRequest(leader, StoreType.Google, "token"));
+			factory.Send(lobby, new CreateParty("rocky"));
+			factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
+			Assert.True(EngineLoop.RunUntil(() => card.gameObject.activeSelf, 5f));
+			Assert.Equal(PerSceneSingleton<TranslateScene>.Instance.Get(session.DataModel.Planets["rocky"].Name), card.missionTitle.text);
+
+			// The card's join button.
+			card.JoinPartyTap();
+
+			Assert.True(EngineLoop.RunUntil(() => NavStack.current is PartyMatchMakingController.NavEntry, 5f));
+			Assert.False(card.gameObject.activeSelf);
+			PartyMatchMakingController party = PartyScreen(2);
+			Assert.True(EngineLoop.RunUntil(() => party.slots[1].playerId != 0, 5f));
+			Assert.Equal(new[] { leader, session.localPlayerId }, Array.ConvertAll(party.slots, it => it.playerId));
+		}
+	}
+
+	/// <summary>Home's scene, inactive: its tab, navigation, title, badges and adverts.</summary>
+	static HomeController HomeScene()
+	{
+		GameObject root = new GameObject("HomeScene");
+		root.SetActive(false);
+		HomeController home = root.AddComponent<HomeController>();
+		home.shiftingContent = Make<UIWidget>("home tab", home).gameObject;
+		home.globalNav = Make<UIWidget>("global nav", home).gameObject;
+		home.hamburgerNav = Make<UIWidget>("hamburger nav", home).gameObject;
+		home.currencyHud = Make<UIWidget>("currencies", home).gameObject;
+		home.subscreenTitle = Make<UIWidget>("title", home).gameObject;
+		home.subscreenTitleLabel = Make<UILabel>("label", home.subscreenTitle.transform);
+		home.haveRewardsIndicator = Make<UIWidget>("rewards badge", home).gameObject;
+		home.claimableRewards = Make<UILabel>("count", home.haveRewardsIndicator.transform);
+		home.haveAchievementIndicator = Make<UIWidget>("achievements badge", home).gameObject;
+		home.claimableAchievement = Make<UILabel>("count", home.haveAchievementIndicator.transform);
+		home.tabButtons = new HomeController.TabButton[0];
+		home.hamburgerButtons = new HomeController.HamburgerButton[0];
+		home.advertScroller = Scroller("adverts", home);
+		home.advertTemplate = new GameObject("advert");
+		home.advertTemplate.transform.parent = home.advertScroller.contents;
+		home.advertPane = Make<UIWidget>("advert pane", home);
+		return home;
 	}
 
 	[Fact]
@@ -405,13 +452,7 @@ public partial class ScreenTests
 		listed[0].SendMessage("OnClick");
 		Assert.True(EngineLoop.RunUntil(() => NavStack.current is PartyMatchMakingController.NavEntry, 5f));
 
-		GameObject screen = new GameObject("PartyMatchMakingScene");
-		screen.SetActive(false);
-		PartyMatchMakingController party = screen.AddComponent<PartyMatchMakingController>();
-		party.slots = new[] { Make<PartyMatchMakingSlot>("slot", party) };
-		party.playNowButton = Make<UIWidget>("play now", party).gameObject;
-		screen.SetActive(true);
-		screen.SendMessage("OnReady");
+		PartyMatchMakingController party = PartyScreen(1);
 		// The party's status puts its leader in the first slot.
 		Assert.True(EngineLoop.RunUntil(() => party.slots[0].playerId == session.localPlayerId, 5f));
 		party.PlayNowTap();
@@ -420,6 +461,24 @@ public partial class ScreenTests
 		Assert.Equal("rocky_mission1", session.CurrGameTokenResponse.MissionId);
 		// The planet's battle energy is taken.
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetBattleEnergy() == energy - 1, 5f));
+	}
+
+	/// <summary>The party screen, pushed, with its slots and play button, as it gets ready.</summary>
+	static PartyMatchMakingController PartyScreen(int slots)
+	{
+		GameObject screen = new GameObject("PartyMatchMakingScene");
+		screen.SetActive(false);
+		PartyMatchMakingController party = screen.AddComponent<PartyMatchMakingController>();
+		party.slots = new PartyMatchMakingSlot[slots];
+		for (int i = 0; i < slots; i++)
+		{
+			party.slots[i] = Make<PartyMatchMakingSlot>("slot", party);
+			party.slots[i].playerDetails = new GameObject("details");
+		}
+		party.playNowButton = Make<UIWidget>("play now", party).gameObject;
+		screen.SetActive(true);
+		screen.SendMessage("OnReady");
+		return party;
 	}
 
 	[Fact]
