@@ -262,7 +262,6 @@ public class HomeController : SceneControllerBase
             PartyMatchMakingManager.Instance.ReceivedPartyInvite += HandleReceivedPartyInvite;
             PartyMatchMakingManager.Instance.AcceptedPartyInvite += HandleAnsweredPartyInvite;
             PartyMatchMakingManager.Instance.DeclinedPartyInvite += HandleAnsweredPartyInvite;
-            UpdatePartyInviteBadge();
             UpdateBadges(SessionManager.Instance.UserProfile);
 
             OnShowedHome();
