@@ -3,9 +3,11 @@
 // missions each, the tutorial's first mission, three currencies, levels, a season, daily login
 // bonuses, an achievement, a basic gacha and the settings the client reads), the string table, and
 // the warehouse of that data model's version (its index, the bundle dependency tree, and a blank
-// placeholder of each bundle that the screens and the missions' loads ask for).
+// placeholder of each bundle that the screens and the missions' loads ask for, and of the intro
+// movie).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 using Galdeza.AssetBundles;
@@ -33,15 +35,32 @@ namespace GameServer
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
 			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
-			// ask for: the icon atlases of the characters and currencies, each skin's model, each
-			// mission's arena and the generic effects. A model holds the components that the entity
-			// pool and the entities read from it and nothing else: a rigidbody, a collider and an
-			// animator (the engine stand-in gives a loaded object the components its bundle names).
+			// ask for: the icon atlases of the characters and currencies, the heroes' skills atlases,
+			// each skin's model, each mission's arena, the generic effects, the store's panels and the
+			// gacha adverts. A model holds the components that the entity pool and the entities read
+			// from it and nothing else: a rigidbody, a collider, an animator and the character shader
+			// controller (the engine stand-in gives a loaded object the components its bundle names).
 			Dictionary<string, string> bundles = new Dictionary<string, string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
 				bundles[skin.IconAtlas] = skin.IconAtlas;
-				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator";
+				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator\nCharacterShaderController";
+			}
+			foreach (string hero in model.CharacterDefaults.Keys)
+			{
+				string atlas = string.Format("Assets/Asset Bundles/Heroes/{0}/{0} skills Atlas.prefab", hero);
+				bundles[atlas] = atlas;
+			}
+			// A gacha's panel is a premium one when it has offers; the lobby names it "Store/<gachaId>".
+			List<string> panels = new List<string> { "Store/Items/Normal", "Store/Currency/Normal", "GachaAdverts/login_advert", "GachaAdverts/mission_fail_advert" };
+			foreach (Gacha gacha in model.Gacha.Values)
+			{
+				panels.Add("Store/" + (model.GachaOffers.Values.Any(it => it.GachaId == gacha.GachaId) ? "Premium" : "Basic") + "/Store/" + gacha.GachaId);
+			}
+			foreach (string panel in panels)
+			{
+				string path = "Assets/Asset Bundles/" + panel + ".prefab";
+				bundles[path] = path;
 			}
 			foreach (Currency currency in model.Currencies.Values)
 			{
@@ -66,6 +85,8 @@ namespace GameServer
 				dependencies.Tree[name] = new List<string>();
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
+			// The intro movie, a file that PresentVideo finds by its name.
+			warehouse["appIntro"] = Encoding.UTF8.GetBytes("appIntro");
 		}
 
 		public byte[] WarehouseIndex()
@@ -283,6 +304,8 @@ namespace GameServer
 			m.NumericalSettings["startingCurrency_" + DataModelConstants.Iso8] = 500;
 			m.NumericalSettings["startingCurrency_" + DataModelConstants.Asc] = 20;
 			m.NumericalSettings["startingCurrency_" + DataModelConstants.BattleEnergy] = 10;
+			// The intro movie shows until the player has seen this version of it.
+			m.NumericalSettings["introMovieVersion"] = 1;
 			m.NumericalSettings["freeGachaCooldown"] = 4 * 3600;
 			m.NumericalSettings["gachaSmallCost"] = 10;
 			m.NumericalSettings["gachaLargeCost"] = 90;

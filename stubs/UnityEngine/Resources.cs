@@ -48,8 +48,9 @@ namespace UnityEngine {
     }
 
     // A bundle file that exists opens; what is loaded from it is a placeholder of the asked type.
-    // A GameObject holds the engine components that the file names, one a line (as a prefab holds
-    // its components); a line that names none adds nothing.
+    // A GameObject holds the components that the file names, one a line (as a prefab holds its
+    // components): the engine's by their name in UnityEngine, others by their full name in a loaded
+    // assembly (the game's scripts); a line that names none adds nothing.
     public sealed class AssetBundle : Object {
         string[] lines;
 
@@ -62,6 +63,7 @@ namespace UnityEngine {
                 GameObject go = new GameObject(name, true);
                 foreach (string line in lines) {
                     Type component = typeof(Component).Assembly.GetType("UnityEngine." + line);
+                    foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) component = component ?? assembly.GetType(line);
                     if (component != null && typeof(Component).IsAssignableFrom(component)) go.AddComponent(component);
                 }
                 return go;

@@ -30,14 +30,18 @@ public class StartTests : BootedTests
 	}
 
 	[Fact]
-	public void ANewPlayersSplashGoesThroughTheWelcomeIntoTheTutorialsFirstMission()
+	public void ANewPlayersSplashGoesThroughTheIntroMovieAndTheWelcomeIntoTheTutorialsFirstMission()
 	{
 		SessionManager session = Boot();
 		// The splash scene: its controller, the logo and the spinner (an animation).
 		GameObject splash = new GameObject("OpeningSplash");
 		new GameObject("spinner").AddComponent<Animation>().transform.parent = splash.transform;
 		splash.AddComponent<OpeningSplashSceneController>().bridafenSplash = new GameObject("logo");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MovieScene", 10f));
+
+		new GameObject("MovieScene").AddComponent<MovieController>();
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
+		Assert.False(session.DataModel.CheckActionTaken(TaltaDor.DataModel.Model.Setting.introMovieVersion));
 
 		new GameObject("WelcomeScene").AddComponent<WelcomeController>().SendMessage("OnContinue");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene" && session.CurrGameTokenResponse != null, 10f));
