@@ -244,6 +244,7 @@ namespace GameServer
 				case TaltaDor.Debug.AddCharacterDefaults _:
 				case TaltaDor.Debug.ResetCharacterDefaults _:
 				case TaltaDor.Debug.ResetLoginBonusTimeRequest _:
+				case TaltaDor.Debug.ForceResetAccount _:
 					DebugRequest(c, player, message);
 					break;
 				default:

@@ -316,7 +316,8 @@ namespace GameServer
 		/// <summary>
 		/// The debug panel's rows that change the profile, each as its name says ("BE Refill
 		/// replenish", "Increase Mission Mastery", "Add N Levels", "Add" and "Reset" a character),
-		/// and "Next Login Bonus", which makes the next login bonus due now.
+		/// "Next Login Bonus", which makes the next login bonus due now, and "Reset Account", which
+		/// makes the player a new one for the next start (the row asks for a restart).
 		/// </summary>
 		private void DebugRequest(Connection c, Player player, TBase message)
 		{
@@ -352,6 +353,12 @@ namespace GameServer
 					break;
 				case ResetLoginBonusTimeRequest request:
 					player.lastLoginBonus = DateTime.MinValue;
+					return;
+				case ForceResetAccount request:
+					lock (players)
+					{
+						players[c.playerId] = new Player { profile = NewProfile(c.playerId), joins = player.joins };
+					}
 					return;
 			}
 			c.Send(profile);

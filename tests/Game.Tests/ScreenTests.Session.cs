@@ -139,7 +139,7 @@ public partial class ScreenTests
 	}
 
 	[Fact]
-	public void TheDebugPanelsCurrencyCreditChoiceSendsTheDebugModulesRequest()
+	public void TheDebugPanelsCurrencyCreditAndResetAccountChoicesSendTheDebugModulesRequests()
 	{
 		SessionManager session = Boot();
 		int iso8 = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8);
@@ -163,19 +163,16 @@ public partial class ScreenTests
 		root.SetActive(true);
 		EngineLoop.RunFrame();
 
-		GameObject iso8Row = null;
-		foreach (UILabel title in list.GetComponentsInChildren<UILabel>())
-		{
-			if (title.text == "iso8 replenish")
-			{
-				iso8Row = title.transform.parent.gameObject;
-			}
-		}
-		iso8Row.SendMessage("OnClick");
+		Func<string, GameObject> row = text => Array.Find(list.GetComponentsInChildren<UILabel>(), it => it.text == text).transform.parent.gameObject;
+		row("iso8 replenish").SendMessage("OnClick");
 
 		Assert.Equal("Sending ISO replenish request", debug.statusLine.text);
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
 		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
+
+		// The profile that the next start reads is a new player's.
+		row("Reset Account").SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => ServerProfile(session).Currencies[DataModelConstants.Iso8].Value == iso8, 5f));
 	}
 
 	[Fact]
