@@ -146,6 +146,7 @@ namespace GameServer
 				{ "planet_rocky_name", "Rocky" },
 				{ "planet_frozen_name", "Frozen" },
 				{ "gacha_result_iso8_currency_description", "{0} ISO-8" },
+				{ "welcome_gift", "Welcome Gift" },
 			};
 		}
 

@@ -1,7 +1,7 @@
 // Game server stand-in: the lobby port. It keeps a profile per player (made from the data model's
-// starting skins, character defaults and starting currencies on the first join) and answers the
-// boot's and the screens' requests from each request and that profile. Parties are in LobbyParty,
-// a mission's battle energy and rewards in LobbyMission.
+// starting skins, character defaults and starting currencies, with a welcome gift, on the first
+// join) and answers the boot's and the screens' requests from each request and that profile.
+// Parties are in LobbyParty, a mission's battle energy and rewards in LobbyMission.
 using System;
 using System.Collections.Generic;
 
@@ -325,6 +325,10 @@ namespace GameServer
 			{
 				profile.XpCharItems[item] = (int)model.NumericalSettings["startingXpItems"];
 			}
+			// A welcome gift in the inbox, granted with it: the inbox only reports it.
+			Notification gift = new Notification("welcome_gift", GamePort.Now()) { Reward = new Reward(RewardType.Currency, DataModelConstants.Asc, 10) };
+			profile.Notifications["welcome"] = gift;
+			Grant(profile, true, gift.Reward.RewardId, gift.Reward.RewardValue);
 			return profile;
 		}
 

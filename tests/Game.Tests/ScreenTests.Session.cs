@@ -316,7 +316,9 @@ public partial class ScreenTests
 		home.advertPane = Make<UIWidget>("advert pane", home);
 		root.SetActive(true);
 		EngineLoop.RunFrames(2);
-		Assert.False(home.haveRewardsIndicator.activeSelf);
+		// A new player's inbox holds the welcome gift.
+		Assert.True(home.haveRewardsIndicator.activeSelf);
+		Assert.Equal("1", home.claimableRewards.text);
 		Assert.False(home.haveAchievementIndicator.activeSelf);
 
 		Profile profile = session.UserProfile;
@@ -324,8 +326,7 @@ public partial class ScreenTests
 		profile.TrackedStats["wins"] = 1;
 		session.SetProfile(profile);
 
-		Assert.True(home.haveRewardsIndicator.activeSelf);
-		Assert.Equal("1", home.claimableRewards.text);
+		Assert.Equal("2", home.claimableRewards.text);
 		Assert.True(home.haveAchievementIndicator.activeSelf);
 		Assert.Equal("1", home.claimableAchievement.text);
 
