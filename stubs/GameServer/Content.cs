@@ -7,8 +7,10 @@
 // movie).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using Galdeza.AssetBundles;
 using TaltaDor.DataModel;
@@ -30,7 +32,7 @@ namespace GameServer
 			this.version = version;
 			model = BuildModel(version, minimumClientVersion);
 			dataModelFile = Save(model, "data model");
-			stringsFile = Save(new StringTable { Table = Strings() }, "strings");
+			stringsFile = Save(new StringTable { Table = Strings(model) }, "strings");
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
@@ -105,9 +107,9 @@ namespace GameServer
 			return bytes;
 		}
 
-		private static Dictionary<string, string> Strings()
+		private static Dictionary<string, string> Strings(Model model)
 		{
-			return new Dictionary<string, string>
+			Dictionary<string, string> strings = new Dictionary<string, string>
 			{
 				{ "quit_app_button", "Quit" },
 				{ "quit_app_message", "Leave the game now?" },
@@ -145,9 +147,68 @@ namespace GameServer
 				{ "gamertag_bot_prefix", "Bot " },
 				{ "planet_rocky_name", "Rocky" },
 				{ "planet_frozen_name", "Frozen" },
+				{ "planet_rocky_description", "A planet of rock." },
+				{ "planet_frozen_description", "A planet of ice." },
 				{ "gacha_result_iso8_currency_description", "{0} ISO-8" },
+				{ "gamer_tag_too_short", "At least {0} characters." },
+				{ "gamer_tag_too_long", "At most {0} characters." },
+				{ "gamer_tag_invalid", "Letters and digits only." },
+				{ "achievement_first_wins_name", "First Win" },
+				{ "achievement_first_wins_description", "Win {0} mission." },
+				// The reveal's situations ("gacha_reveal_" and the situation's words): {0} is the
+				// hero, {1} the suit.
+				{ "gacha_reveal_new_char", "{0} joins your team." },
+				{ "gacha_reveal_new_suit_higher_rarity", "{0} gets the suit {1}." },
+				{ "gacha_reveal_new_suit_lower_rarity", "{0} gets the suit {1}." },
+				{ "gacha_reveal_converted_to_iso8", "{0} already has {1}; it becomes ISO-8." },
+				{ "not_enough_be_title", "Not Enough Battle Energy" },
+				{ "not_enough_be_message", "This needs {0} battle energy; you have {1}." },
+				{ "not_enough_be_store_message", "This needs {0} battle energy; you have {1}. Get more in the store?" },
+				{ "not_enough_be_label", "OK" },
+				{ "use_be_item_title", "Use Refills?" },
+				{ "use_be_item_message", "You have {0} battle energy. Use {1} of your {2} refills?" },
+				{ "party_invite_friends", "Invite Friends" },
+				{ "party_disband_confirm_title", "Disband Party" },
+				{ "party_disband_confirm_message", "Disband the party?" },
+				{ "party_leave_confirm_title", "Leave Party" },
+				{ "party_leave_confirm_message", "Leave the party?" },
+				{ "party_need_friends_to_invite_title", "No Friends" },
+				{ "party_need_friends_to_invite", "You have no friends to invite yet." },
+				{ "party_disbanded_title", "Party Disbanded" },
+				{ "party_disbanded_by_leader", "The leader disbanded the party." },
+				{ "party_leader_description", "invites you to a mission" },
+				{ "party_invite_join_button", "Join" },
+				{ "askCoreSpectate#title", "Spectate" },
+				{ "askCoreSpectate#message", "Watch your party play on?" },
+				{ "askCoreSpectate#spectate", "Spectate" },
+				{ "askCoreSpectate#cancel", "Cancel" },
+				{ "gallery_currency_iso8_title", "{0} ISO-8" },
+				{ "gallery_currency_iso8_desc", "For skill upgrades." },
+				{ "gallery_currency_ASC_title", "{0} ASC" },
+				{ "gallery_currency_ASC_desc", "For the store." },
+				{ "gallery_currency_BE_title", "{0} Battle Energy" },
+				{ "gallery_currency_BE_desc", "For missions." },
+				{ "login_bonus_title", "Daily Bonus" },
+				{ "login_bonus_message", "A bonus for each day you play." },
+				{ "store_item_be_refill_name", "Battle Energy Refill" },
 				{ "welcome_gift", "Welcome Gift" },
 			};
+			// The heroes', suits' and skills' names are their ids in words: "striker_skill1_lv2" is
+			// "Striker Skill 1 Lv 2".
+			Func<string, string> words = id => CultureInfo.InvariantCulture.TextInfo.ToTitleCase(Regex.Replace(id, "(?<=[a-z])(?=[0-9])|_", " "));
+			foreach (Character character in model.Characters.Values)
+			{
+				strings["hero_" + character.CharacterId + "_name"] = words(character.CharacterId);
+			}
+			foreach (CharacterSkin skin in model.Skins.Values)
+			{
+				strings["hero_" + skin.CharacterId + "_" + skin.SkinId + "_name"] = words(skin.SkinId);
+			}
+			foreach (Skill skill in model.Skills.Values)
+			{
+				strings["skill_" + skill.SkillId + "_name"] = words(skill.SkillId);
+			}
+			return strings;
 		}
 
 		// The season and the gacha last until 2100; the data model's times are server timestamps

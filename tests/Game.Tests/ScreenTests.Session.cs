@@ -199,6 +199,8 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => profile.scroller.camera.enabled, 5f));
 
 		root.SendMessage("OnEditGamertag");
+		edit.inputField.value = "Zb";
+		Assert.Equal("At least 3 characters.", edit.errorLabel.text);
 		edit.inputField.value = "Zed42";
 		// The server's check of the typed tag enables the OK button.
 		Assert.True(EngineLoop.RunUntil(() => edit.validDisplay.value, 5f));
