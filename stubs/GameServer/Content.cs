@@ -3,10 +3,14 @@
 // missions each, the tutorial's first mission, three currencies, levels, a season, daily login
 // bonuses, an achievement, a basic gacha and the settings the client reads), the string table, and
 // the warehouse of that data model's version (its index, the bundle dependency tree, and a blank
-// placeholder of each bundle that the screens and the missions' loads ask for).
+// placeholder of each bundle that the screens and the missions' loads ask for, and of the intro
+// movie).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using Galdeza.AssetBundles;
 using TaltaDor.DataModel;
@@ -28,20 +32,37 @@ namespace GameServer
 			this.version = version;
 			model = BuildModel(version, minimumClientVersion, warmupDelay);
 			dataModelFile = Save(model, "data model");
-			stringsFile = Save(new StringTable { Table = Strings() }, "strings");
+			stringsFile = Save(new StringTable { Table = Strings(model) }, "strings");
 
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
 			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
-			// ask for: the icon atlases of the characters and currencies, each skin's model, each
-			// mission's arena and the generic effects. A model holds the components that the entity
-			// pool and the entities read from it and nothing else: a rigidbody, a collider and an
-			// animator (the engine stand-in gives a loaded object the components its bundle names).
+			// ask for: the icon atlases of the characters and currencies, the heroes' skills atlases,
+			// each skin's model, each mission's arena, the generic effects, the store's panels and the
+			// gacha adverts. A model holds the components that the entity pool and the entities read
+			// from it and nothing else: a rigidbody, a collider, an animator and the character shader
+			// controller (the engine stand-in gives a loaded object the components its bundle names).
 			Dictionary<string, string> bundles = new Dictionary<string, string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
 				bundles[skin.IconAtlas] = skin.IconAtlas;
-				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator";
+				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator\nCharacterShaderController";
+			}
+			foreach (string hero in model.CharacterDefaults.Keys)
+			{
+				string atlas = string.Format("Assets/Asset Bundles/Heroes/{0}/{0} skills Atlas.prefab", hero);
+				bundles[atlas] = atlas;
+			}
+			// A gacha's panel is a premium one when it has offers; the lobby names it "Store/<gachaId>".
+			List<string> panels = new List<string> { "Store/Items/Normal", "Store/Currency/Normal", "GachaAdverts/login_advert", "GachaAdverts/mission_fail_advert" };
+			foreach (Gacha gacha in model.Gacha.Values)
+			{
+				panels.Add("Store/" + (model.GachaOffers.Values.Any(it => it.GachaId == gacha.GachaId) ? "Premium" : "Basic") + "/Store/" + gacha.GachaId);
+			}
+			foreach (string panel in panels)
+			{
+				string path = "Assets/Asset Bundles/" + panel + ".prefab";
+				bundles[path] = path;
 			}
 			foreach (Currency currency in model.Currencies.Values)
 			{
@@ -66,6 +87,8 @@ namespace GameServer
 				dependencies.Tree[name] = new List<string>();
 			}
 			warehouse[AssetBundleManager.kDependencyName] = Save(dependencies, "dependencies");
+			// The intro movie, a file that PresentVideo finds by its name.
+			warehouse["appIntro"] = Encoding.UTF8.GetBytes("appIntro");
 		}
 
 		public byte[] WarehouseIndex()
@@ -84,9 +107,9 @@ namespace GameServer
 			return bytes;
 		}
 
-		private static Dictionary<string, string> Strings()
+		private static Dictionary<string, string> Strings(Model model)
 		{
-			return new Dictionary<string, string>
+			Dictionary<string, string> strings = new Dictionary<string, string>
 			{
 				{ "quit_app_button", "Quit" },
 				{ "quit_app_message", "Leave the game now?" },
@@ -124,8 +147,68 @@ namespace GameServer
 				{ "gamertag_bot_prefix", "Bot " },
 				{ "planet_rocky_name", "Rocky" },
 				{ "planet_frozen_name", "Frozen" },
+				{ "planet_rocky_description", "A planet of rock." },
+				{ "planet_frozen_description", "A planet of ice." },
 				{ "gacha_result_iso8_currency_description", "{0} ISO-8" },
+				{ "gamer_tag_too_short", "At least {0} characters." },
+				{ "gamer_tag_too_long", "At most {0} characters." },
+				{ "gamer_tag_invalid", "Letters and digits only." },
+				{ "achievement_first_wins_name", "First Win" },
+				{ "achievement_first_wins_description", "Win {0} mission." },
+				// The reveal's situations ("gacha_reveal_" and the situation's words): {0} is the
+				// hero, {1} the suit.
+				{ "gacha_reveal_new_char", "{0} joins your team." },
+				{ "gacha_reveal_new_suit_higher_rarity", "{0} gets the suit {1}." },
+				{ "gacha_reveal_new_suit_lower_rarity", "{0} gets the suit {1}." },
+				{ "gacha_reveal_converted_to_iso8", "{0} already has {1}; it becomes ISO-8." },
+				{ "not_enough_be_title", "Not Enough Battle Energy" },
+				{ "not_enough_be_message", "This needs {0} battle energy; you have {1}." },
+				{ "not_enough_be_store_message", "This needs {0} battle energy; you have {1}. Get more in the store?" },
+				{ "not_enough_be_label", "OK" },
+				{ "use_be_item_title", "Use Refills?" },
+				{ "use_be_item_message", "You have {0} battle energy. Use {1} of your {2} refills?" },
+				{ "party_invite_friends", "Invite Friends" },
+				{ "party_disband_confirm_title", "Disband Party" },
+				{ "party_disband_confirm_message", "Disband the party?" },
+				{ "party_leave_confirm_title", "Leave Party" },
+				{ "party_leave_confirm_message", "Leave the party?" },
+				{ "party_need_friends_to_invite_title", "No Friends" },
+				{ "party_need_friends_to_invite", "You have no friends to invite yet." },
+				{ "party_disbanded_title", "Party Disbanded" },
+				{ "party_disbanded_by_leader", "The leader disbanded the party." },
+				{ "party_leader_description", "invites you to a mission" },
+				{ "party_invite_join_button", "Join" },
+				{ "askCoreSpectate#title", "Spectate" },
+				{ "askCoreSpectate#message", "Watch your party play on?" },
+				{ "askCoreSpectate#spectate", "Spectate" },
+				{ "askCoreSpectate#cancel", "Cancel" },
+				{ "gallery_currency_iso8_title", "{0} ISO-8" },
+				{ "gallery_currency_iso8_desc", "For skill upgrades." },
+				{ "gallery_currency_ASC_title", "{0} ASC" },
+				{ "gallery_currency_ASC_desc", "For the store." },
+				{ "gallery_currency_BE_title", "{0} Battle Energy" },
+				{ "gallery_currency_BE_desc", "For missions." },
+				{ "login_bonus_title", "Daily Bonus" },
+				{ "login_bonus_message", "A bonus for each day you play." },
+				{ "store_item_be_refill_name", "Battle Energy Refill" },
+				{ "welcome_gift", "Welcome Gift" },
 			};
+			// The heroes', suits' and skills' names are their ids in words: "striker_skill1_lv2" is
+			// "Striker Skill 1 Lv 2".
+			Func<string, string> words = id => CultureInfo.InvariantCulture.TextInfo.ToTitleCase(Regex.Replace(id, "(?<=[a-z])(?=[0-9])|_", " "));
+			foreach (Character character in model.Characters.Values)
+			{
+				strings["hero_" + character.CharacterId + "_name"] = words(character.CharacterId);
+			}
+			foreach (CharacterSkin skin in model.Skins.Values)
+			{
+				strings["hero_" + skin.CharacterId + "_" + skin.SkinId + "_name"] = words(skin.SkinId);
+			}
+			foreach (Skill skill in model.Skills.Values)
+			{
+				strings["skill_" + skill.SkillId + "_name"] = words(skill.SkillId);
+			}
+			return strings;
 		}
 
 		// The season and the gacha last until 2100; the data model's times are server timestamps
@@ -283,6 +366,8 @@ namespace GameServer
 			m.NumericalSettings["startingCurrency_" + DataModelConstants.Iso8] = 500;
 			m.NumericalSettings["startingCurrency_" + DataModelConstants.Asc] = 20;
 			m.NumericalSettings["startingCurrency_" + DataModelConstants.BattleEnergy] = 10;
+			// The intro movie shows until the player has seen this version of it.
+			m.NumericalSettings["introMovieVersion"] = 1;
 			m.NumericalSettings["freeGachaCooldown"] = 4 * 3600;
 			m.NumericalSettings["gachaSmallCost"] = 10;
 			m.NumericalSettings["gachaLargeCost"] = 90;

@@ -143,7 +143,7 @@ public partial class ScreenTests
 	}
 
 	[Fact]
-	public void TheDebugPanelsCurrencyCreditChoiceSendsTheDebugModulesRequest()
+	public void TheDebugPanelsCurrencyCreditAndResetAccountChoicesSendTheDebugModulesRequests()
 	{
 		SessionManager session = Boot();
 		int iso8 = session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8);
@@ -167,19 +167,16 @@ public partial class ScreenTests
 		root.SetActive(true);
 		EngineLoop.RunFrame();
 
-		GameObject iso8Row = null;
-		foreach (UILabel title in list.GetComponentsInChildren<UILabel>())
-		{
-			if (title.text == "iso8 replenish")
-			{
-				iso8Row = title.transform.parent.gameObject;
-			}
-		}
-		iso8Row.SendMessage("OnClick");
+		Func<string, GameObject> row = text => Array.Find(list.GetComponentsInChildren<UILabel>(), it => it.text == text).transform.parent.gameObject;
+		row("iso8 replenish").SendMessage("OnClick");
 
 		Assert.Equal("Sending ISO replenish request", debug.statusLine.text);
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Iso8) == iso8 + 100, 5f));
 		Assert.Equal(iso8 + 100, ServerProfile(session).Currencies[DataModelConstants.Iso8].Value);
+
+		// The profile that the next start reads is a new player's.
+		row("Reset Account").SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => ServerProfile(session).Currencies[DataModelConstants.Iso8].Value == iso8, 5f));
 	}
 
 	[Fact]
@@ -206,6 +203,8 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => profile.scroller.camera.enabled, 5f));
 
 		root.SendMessage("OnEditGamertag");
+		edit.inputField.value = "Zb";
+		Assert.Equal("At least 3 characters.", edit.errorLabel.text);
 		edit.inputField.value = "Zed42";
 		// The server's check of the typed tag enables the OK button.
 		Assert.True(EngineLoop.RunUntil(() => edit.validDisplay.value, 5f));
@@ -310,7 +309,9 @@ public partial class ScreenTests
 		GameObject root = home.gameObject;
 		root.SetActive(true);
 		EngineLoop.RunFrames(2);
-		Assert.False(home.haveRewardsIndicator.activeSelf);
+		// A new player's inbox holds the welcome gift.
+		Assert.True(home.haveRewardsIndicator.activeSelf);
+		Assert.Equal("1", home.claimableRewards.text);
 		Assert.False(home.haveAchievementIndicator.activeSelf);
 
 		Profile profile = session.UserProfile;
@@ -318,8 +319,7 @@ public partial class ScreenTests
 		profile.TrackedStats["wins"] = 1;
 		session.SetProfile(profile);
 
-		Assert.True(home.haveRewardsIndicator.activeSelf);
-		Assert.Equal("1", home.claimableRewards.text);
+		Assert.Equal("2", home.claimableRewards.text);
 		Assert.True(home.haveAchievementIndicator.activeSelf);
 		Assert.Equal("1", home.claimableAchievement.text);
 

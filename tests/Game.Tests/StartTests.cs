@@ -30,7 +30,7 @@ public class StartTests : BootedTests
 	}
 
 	[Fact]
-	public void ANewPlayersSplashGoesThroughTheWelcomeIntoTheTutorialsFirstMission()
+	public void ANewPlayersSplashGoesThroughTheIntroMovieAndTheWelcomeIntoTheTutorialsFirstMission()
 	{
 		SessionManager session = Boot();
 		SplashThroughTheWelcome();
@@ -56,14 +56,18 @@ public class StartTests : BootedTests
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeScene", 10f));
 	}
 
-	// The splash scene (its controller, the logo and the spinner, an animation) goes to the
-	// welcome, whose continue button is pressed.
+	// The splash scene (its controller, the logo and the spinner, an animation) goes through the
+	// intro movie, which marks it seen, to the welcome, whose continue button is pressed.
 	static void SplashThroughTheWelcome()
 	{
 		GameObject splash = new GameObject("OpeningSplash");
 		new GameObject("spinner").AddComponent<Animation>().transform.parent = splash.transform;
 		splash.AddComponent<OpeningSplashSceneController>().bridafenSplash = new GameObject("logo");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MovieScene", 10f));
+
+		new GameObject("MovieScene").AddComponent<MovieController>();
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
+		Assert.False(Singleton<SessionManager>.Instance.DataModel.CheckActionTaken(TaltaDor.DataModel.Model.Setting.introMovieVersion));
 		new GameObject("WelcomeScene").AddComponent<WelcomeController>().SendMessage("OnContinue");
 	}
 
