@@ -34,6 +34,8 @@ public class StartTests : BootedTests
 	{
 		SessionManager session = Boot();
 		SplashThroughTheWelcome();
+		// The movie was found and marked seen.
+		Assert.False(session.DataModel.CheckActionTaken(TaltaDor.DataModel.Model.Setting.introMovieVersion));
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene" && session.CurrGameTokenResponse != null, 10f));
 		Assert.Equal(CinemaManager.Instance.FirstFtueMissionId, session.CurrGameTokenResponse.MissionId);
 	}
@@ -56,18 +58,20 @@ public class StartTests : BootedTests
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HomeScene", 10f));
 	}
 
-	// The splash scene (its controller, the logo and the spinner, an animation) goes through the
-	// intro movie, which marks it seen, to the welcome, whose continue button is pressed.
+	// The splash scene (its controller, the logo and the spinner, an animation) goes to the
+	// welcome, through the intro movie while the FTUE is not complete, and the welcome's continue
+	// button is pressed.
 	static void SplashThroughTheWelcome()
 	{
 		GameObject splash = new GameObject("OpeningSplash");
 		new GameObject("spinner").AddComponent<Animation>().transform.parent = splash.transform;
 		splash.AddComponent<OpeningSplashSceneController>().bridafenSplash = new GameObject("logo");
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MovieScene", 10f));
-
-		new GameObject("MovieScene").AddComponent<MovieController>();
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
-		Assert.False(Singleton<SessionManager>.Instance.DataModel.CheckActionTaken(TaltaDor.DataModel.Model.Setting.introMovieVersion));
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MovieScene" || Application.loadedLevelName == "WelcomeScene", 10f));
+		if (Application.loadedLevelName == "MovieScene")
+		{
+			new GameObject("MovieScene").AddComponent<MovieController>();
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "WelcomeScene", 10f));
+		}
 		new GameObject("WelcomeScene").AddComponent<WelcomeController>().SendMessage("OnContinue");
 	}
 
