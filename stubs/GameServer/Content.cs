@@ -37,15 +37,17 @@ namespace GameServer
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
 			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
-			// ask for: the icon atlases of the characters and currencies, the heroes' skills atlases,
-			// each skin's model, each mission's arena, the generic effects, the store's panels and the
-			// gacha adverts. A model holds the components that the entity pool and the entities read
-			// from it and nothing else: a rigidbody, a collider, an animator and the character shader
-			// controller (the engine stand-in gives a loaded object the components its bundle names).
+			// ask for: the icon and preview atlases of the characters, the currencies' icon atlases,
+			// the heroes' skills atlases, each skin's model, each mission's arena and preview atlas,
+			// the generic effects, the store's panels and the gacha adverts. A model holds the
+			// components that the entity pool and the entities read from it and nothing else: a
+			// rigidbody, a collider, an animator and the character shader controller (the engine
+			// stand-in gives a loaded object the components its bundle names).
 			Dictionary<string, string> bundles = new Dictionary<string, string>();
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
 				bundles[skin.IconAtlas] = skin.IconAtlas;
+				bundles[skin.PreviewAtlas] = skin.PreviewAtlas;
 				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator\nCharacterShaderController";
 			}
 			foreach (string hero in model.CharacterDefaults.Keys)
@@ -72,6 +74,8 @@ namespace GameServer
 			{
 				string arena = "Assets/Asset Bundles/Environments/" + model.Maps[mission.MapId].MapAsset + ".prefab";
 				bundles[arena] = arena;
+				string preview = "Assets/Asset Bundles/" + mission.Path + ".prefab";
+				bundles[preview] = preview;
 			}
 			foreach (string action in new[] { GenericVfxManager.DamageAction, GenericVfxManager.DefeatAction, GenericVfxManager.KnockbackAction,
 				GenericVfxManager.SwapInAction, GenericVfxManager.SwapOutAction, GenericVfxManager.HealEffect, GenericVfxManager.StunEffect,
@@ -182,6 +186,10 @@ namespace GameServer
 				{ "askCoreSpectate#message", "Watch your party play on?" },
 				{ "askCoreSpectate#spectate", "Spectate" },
 				{ "askCoreSpectate#cancel", "Cancel" },
+				{ "askCoreQuit#title", "Leave Mission" },
+				{ "askCoreQuit#message", "Leave the mission now?" },
+				{ "askCoreQuit#quit", "Leave" },
+				{ "askCoreQuit#cancel", "Cancel" },
 				{ "gallery_currency_iso8_title", "{0} ISO-8" },
 				{ "gallery_currency_iso8_desc", "For skill upgrades." },
 				{ "gallery_currency_ASC_title", "{0} ASC" },
