@@ -339,6 +339,9 @@ public partial class ScreenTests
 		card.missionTitle = Make<UILabel>("planet", card);
 		home.gameObject.SetActive(true);
 		EngineLoop.RunFrames(2);
+		// The card takes the planet's name when it is filled; the strings arrive beside the data model.
+		string name;
+		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("planet_rocky_name", out name), 5f));
 		Assert.False(card.gameObject.activeSelf);
 
 		// A second player, on its own lobby connection, leads a party on its first planet and
