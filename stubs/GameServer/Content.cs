@@ -44,16 +44,17 @@ namespace GameServer
 			// rigidbody, a collider, an animator and the character shader controller (the engine
 			// stand-in gives a loaded object the components its bundle names).
 			Dictionary<string, string> bundles = new Dictionary<string, string>();
+			// A blank placeholder's file holds its own path.
+			Action<string> blank = path => bundles[path] = path;
 			foreach (CharacterSkin skin in model.Skins.Values)
 			{
-				bundles[skin.IconAtlas] = skin.IconAtlas;
-				bundles[skin.PreviewAtlas] = skin.PreviewAtlas;
+				blank(skin.IconAtlas);
+				blank(skin.PreviewAtlas);
 				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator\nCharacterShaderController";
 			}
 			foreach (string hero in model.CharacterDefaults.Keys)
 			{
-				string atlas = string.Format("Assets/Asset Bundles/Heroes/{0}/{0} skills Atlas.prefab", hero);
-				bundles[atlas] = atlas;
+				blank(string.Format("Assets/Asset Bundles/Heroes/{0}/{0} skills Atlas.prefab", hero));
 			}
 			// A gacha's panel is a premium one when it has offers; the lobby names it "Store/<gachaId>".
 			List<string> panels = new List<string> { "Store/Items/Normal", "Store/Currency/Normal", "GachaAdverts/login_advert", "GachaAdverts/mission_fail_advert" };
@@ -63,26 +64,22 @@ namespace GameServer
 			}
 			foreach (string panel in panels)
 			{
-				string path = "Assets/Asset Bundles/" + panel + ".prefab";
-				bundles[path] = path;
+				blank("Assets/Asset Bundles/" + panel + ".prefab");
 			}
 			foreach (Currency currency in model.Currencies.Values)
 			{
-				bundles[currency.IconAtlas] = currency.IconAtlas;
+				blank(currency.IconAtlas);
 			}
 			foreach (Mission mission in model.Missions.Values)
 			{
-				string arena = "Assets/Asset Bundles/Environments/" + model.Maps[mission.MapId].MapAsset + ".prefab";
-				bundles[arena] = arena;
-				string preview = "Assets/Asset Bundles/" + mission.Path + ".prefab";
-				bundles[preview] = preview;
+				blank("Assets/Asset Bundles/Environments/" + model.Maps[mission.MapId].MapAsset + ".prefab");
+				blank("Assets/Asset Bundles/" + mission.Path + ".prefab");
 			}
 			foreach (string action in new[] { GenericVfxManager.DamageAction, GenericVfxManager.DefeatAction, GenericVfxManager.KnockbackAction,
 				GenericVfxManager.SwapInAction, GenericVfxManager.SwapOutAction, GenericVfxManager.HealEffect, GenericVfxManager.StunEffect,
 				GenericVfxManager.BuffEffect, GenericVfxManager.DebuffEffect })
 			{
-				string effect = "Assets/Asset Bundles/VFX/Generic/default_" + action + "_fx_package.prefab";
-				bundles[effect] = effect;
+				blank("Assets/Asset Bundles/VFX/Generic/default_" + action + "_fx_package.prefab");
 			}
 			foreach (KeyValuePair<string, string> bundle in bundles)
 			{
