@@ -199,14 +199,19 @@ namespace GameServer
 					break;
 				case ClaimAchievementRewardRequest request:
 					bool claimed = ClaimAchievement(profile, request.GroupId, request.AchievementId);
-					c.Send(new ClaimAchievementRewardResponse { Success = claimed, Profile = profile });
 					if (claimed)
 					{
 						c.Send(profile);
 					}
+					c.Send(new ClaimAchievementRewardResponse { Success = claimed, Profile = profile });
 					break;
 				case GamerTagSetRequest request:
-					c.Send(SetGamerTag(profile, request));
+					GamerTagSetResponse tag = SetGamerTag(profile, request);
+					c.Send(tag);
+					if (tag.Success && !request.ValidateOnly)
+					{
+						c.Send(profile);
+					}
 					break;
 				case ClearNotificationsRequest request:
 					if (profile.Notifications != null)

@@ -213,6 +213,7 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => profile.gamertag.text == "Zed42", 5f));
 		Assert.Equal("Zed42", ServerProfile(session).GamerTag);
 		Assert.False(edit.gamertag.gameObject.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GamerTag == "Zed42", 5f));
 	}
 
 	[Fact]
@@ -264,10 +265,20 @@ public partial class ScreenTests
 		profile.TrackedStats["wins"] = 1;
 		session.SetProfile(profile);
 		Assert.Equal(1, AchievementManager.Instance.GetTotalClaimables());
+		AchievementInfo card = Make<AchievementInfo>("card");
+		card.title = Make<UILabel>("title", card);
+		card.description = Make<UILabel>("description", card);
+		card.inProgressState = Make<UIProgressBar>("progress", card).gameObject;
+		card.completedState = Make<CurrencyCostDisplay>("claim", card).gameObject;
+		card.claimedState = new GameObject("claimed");
+		card.rankIcons = Make<AchievementRankIcon>("rank", card);
+		card.rankIcons.rankOne = card.rankIcons.rankTwo = card.rankIcons.rankThree = new GameObject("rank icon");
+		card.SetTrackedStatId("wins");
+		card.Refresh();
 
 		bool? granted = null;
 		AchievementManager.Instance.ClaimResponse += (group, rank, success) => granted = success;
-		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+		card.ClaimButtonTap();
 		// One claim at a time.
 		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
 
@@ -278,6 +289,7 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.AchievementProgress.Contains("first_wins"), 5f));
 		Assert.Equal(ServerProfile(session).GetCurrency((CurrencyId)DataModelConstants.Asc), session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Asc));
 		Assert.Equal(0, AchievementManager.Instance.GetTotalClaimables());
+		Assert.True(card.claimedState.activeSelf);
 	}
 
 	[Fact]
