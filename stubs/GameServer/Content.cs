@@ -37,12 +37,12 @@ namespace GameServer
 			DependencyTree dependencies = new DependencyTree { Tree = new Dictionary<string, List<string>>() };
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
 			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
-			// ask for: the icon and preview atlases of the characters, the currencies' icon atlases,
-			// the heroes' skills atlases, each skin's model, each mission's arena and preview atlas,
-			// the generic effects, the store's panels and the gacha adverts. A model holds the
-			// components that the entity pool and the entities read from it and nothing else: a
-			// rigidbody, a collider, an animator and the character shader controller (the engine
-			// stand-in gives a loaded object the components its bundle names).
+			// ask for: the icon and preview atlases of the characters, their classes' icon atlas, the
+			// currencies' icon atlases, the heroes' skills atlases, each skin's model, each mission's
+			// arena and preview atlas, the generic effects, the store's panels and the gacha adverts.
+			// A model holds the components that the entity pool and the entities read from it and
+			// nothing else: a rigidbody, a collider, an animator and the character shader controller
+			// (the engine stand-in gives a loaded object the components its bundle names).
 			Dictionary<string, string> bundles = new Dictionary<string, string>();
 			// A blank placeholder's file holds its own path.
 			Action<string> blank = path => bundles[path] = path;
@@ -50,6 +50,7 @@ namespace GameServer
 			{
 				blank(skin.IconAtlas);
 				blank(skin.PreviewAtlas);
+				blank(model.Characters[skin.CharacterId].ClassIcon.assetName.fullPath);
 				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator\nCharacterShaderController";
 			}
 			foreach (string hero in model.CharacterDefaults.Keys)
@@ -146,10 +147,6 @@ namespace GameServer
 				{ "cur_language", "English" },
 				{ "gamertag_hero_prefix", "Hero " },
 				{ "gamertag_bot_prefix", "Bot " },
-				{ "planet_rocky_name", "Rocky" },
-				{ "planet_frozen_name", "Frozen" },
-				{ "planet_rocky_description", "A planet of rock." },
-				{ "planet_frozen_description", "A planet of ice." },
 				{ "gacha_result_iso8_currency_description", "{0} ISO-8" },
 				{ "gamer_tag_too_short", "At least {0} characters." },
 				{ "gamer_tag_too_long", "At most {0} characters." },
@@ -305,13 +302,14 @@ namespace GameServer
 				};
 			}
 
-			string[] planetIds = { "rocky", "frozen" };
-			foreach (string planet in planetIds)
+			string[] planetIds = { "rocky", "frozen" }, planetNames = { "Rocky", "Frozen" }, planetDescriptions = { "A planet of rock.", "A planet of ice." };
+			for (int p = 0; p < planetIds.Length; p++)
 			{
+				string planet = planetIds[p];
 				m.Planets[planet] = new Planet
 				{
-					PlanetName = planet, Name = "planet_" + planet + "_name", Description = "planet_" + planet + "_description",
-					IconAtlas = "Planets", IconSprite = planet, PreferCharacterClass = CharacterClass.Any,
+					PlanetName = planet, Name = planetNames[p], Description = planetDescriptions[p],
+					IconAtlas = "Planets", IconSprite = planet, PreferCharacterClass = classes[p],
 				};
 				for (int i = 1; i <= 2; i++)
 				{

@@ -351,9 +351,6 @@ public partial class ScreenTests
 		card.missionTitle = Make<UILabel>("planet", card);
 		home.gameObject.SetActive(true);
 		EngineLoop.RunFrames(2);
-		// The card takes the planet's name when it is filled; the strings arrive beside the data model.
-		string name;
-		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("planet_rocky_name", out name), 5f));
 		Assert.False(card.gameObject.activeSelf);
 
 		// A second player, on its own lobby connection, leads a party on its first planet and
@@ -367,7 +364,7 @@ public partial class ScreenTests
 			factory.Send(lobby, new CreateParty("rocky"));
 			factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
 			Assert.True(EngineLoop.RunUntil(() => card.gameObject.activeSelf, 5f));
-			Assert.Equal(PerSceneSingleton<TranslateScene>.Instance.Get(session.DataModel.Planets["rocky"].Name), card.missionTitle.text);
+			Assert.Equal("Rocky", card.missionTitle.text);
 
 			// The card's join button.
 			card.JoinPartyTap();
