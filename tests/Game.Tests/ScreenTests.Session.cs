@@ -213,6 +213,7 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => profile.gamertag.text == "Zed42", 5f));
 		Assert.Equal("Zed42", ServerProfile(session).GamerTag);
 		Assert.False(edit.gamertag.gameObject.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GamerTag == "Zed42", 5f));
 	}
 
 	[Fact]
@@ -264,10 +265,20 @@ public partial class ScreenTests
 		profile.TrackedStats["wins"] = 1;
 		session.SetProfile(profile);
 		Assert.Equal(1, AchievementManager.Instance.GetTotalClaimables());
+		AchievementInfo card = Make<AchievementInfo>("card");
+		card.title = Make<UILabel>("title", card);
+		card.description = Make<UILabel>("description", card);
+		card.inProgressState = Make<UIProgressBar>("progress", card).gameObject;
+		card.completedState = Make<CurrencyCostDisplay>("claim", card).gameObject;
+		card.claimedState = new GameObject("claimed");
+		card.rankIcons = Make<AchievementRankIcon>("rank", card);
+		card.rankIcons.rankOne = card.rankIcons.rankTwo = card.rankIcons.rankThree = new GameObject("rank icon");
+		card.SetTrackedStatId("wins");
+		card.Refresh();
 
 		bool? granted = null;
 		AchievementManager.Instance.ClaimResponse += (group, rank, success) => granted = success;
-		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+		card.ClaimButtonTap();
 		// One claim at a time.
 		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
 
@@ -278,6 +289,7 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.AchievementProgress.Contains("first_wins"), 5f));
 		Assert.Equal(ServerProfile(session).GetCurrency((CurrencyId)DataModelConstants.Asc), session.UserProfile.GetCurrency((CurrencyId)DataModelConstants.Asc));
 		Assert.Equal(0, AchievementManager.Instance.GetTotalClaimables());
+		Assert.True(card.claimedState.activeSelf);
 	}
 
 	[Fact]
@@ -339,9 +351,6 @@ public partial class ScreenTests
 		card.missionTitle = Make<UILabel>("planet", card);
 		home.gameObject.SetActive(true);
 		EngineLoop.RunFrames(2);
-		// The card takes the planet's name when it is filled; the strings arrive beside the data model.
-		string name;
-		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("planet_rocky_name", out name), 5f));
 		Assert.False(card.gameObject.activeSelf);
 
 		// A second player, on its own lobby connection, leads a party on its first planet and
@@ -355,7 +364,7 @@ public partial class ScreenTests
 			factory.Send(lobby, new CreateParty("rocky"));
 			factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
 			Assert.True(EngineLoop.RunUntil(() => card.gameObject.activeSelf, 5f));
-			Assert.Equal(PerSceneSingleton<TranslateScene>.Instance.Get(session.DataModel.Planets["rocky"].Name), card.missionTitle.text);
+			Assert.Equal("Rocky", card.missionTitle.text);
 
 			// The card's join button.
 			card.JoinPartyTap();
