@@ -162,7 +162,6 @@ namespace GameServer
 				{ "gacha_reveal_new_suit_higher_rarity", "{0} gets the suit {1}." },
 				{ "gacha_reveal_new_suit_lower_rarity", "{0} gets the suit {1}." },
 				{ "gacha_reveal_converted_to_iso8", "{0} already has {1}; it becomes ISO-8." },
-				{ "not_enough_be_title", "Not Enough Battle Energy" },
 				{ "not_enough_be_message", "This needs {0} battle energy; you have {1}." },
 				{ "not_enough_be_store_message", "This needs {0} battle energy; you have {1}. Get more in the store?" },
 				{ "not_enough_be_label", "OK" },
@@ -187,16 +186,72 @@ namespace GameServer
 				{ "askCoreQuit#message", "Leave the mission now?" },
 				{ "askCoreQuit#quit", "Leave" },
 				{ "askCoreQuit#cancel", "Cancel" },
-				{ "gallery_currency_iso8_title", "{0} ISO-8" },
 				{ "gallery_currency_iso8_desc", "For skill upgrades." },
-				{ "gallery_currency_ASC_title", "{0} ASC" },
 				{ "gallery_currency_ASC_desc", "For the store." },
-				{ "gallery_currency_BE_title", "{0} Battle Energy" },
 				{ "gallery_currency_BE_desc", "For missions." },
 				{ "login_bonus_title", "Daily Bonus" },
 				{ "login_bonus_message", "A bonus for each day you play." },
-				{ "store_item_be_refill_name", "Battle Energy Refill" },
 				{ "welcome_gift", "Welcome Gift" },
+				{ "currency_iso8_name", "ISO-8" },
+				{ "currency_ASC_name", "ASC" },
+				{ "currency_BE_name", "Battle Energy" },
+				{ "gacha_stepup_step_left_label", "{0} steps left" },
+				{ "gacha_stepup_last_step_label", "Last step" },
+				{ "store_option_countdown_label", "Free in {0}" },
+				{ "store_yield_basic_gacha_label", "Draws: {0}" },
+				{ "store_confirm_buy_item_title", "Buy Item" },
+				{ "store_confirm_buy_item_message", "Buy {0} x {1}?" },
+				{ "cannot_user_chose_currency_item_offer", "You can't afford this item." },
+				{ "store_gacha_spin_failed_title", "Spin Failed" },
+				{ "store_gacha_spin_failed_message", "The spin didn't go through." },
+				{ "store_gacha_spin_failed_label", "OK" },
+				{ "confirm_skill_upgrade_title", "Upgrade Skill?" },
+				{ "confirm_skill_upgrade_message", "Upgrade this skill for {0} ISO-8? You have {1} ISO-8." },
+				{ "not_enough_iso8_error_title", "Not Enough ISO-8" },
+				{ "not_enough_iso8_error_message", "You need {0} more ISO-8 to upgrade {1}." },
+				{ "not_enough_iso8_error_ok", "OK" },
+				{ "xp_item_popup_title", "XP Items" },
+				{ "xp_item_popup_left_label", "Done" },
+				{ "xp_item_spend_fail_title", "XP Item" },
+				{ "xp_item_spend_fail_message", "The XP item couldn't be used." },
+				{ "xp_item_spend_fail_label", "OK" },
+				{ "mission_difficulty_0", "Normal" },
+				{ "planet_locked_mastery", "Reach a higher mastery to unlock. Yours is {0}." },
+				// The planet screen's locked rows past the served planets have no planet id.
+				{ "planet__unlock", "Coming soon." },
+				{ "rate_us_popup_message_1", "Do you like the game?" },
+				{ "rate_us_popup_message_2", "Rate it in the store?" },
+				{ "rate_us_popup_message_3", "Send us your feedback?" },
+				{ "mission_success_title", "Mission Completed!" },
+				{ "mission_success_message", "Event points earned per player" },
+				{ "mission_failure_title", "Mission Failed" },
+				{ "mission_failure_message", "Your team was defeated." },
+				{ "mission_complete_leaderboard_message", "You are number {0} on the leaderboard." },
+				{ "event_points_abbre", "EP" },
+				{ "ally_has_fallen", "{0} has fallen." },
+				{ "ally_has_rejoined", "{0} is back." },
+				{ "mission_already_ended_title", "Mission Over" },
+				{ "mission_already_ended_message", "This mission has already ended." },
+				{ "mission_already_ended_label", "OK" },
+				{ "game_mission_timeout_title", "Mission Timed Out" },
+				{ "game_mission_timeout_message", "The mission didn't resume in time." },
+				{ "game_quit_label", "Quit" },
+				{ "gacha_advert_mission_fail_title", "{0} failed" },
+				{ "gacha_advert_mission_fail_character_event_boost", "{0} gets an event bonus." },
+				{ "gallery_event_points", "{0} EP" },
+				{ "gallery_level_header", "{0}: ranks {1} to {2}" },
+				{ "gallery_selected_tier", "{0} Rewards" },
+				{ "leaderboard_promoteBar_text", "Promotion" },
+				{ "leaderboard_demoteBar_text", "Demotion" },
+				{ "time_to_next_be", "Next in {0}" },
+				{ "lcd_session_auth_error_title", "Sign-In Failed" },
+				{ "lcd_session_auth_error_message", "Your sign-in was refused." },
+				{ "lcd_session_unexpected_error_title", "Sign-In Error" },
+				{ "lcd_session_unexpected_error_message", "Something went wrong while signing in." },
+				{ "lcd_session_network_error_title", "Network Error" },
+				{ "lcd_session_network_error_message", "Signing in needs a network connection." },
+				{ "lcd_session_cancel_error_title", "Sign-In Canceled" },
+				{ "lcd_session_cancel_error_message", "Signing in was canceled." },
 			};
 			// The heroes', suits' and skills' names are their ids in words: "striker_skill1_lv2" is
 			// "Striker Skill 1 Lv 2".
@@ -212,6 +267,61 @@ namespace GameServer
 			foreach (Skill skill in model.Skills.Values)
 			{
 				strings["skill_" + skill.SkillId + "_name"] = words(skill.SkillId);
+				strings["skill_" + skill.SkillId + "_description"] = "Deals " + skill.DamageMultiplier.ToString(CultureInfo.InvariantCulture) + "x damage.";
+				strings["skill_effect_type_" + skill.EffectType + "_name"] = skill.EffectType.ToString();
+			}
+			foreach (CharacterClass characterClass in model.Characters.Values.Select(it => it.CharacterClass).Distinct())
+			{
+				strings["class_" + characterClass.ToString().ToLower() + "_name"] = characterClass.ToString();
+				strings["gacha_advert_mission_fail_" + characterClass.ToString().ToLower() + "_message"] = "Bring a " + characterClass + ".";
+			}
+			// What the store, the gallery and the not-enough popups say of each currency and item.
+			foreach (Currency currency in model.Currencies.Values)
+			{
+				string id = currency.CurrencyId, name = strings["currency_" + id + "_name"];
+				strings["gallery_currency_" + id + "_title"] = "{0} " + name;
+				strings["store_cost_" + id + "_label"] = "{0} " + name;
+				strings["store_yield_" + id + "_amount"] = "{0} {1}";
+				strings["not_enough_" + id + "_title"] = strings["gacha_not_enough_" + id + "_title"] = "Not Enough " + name;
+				strings["not_enough_" + id + "_add_label"] = strings["gacha_not_enough_" + id + "_add_label"] = "Get More";
+				strings["gacha_not_enough_" + id + "_message"] = "You don't have enough {0}.";
+			}
+			foreach (KeyValuePair<string, CurrencyItem> item in model.CurrencyItems)
+			{
+				string name = strings["currency_" + item.Value.CurrencyId + "_name"] + " Refill";
+				strings["store_item_" + item.Key + "_name"] = name;
+				strings["store_item_" + item.Key + "_yield"] = "{0} x {1}";
+				strings["gallery_currency_" + item.Key + "_title"] = "{0} " + name;
+				strings["gallery_currency_" + item.Key + "_desc"] = "Use it from the store.";
+			}
+			foreach (Gacha gacha in model.Gacha.Values)
+			{
+				strings["gacha_" + gacha.GachaId + "_title"] = words(gacha.GachaId) + " Gacha";
+				strings["gacha_" + gacha.GachaId + "_description"] = "Spin for new suits.";
+			}
+			// The served missions leave their mode unset: its keys read "mission_mode_0" and "0_time_almost_up".
+			foreach (Mission mission in model.Missions.Values)
+			{
+				strings["mission_" + mission.MissionId + "_title"] = words(mission.MissionId);
+				strings["mission_" + mission.MissionId + "_blurb"] = "Defeat every wave.";
+				strings["mission_mode_" + mission.Mode.ToString().ToLower()] = mission.Mode == 0 ? "Mission" : mission.Mode.ToString();
+				strings[mission.Mode + "_time_almost_up"] = "Time is almost up!";
+			}
+			foreach (MissionWave wave in model.MissionWaveList)
+			{
+				strings["wave_announce_" + wave.WaveId + "_message"] = "Here they come!";
+			}
+			foreach (string planet in model.Planets.Keys)
+			{
+				strings["planet_" + planet + "_unlock"] = "Win the other planets' missions to unlock.";
+			}
+			foreach (Tier tier in model.Tiers.Values)
+			{
+				strings["tier_name_" + tier.TierName.ToLower()] = words(tier.TierId);
+			}
+			foreach (HomeController.SubscreenName screen in Enum.GetValues(typeof(HomeController.SubscreenName)))
+			{
+				strings[screen.ToString().CamelCaseToUnderscore() + "_scene_title"] = words(screen.ToString().CamelCaseToUnderscore());
 			}
 			return strings;
 		}

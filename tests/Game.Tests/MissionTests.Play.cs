@@ -333,6 +333,7 @@ public partial class MissionTests : BootedTests
 	public void AMissionPastItsEndWithNoWordOfItIsLeftOnResume()
 	{
 		StartMission("rocky", 3);
+		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("mission_already_ended_title", out _), 5f));
 		// The server's last word on the game: it ended a second ago.
 		long now = SessionManager.Instance.ServerTime.Now().Value / 1000;
 		SessionManager.Instance.UpdateGameInfo(new GameInfo { MissionId = GameManager.Instance.CurrentGameInfo.MissionId, StartTime = now - 300, EndTime = now - 1 });
@@ -343,6 +344,6 @@ public partial class MissionTests : BootedTests
 
 		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Uninitialized, 5f));
 		Assert.True(EngineLoop.RunUntil(() => PopupManager.CurrentPopupDM != null, 5f));
-		Assert.Equal("mission_already_ended_title", ((StandardPopupDataModel)PopupManager.CurrentPopupDM).title);
+		Assert.Equal("Mission Over", ((StandardPopupDataModel)PopupManager.CurrentPopupDM).title);
 	}
 }
