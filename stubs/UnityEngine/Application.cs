@@ -56,7 +56,7 @@ namespace UnityEngine {
             }
         }
 
-        // The player's read-only data folder; nothing is shipped in it here.
+        // The player's read-only data folder, beside the program (the game ships its fallback strings there).
         public static string streamingAssetsPath {
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
         }
