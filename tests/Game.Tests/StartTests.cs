@@ -79,11 +79,14 @@ public class StartTests : BootedTests
 	public void AUrlConfigWithoutABlockForThisClientShowsTheNetworkErrorThatQuits()
 	{
 		EngineLoop.Reset();
+		// Before the lobby's strings, the fallback strings shipped beside the program.
+		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("network_error_title", out _), 5f));
 		AppConfig.InitializeServerEnvironments("[ { \"version\": \"99.0.0\", \"url-config\": { \"Prod\": { } } } ]");
 
 		StandardPopupDataModel popup = Assert.IsType<StandardPopupDataModel>(PopupManager.CurrentPopupDM);
 		PopupManager.Hide(popup);
-		Assert.EndsWith(" url-config.json error", popup.message);
+		Assert.Equal("The server can't be reached. url-config.json error", popup.message);
+		Assert.Equal(("Network Error", "OK"), (popup.title, popup.rightLabel));
 		popup.rightAction();
 		Assert.True(EngineLoop.IsQuitting);
 	}
