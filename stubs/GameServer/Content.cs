@@ -242,13 +242,13 @@ namespace GameServer
 				{ "leaderboard_demoteBar_text", "Demotion" },
 				{ "time_to_next_be", "Next in {0}" },
 				{ "lcd_session_auth_error_title", "Sign-In Failed" },
-				{ "lcd_session_auth_error_message", "Your sign-in was refused." },
+				{ "lcd_session_auth_error_message", "Your account couldn't be signed in." },
 				{ "lcd_session_unexpected_error_title", "Sign-In Error" },
 				{ "lcd_session_unexpected_error_message", "Something went wrong while signing in." },
 				{ "lcd_session_network_error_title", "Network Error" },
-				{ "lcd_session_network_error_message", "Signing in needs a network connection." },
-				{ "lcd_session_cancel_error_title", "Sign-In Canceled" },
-				{ "lcd_session_cancel_error_message", "Signing in was canceled." },
+				{ "lcd_session_network_error_message", "The sign-in server can't be reached." },
+				{ "lcd_session_cancel_error_title", "Sign-In Cancelled" },
+				{ "lcd_session_cancel_error_message", "Sign-in was cancelled." },
 			};
 			// The heroes', suits' and skills' names are their ids in words: "striker_skill1_lv2" is
 			// "Striker Skill 1 Lv 2".
