@@ -18,6 +18,11 @@ public class EntityInput : MonoBehaviour
         latencyMasking = GetComponent<EntityLatencyMasking>();
     }
 
+    void OnDestroy()
+    {
+        unsubscribeFromInputEvents();
+    }
+
     public void subscribeToInputEvents()
     {
         InputManager input = PerSceneSingleton<InputManager>.Instance;

@@ -14,10 +14,13 @@ using Xunit;
 // it: the scripts, with a blank object for each object their fields name), play and its ends.
 public partial class MissionTests : BootedTests
 {
-	// Boots, asks for a match on the planet and plays until the mission's entities are in.
+	// Boots (unless booted), asks for a match on the planet and plays until the mission's entities are in.
 	void StartMission(string planet, int entities)
 	{
-		Boot();
+		if (game == null)
+		{
+			Boot();
+		}
 		MinigameSceneController.GotoPlanet((PlanetId)planet);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene", 10f));
 		BuildCoreGameScene();
@@ -209,6 +212,31 @@ public partial class MissionTests : BootedTests
 		button.SendMessage("OnSkillSelected");
 		Assert.True(EngineLoop.RunUntil(() => Enemies().Length < 2, 10f));
 		Assert.True(udp.messageFactory.BytesSent > sent);
+	}
+
+	[Fact]
+	public void InASessionsSecondMissionOneSkillSendsOneIntent()
+	{
+		StartMission("frozen", 2);
+		GameManager.Instance.OnQuitButton();
+		StandardPopupDataModel ask = (StandardPopupDataModel)PopupManager.CurrentPopupDM;
+		PopupManager.Hide(ask);
+		ask.rightAction();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == AppConfig.defaultScene.ToString(), 10f));
+		// The scene file's root controller takes the scene, the standing hero with it, as it goes.
+		UnityEngine.Object.Destroy(GameObject.Find("CoreGameScene"));
+
+		StartMission("frozen", 2);
+		short hero = EntityManager.Instance.GetPlayerEntity().entityId;
+		// The stand-in casts the skill once for each intent that names the hero.
+		int casts = 0;
+		SessionManager.Instance.gameResponseProcessor.AddHandler(GameConstants.moduleId, TaltaDor.Game.MessageType.EventList,
+			m => casts += ((EventList)m.body).Events.Count(it => it.Type == EventType.InitiateSkill && it.EntityId == hero));
+		GUISkillImp button = UnityEngine.Object.FindObjectsOfType<GUISkillImp>().First(it => it.gameObject.activeInHierarchy && it.GetSkillId() == "striker_skill3_lv1");
+		Assert.True(EngineLoop.RunUntil(() => button.collider.enabled, 10f));
+		button.SendMessage("OnSkillSelected");
+		Assert.True(EngineLoop.RunUntil(() => casts > 0, 5f));
+		Assert.False(EngineLoop.RunUntil(() => casts > 1, 1f));
 	}
 
 	[Fact]
