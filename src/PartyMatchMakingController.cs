@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.ObjectModel;
 using TaltaDor;
 using TaltaDor.Profile;
@@ -101,6 +102,7 @@ public class PartyMatchMakingController : MySubscreen<PartyMatchMakingController
       PartyMatchMakingManager.Instance.MemberLeft += HandleMemberLeft;
       PartyMatchMakingManager.Instance.PartyMatchStarting += HandlePartyMatchStarting;
       PartyMatchMakingManager.Instance.PartyDisbanded += HandlePartyDisbanded;
+      PartyMatchMakingManager.Instance.AcceptPartyInviteFailed += HandleAcceptPartyInviteFailed;
     });
   }
 
@@ -113,6 +115,7 @@ public class PartyMatchMakingController : MySubscreen<PartyMatchMakingController
     PartyMatchMakingManager.Instance.MemberLeft -= HandleMemberLeft;
     PartyMatchMakingManager.Instance.PartyMatchStarting -= HandlePartyMatchStarting;
     PartyMatchMakingManager.Instance.PartyDisbanded -= HandlePartyDisbanded;
+    PartyMatchMakingManager.Instance.AcceptPartyInviteFailed -= HandleAcceptPartyInviteFailed;
     base.OnDestroy();
   }
 
@@ -300,6 +303,21 @@ public class PartyMatchMakingController : MySubscreen<PartyMatchMakingController
       StandardPopupDataModel.Ok(title,
                                 message,
                                 () => NavStack.Pop()));
+  }
+
+  /// <summary>
+  /// A refused accept goes back as the disband popup's OK does, once going back is allowed: input
+  /// is blocked while this screen loads and shows its title.
+  /// </summary>
+  private void HandleAcceptPartyInviteFailed() {
+    StartCoroutine(GoBackWhenAllowed());
+  }
+
+  private IEnumerator GoBackWhenAllowed() {
+    while ( !NavStack.IsPopValid() ) {
+      yield return 0;
+    }
+    NavStack.Pop();
   }
 
   private void HandlePartyMembershipChanged(ReadOnlyCollection<PlayerDetails> members) {

@@ -368,6 +368,36 @@ public partial class ScreenTests
 		}
 	}
 
+	[Fact]
+	public void AnAcceptOfAnInviteWhoseLeaderHasLeftEndsBackOffThePartyScreen()
+	{
+		SessionManager session = Boot();
+		HomeController home = HomeScene();
+		PartyInviteInfoDisplay card = home.partyInviteCard = Make<PartyInviteInfoDisplay>("invite", home);
+		card.missionTitle = Make<UILabel>("planet", card);
+		home.gameObject.SetActive(true);
+		EngineLoop.RunFrames(2);
+
+		// A second player invites this one to its party and leaves it at once.
+		long leader = session.localPlayerId + 1;
+		using (Socket lobby = new Socket(SocketType.Stream, ProtocolType.Tcp))
+		{
+			lobby.Connect(IPAddress.Loopback, game.server.lobbyPort);
+			MessageFactory factory = new GameObject().AddComponent<MessageFactory>();
+			factory.Send(lobby, new JoinLobbyRequest(leader, StoreType.Google, "token"));
+			factory.Send(lobby, new CreateParty("rocky"));
+			factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
+			factory.Send(lobby, new LeaveParty("rocky", leader));
+			Assert.True(EngineLoop.RunUntil(() => card.gameObject.activeSelf, 5f));
+
+			card.JoinPartyTap();
+			Assert.True(NavStack.current is PartyMatchMakingController.NavEntry);
+			PartyScreen(2);
+
+			Assert.True(EngineLoop.RunUntil(() => NavStack.current is HomeController.NavEntry, 5f));
+		}
+	}
+
 	/// <summary>Home's scene, inactive: its tab, navigation, title, badges and adverts.</summary>
 	static HomeController HomeScene()
 	{
