@@ -15,7 +15,7 @@ public class AutoScroller : MonoBehaviour {
   private bool userMoved;
   private bool scrollerMoved;
 
-  private void Start() {
+  private void Awake() {
     scroller.userStartedInteraction += OnUserInteraction;
     scroller.valueChanged += OnValueChange;
 
