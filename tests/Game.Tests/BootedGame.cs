@@ -46,14 +46,18 @@ public sealed class BootedGame : IDisposable
 	}
 
 	/// <summary>
-	/// Ends what a game left behind in this process: its popups, the error handler that a
-	/// StartupManager's start adds, and the scene.
+	/// Ends what a game left behind in this process: its popups, the input blocks of what it left
+	/// unfinished, the error handler that a StartupManager's start adds, and the scene.
 	/// </summary>
 	public static void Clear(bool keepPlayerPrefs = false)
 	{
 		while (PopupManager.CurrentPopupDM != null)
 		{
 			PopupManager.Hide(PopupManager.CurrentPopupDM);
+		}
+		while (UICamera.IsBlockingInput())
+		{
+			UICamera.StopBlockingInput();
 		}
 		// A game that quit has destroyed it, while its handler stays attached.
 		LocalizedMajorErrorSceneController errors = Singleton<LocalizedMajorErrorSceneController>.FindInstance();
