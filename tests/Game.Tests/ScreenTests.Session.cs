@@ -8,6 +8,7 @@ using TaltaDor.FriendsMatchmaking;
 using TaltaDor.Gacha;
 using TaltaDor.Lobby;
 using TaltaDor.Profile;
+using Thrift.Protocol;
 using UnityEngine;
 using Xunit;
 
@@ -346,23 +347,12 @@ public partial class ScreenTests
 	public void AnInviteFromASecondPlayerReachesHomesCardWhoseJoinOpensThePartyScreenWithBothMembers()
 	{
 		SessionManager session = Boot();
-		HomeController home = HomeScene();
-		PartyInviteInfoDisplay card = home.partyInviteCard = Make<PartyInviteInfoDisplay>("invite", home);
-		card.missionTitle = Make<UILabel>("planet", card);
-		home.gameObject.SetActive(true);
-		EngineLoop.RunFrames(2);
+		PartyInviteInfoDisplay card = InviteCard();
 		Assert.False(card.gameObject.activeSelf);
 
-		// A second player, on its own lobby connection, leads a party on its first planet and
-		// invites this one.
 		long leader = session.localPlayerId + 1;
-		using (Socket lobby = new Socket(SocketType.Stream, ProtocolType.Tcp))
+		using (SecondPlayerInvites(session))
 		{
-			lobby.Connect(IPAddress.Loopback, game.server.lobbyPort);
-			MessageFactory factory = new GameObject().AddComponent<MessageFactory>();
-			factory.Send(lobby, new JoinLobbyRequest(leader, StoreType.Google, "token"));
-			factory.Send(lobby, new CreateParty("rocky"));
-			factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
 			Assert.True(EngineLoop.RunUntil(() => card.gameObject.activeSelf, 5f));
 			Assert.Equal("Rocky", card.missionTitle.text);
 
@@ -381,22 +371,11 @@ public partial class ScreenTests
 	public void AnAcceptOfAnInviteWhoseLeaderHasLeftEndsBackOffThePartyScreen()
 	{
 		SessionManager session = Boot();
-		HomeController home = HomeScene();
-		PartyInviteInfoDisplay card = home.partyInviteCard = Make<PartyInviteInfoDisplay>("invite", home);
-		card.missionTitle = Make<UILabel>("planet", card);
-		home.gameObject.SetActive(true);
-		EngineLoop.RunFrames(2);
+		PartyInviteInfoDisplay card = InviteCard();
 
-		// A second player invites this one to its party and leaves it at once.
-		long leader = session.localPlayerId + 1;
-		using (Socket lobby = new Socket(SocketType.Stream, ProtocolType.Tcp))
+		// The leader leaves its party at once.
+		using (SecondPlayerInvites(session, new LeaveParty("rocky", session.localPlayerId + 1)))
 		{
-			lobby.Connect(IPAddress.Loopback, game.server.lobbyPort);
-			MessageFactory factory = new GameObject().AddComponent<MessageFactory>();
-			factory.Send(lobby, new JoinLobbyRequest(leader, StoreType.Google, "token"));
-			factory.Send(lobby, new CreateParty("rocky"));
-			factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
-			factory.Send(lobby, new LeaveParty("rocky", leader));
 			Assert.True(EngineLoop.RunUntil(() => card.gameObject.activeSelf, 5f));
 
 			card.JoinPartyTap();
@@ -405,6 +384,37 @@ public partial class ScreenTests
 
 			Assert.True(EngineLoop.RunUntil(() => NavStack.current is HomeController.NavEntry, 5f));
 		}
+	}
+
+	/// <summary>Home's invite card, on Home shown.</summary>
+	static PartyInviteInfoDisplay InviteCard()
+	{
+		HomeController home = HomeScene();
+		PartyInviteInfoDisplay card = home.partyInviteCard = Make<PartyInviteInfoDisplay>("invite", home);
+		card.missionTitle = Make<UILabel>("planet", card);
+		home.gameObject.SetActive(true);
+		EngineLoop.RunFrames(2);
+		return card;
+	}
+
+	/// <summary>
+	/// A second player, on its own lobby connection, leads a party on its first planet, invites
+	/// this one, and then sends what follows.
+	/// </summary>
+	Socket SecondPlayerInvites(SessionManager session, params TBase[] then)
+	{
+		long leader = session.localPlayerId + 1;
+		Socket lobby = new Socket(SocketType.Stream, ProtocolType.Tcp);
+		lobby.Connect(IPAddress.Loopback, game.server.lobbyPort);
+		MessageFactory factory = new GameObject().AddComponent<MessageFactory>();
+		factory.Send(lobby, new JoinLobbyRequest(leader, StoreType.Google, "token"));
+		factory.Send(lobby, new CreateParty("rocky"));
+		factory.Send(lobby, new Invite { PlanetId = "rocky", LeaderId = leader, PlayerId = session.localPlayerId });
+		foreach (TBase message in then)
+		{
+			factory.Send(lobby, message);
+		}
+		return lobby;
 	}
 
 	/// <summary>Home's scene, inactive: its tab, navigation, title, badges and adverts.</summary>
