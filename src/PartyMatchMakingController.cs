@@ -145,10 +145,12 @@ public class PartyMatchMakingController : MySubscreen<PartyMatchMakingController
         playNowButton.SetActive(true);
       }
 
-      // If the match began before this screen was ready, the start is handled here because the
-      // event was missed.
+      // If the match began, or the party was refused or disbanded, before this screen was ready,
+      // it is handled here because the event was missed.
       if ( PartyMatchMakingManager.Instance.didGameStart ) {
         HandlePartyMatchStarting();
+      } else if ( String.IsNullOrEmpty(PartyMatchMakingManager.Instance.missionId) ) {
+        HandleAcceptPartyInviteFailed();
       }
     });
   }

@@ -312,6 +312,13 @@ namespace GameServer
 			{
 				strings["planet_" + planet + "_unlock"] = "Win the other planets' missions to unlock.";
 			}
+			foreach (Season season in model.Seasons.Values)
+			{
+				strings["event_" + season.SeasonId + "_title"] = words(season.SeasonId) + " Event";
+				strings["event_" + season.SeasonId + "_subtitle"] = "On now";
+				strings["event_" + season.SeasonId + "_name"] = words(season.SeasonId) + " Season";
+				strings["event_" + season.SeasonId + "_description"] = "Win missions on " + string.Join(" and ", season.PlanetIds.Select(it => model.Planets[it].Name)) + " for event points.";
+			}
 			foreach (Tier tier in model.Tiers.Values)
 			{
 				strings["tier_name_" + tier.TierName.ToLower()] = words(tier.TierId);

@@ -380,6 +380,8 @@ public partial class ScreenTests
 
 			card.JoinPartyTap();
 			Assert.True(NavStack.current is PartyMatchMakingController.NavEntry);
+			// The party scene's level loads after the refusal has arrived.
+			Assert.True(EngineLoop.RunUntil(() => string.IsNullOrEmpty(PartyMatchMakingManager.Instance.missionId), 5f));
 			PartyScreen(2);
 
 			Assert.True(EngineLoop.RunUntil(() => NavStack.current is HomeController.NavEntry, 5f));

@@ -17,8 +17,8 @@ namespace TaltaDor.Division {
     public PromotionStatus PromotionStatus { get; set; }
 
     /// <summary>
-    /// Kind of leaderboard row; not sent. Rows from the server are Normal, the promotion and
-    /// demotion bars are added by the list that shows them.
+    /// Kind of leaderboard row; not sent, so rows from the server are Normal. LeaderboardRow draws
+    /// the bar kinds, which nothing sets.
     /// </summary>
     public enum RowType {
       Normal,
