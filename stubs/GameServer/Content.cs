@@ -463,7 +463,14 @@ namespace GameServer
 			{
 				m.RarityList.Add(new RarityEntry { Rarity = rarity, MaxLevel = 5 });
 			}
-			m.Seasons["default"] = new Season { SeasonId = "default", StartTime = 0, EndTime = endOfTime, PlanetIds = new List<string>(planetIds) };
+			// The season boosts three suits: one that a new player wears in the squad, a second suit
+			// of a starting hero, and one of another hero; each says where it is had.
+			m.Seasons["default"] = new Season
+			{
+				SeasonId = "default", StartTime = 0, EndTime = endOfTime, PlanetIds = new List<string>(planetIds),
+				BoostSkins = new List<string> { "striker1", "guardian2", "scout2" }, EventURL = "https://example.com/events/default",
+				BoostSkinsMessageType = new List<BoostSkinsMessageTypes> { BoostSkinsMessageTypes.generic, BoostSkinsMessageTypes.gachaPremium, BoostSkinsMessageTypes.eventPrizes },
+			};
 			m.Tiers["bronze"] = new Tier { TierId = "bronze", TierName = "tier_bronze_name", TierRank = 1 };
 			for (int day = 1; day <= 5; day++)
 			{
@@ -496,6 +503,8 @@ namespace GameServer
 			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
 			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };
+			// The event bonus multiplier by the count of boosted suits in a squad, from none to four.
+			m.ArraySettings["eventSuitBoost"] = new List<string> { "1", "2", "3", "4", "5" };
 			MissionContent.AddTo(m);
 			StoreContent.AddTo(m);
 			return m;
