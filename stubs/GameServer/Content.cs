@@ -39,7 +39,8 @@ namespace GameServer
 			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
 			// ask for: the icon and preview atlases of the characters, their classes' icon atlas, the
 			// currencies' icon atlases, the heroes' skills atlases, each skin's model, each mission's
-			// arena and preview atlas, the generic effects, the store's panels and the gacha adverts.
+			// arena and preview atlas, the generic effects, the store's panels, the gacha adverts and
+			// the loading screen's tip pictures.
 			// A model holds the components that the entity pool and the entities read from it and
 			// nothing else: a rigidbody, a collider, an animator and the character shader controller
 			// (the engine stand-in gives a loaded object the components its bundle names).
@@ -81,6 +82,10 @@ namespace GameServer
 				GenericVfxManager.BuffEffect, GenericVfxManager.DebuffEffect })
 			{
 				blank("Assets/Asset Bundles/VFX/Generic/default_" + action + "_fx_package.prefab");
+			}
+			foreach (BlurbImageAsset image in model.BlurbImageList)
+			{
+				blank("Assets/Asset Bundles/" + image.Path + ".prefab");
 			}
 			foreach (KeyValuePair<string, string> bundle in bundles)
 			{
@@ -195,6 +200,10 @@ namespace GameServer
 				{ "gacha_stepup_step_left_label", "{0} steps left" },
 				{ "gacha_stepup_last_step_label", "Last step" },
 				{ "store_option_countdown_label", "Free in {0}" },
+				// The step-up offer's countdown: days and hours, hours and minutes, minutes and seconds.
+				{ "time_left_day_hour", "{0} d {1} h left" },
+				{ "time_left_hour_min", "{0} h {1} min left" },
+				{ "time_left_min_sec", "{0} min {1} sec left" },
 				{ "store_yield_basic_gacha_label", "Draws: {0}" },
 				{ "store_confirm_buy_item_title", "Buy Item" },
 				{ "store_confirm_buy_item_message", "Buy {0} x {1}?" },
@@ -319,6 +328,11 @@ namespace GameServer
 				strings["event_" + season.SeasonId + "_name"] = words(season.SeasonId) + " Season";
 				strings["event_" + season.SeasonId + "_description"] = "Win missions on " + string.Join(" and ", season.PlanetIds.Select(it => model.Planets[it].Name)) + " for event points.";
 			}
+			foreach (BlurbImageAsset image in model.BlurbImageList)
+			{
+				strings["blurb_" + image.Index + "_title"] = blurbs[image.Index, 0];
+				strings["blurb_" + image.Index + "_message"] = blurbs[image.Index, 1];
+			}
 			foreach (Tier tier in model.Tiers.Values)
 			{
 				strings["tier_name_" + tier.TierName.ToLower()] = words(tier.TierId);
@@ -335,6 +349,12 @@ namespace GameServer
 		private const long endOfTime = 4102444800000;
 
 		private static readonly string[] characterIds = { "striker", "guardian", "scout" };
+		// The loading screen's tips (title, message), by index.
+		private static readonly string[,] blurbs =
+		{
+			{ "Battle Energy", "Each mission takes battle energy, and it refills over time." },
+			{ "Boosted Suits", "Suits that the event boosts earn more event points." },
+		};
 		private static readonly CharacterClass[] classes = { CharacterClass.Blaster, CharacterClass.Bruiser, CharacterClass.Tactician };
 
 		private static Model BuildModel(int version, string minimumClientVersion, int warmupDelay)
@@ -500,6 +520,17 @@ namespace GameServer
 			m.NumericalSettings["gachaLargeCost"] = 90;
 			m.NumericalSettings["warmupDelay"] = warmupDelay;
 			m.StringSettings["minimumClientVersion"] = m.StringSettings["minimumClientVersionAndroid"] = minimumClientVersion;
+			// The loading screen shows one of its tips, each with a picture.
+			for (int b = 0; b < blurbs.GetLength(0); b++)
+			{
+				m.BlurbImageList.Add(new BlurbImageAsset(b, "Blurbs/blurb" + b, "blurb" + b));
+			}
+			m.NumericalSettings["numBlurbs"] = m.BlurbImageList.Count;
+			// The rate-us prompt shows on the planet screen once this many plays were counted; its
+			// answers open these pages.
+			m.NumericalSettings["rateUsTriggerCount"] = 3;
+			m.StringSettings["rateUsLinkAndroid"] = "https://example.com/rate/android";
+			m.StringSettings["rateUsLinkiOS"] = "https://example.com/rate/ios";
 			m.ArraySettings["sceneSearchPaths"] = new List<string> { "Assets/Asset Bundles/Scenes" };
 			m.ArraySettings["defaultPlanets"] = new List<string>(planetIds);
 			m.ArraySettings["startingSkins"] = new List<string> { "striker1", "guardian1", "scout1" };
