@@ -477,6 +477,7 @@ public class ChoosePlanetController : MySubscreen<ChoosePlanetController>, RowPo
                    {
                        Log.Error("Failed to create party.");
                    });
+               RateUsController.SetRateUsPlayCount();
            }, null);
     }
     #endregion

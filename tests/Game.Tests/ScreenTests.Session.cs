@@ -99,24 +99,33 @@ public partial class ScreenTests
 	}
 
 	[Fact]
-	public void RateUsPromptsOnceWhenThePlayCountReachesTheDataModelsTrigger()
+	public void RateUsPromptsOnceWhenThePlanetsChosenReachTheDataModelsTrigger()
 	{
 		SessionManager session = Boot();
-		session.DataModel.NumericalSettings["rateUsTriggerCount"] = 2;
+		int trigger = session.DataModel.GetIntSetting(Model.Setting.rateUsTriggerCount);
+		NavStack.RequestPush(new ChoosePlanetController.NavEntry());
+		ChoosePlanetController planets = PlanetScreen();
+		planets.gameObject.SetActive(true);
+		PartyMatchMakingController party = null;
 
-		RateUsController.SetRateUsPlayCount();
-		RateUsController.ShowRateUsPopup();
-		Assert.Null(PopupManager.CurrentPopupDM);
+		// A play: a planet chosen and its party left; the planet screen, shown again, asks once the
+		// plays reach the trigger.
+		for (int play = 1; play <= trigger + 1; play++)
+		{
+			Assert.True(EngineLoop.RunUntil(() => planets.rows.scroller.camera.enabled, 5f));
+			planets.rows.scroller.contents.GetComponentInChildren<ReferenceKey>().SendMessage("OnClick");
+			Assert.True(EngineLoop.RunUntil(() => NavStack.current is PartyMatchMakingController.NavEntry, 5f));
+			party = party ?? PartyScreen(1);
+			Assert.True(EngineLoop.RunUntil(() => PartyMatchMakingManager.Instance.memberCount == 1, 5f));
+			NavStack.RequestPop();
+			Assert.True(EngineLoop.RunUntil(() => planets.gameObject.activeSelf, 5f));
 
-		RateUsController.SetRateUsPlayCount();
-		RateUsController.ShowRateUsPopup();
-		Assert.IsType<RateUsController.MyModel>(PopupManager.CurrentPopupDM);
-		Assert.Equal(2, PlayerPrefs.GetInt(RateUsController.RateUsPlayCount));
-
-		PopupManager.Hide(PopupManager.CurrentPopupDM);
-		RateUsController.SetRateUsPlayCount();
-		RateUsController.ShowRateUsPopup();
-		Assert.Null(PopupManager.CurrentPopupDM);
+			Assert.Equal(play == trigger, PopupManager.CurrentPopupDM is RateUsController.MyModel);
+			if (PopupManager.CurrentPopupDM != null)
+			{
+				PopupManager.Hide(PopupManager.CurrentPopupDM);
+			}
+		}
 	}
 
 	[Fact]
@@ -490,19 +499,8 @@ public partial class ScreenTests
 	{
 		SessionManager session = Boot();
 		int energy = session.UserProfile.GetBattleEnergy();
-		GameObject root = new GameObject("PlanetSelect");
-		root.SetActive(false);
-		ChoosePlanetController planets = root.AddComponent<ChoosePlanetController>();
-		planets.pane = Make<UIWidget>("pane", Make<UIWidget>("frame", Make<UIWidget>("screen", planets)));
-		planets.rows = Make<RowPool>("rows", planets);
-		planets.rows.scroller = Scroller("scroller", planets.rows);
-		// An open planet's row shows the planet and is its button; a locked placeholder is bare.
-		UIWidget open = Make<UIWidget>("planet", planets.rows.scroller.contents);
-		open.gameObject.AddComponent<PlanetInfoDisplay>();
-		open.gameObject.AddComponent<ButtonController>();
-		UIWidget locked = Make<UIWidget>("locked", planets.rows.scroller.contents);
-		planets.rows.templates = new[] { open, open, locked, locked };
-		root.SetActive(true);
+		ChoosePlanetController planets = PlanetScreen();
+		planets.gameObject.SetActive(true);
 
 		Assert.True(EngineLoop.RunUntil(() => planets.rows.scroller.camera.enabled, 5f));
 		ReferenceKey[] listed = planets.rows.scroller.contents.GetComponentsInChildren<ReferenceKey>();
@@ -519,6 +517,24 @@ public partial class ScreenTests
 		Assert.Equal("rocky_mission1", session.CurrGameTokenResponse.MissionId);
 		// The planet's battle energy is taken.
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.GetBattleEnergy() == energy - 1, 5f));
+	}
+
+	/// <summary>The planet screen, inactive: its pane and its rows of planets.</summary>
+	static ChoosePlanetController PlanetScreen()
+	{
+		GameObject root = new GameObject("PlanetSelect");
+		root.SetActive(false);
+		ChoosePlanetController planets = root.AddComponent<ChoosePlanetController>();
+		planets.pane = Make<UIWidget>("pane", Make<UIWidget>("frame", Make<UIWidget>("screen", planets)));
+		planets.rows = Make<RowPool>("rows", planets);
+		planets.rows.scroller = Scroller("scroller", planets.rows);
+		// An open planet's row shows the planet and is its button; a locked placeholder is bare.
+		UIWidget open = Make<UIWidget>("planet", planets.rows.scroller.contents);
+		open.gameObject.AddComponent<PlanetInfoDisplay>();
+		open.gameObject.AddComponent<ButtonController>();
+		UIWidget locked = Make<UIWidget>("locked", planets.rows.scroller.contents);
+		planets.rows.templates = new[] { open, open, locked, locked };
+		return planets;
 	}
 
 	/// <summary>The party screen, pushed, with its slots and play button, as it gets ready.</summary>
