@@ -111,24 +111,24 @@ public class TimeCountdownDisplay : MonoBehaviour
 
 		// Skips rewriting the label when the shown fields have not changed, to avoid rebuilding
 		// the text every frame.
-		if(days > 1 && days == lastDays && hours == lastHours)
+		if(days > 0 && days == lastDays && hours == lastHours)
 		{
 			return;
 		}
 
-		if(hours > 1 && hours == lastHours && mins == lastMins)
+		if(hours > 0 && hours == lastHours && mins == lastMins)
 		{
 			return;
 		}
 
-		if(days > 1)
+		if(days > 0)
 		{
 			lastDays = days;
 			lastHours = hours;
 
 			label.text = string.Format(this.dayHourLeft, days, hours);
 		}
-		else if(hours > 1)
+		else if(hours > 0)
 		{
 			lastHours = hours;
 			lastMins = mins;
