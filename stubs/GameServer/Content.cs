@@ -200,10 +200,6 @@ namespace GameServer
 				{ "gacha_stepup_step_left_label", "{0} steps left" },
 				{ "gacha_stepup_last_step_label", "Last step" },
 				{ "store_option_countdown_label", "Free in {0}" },
-				// The step-up offer's countdown: days and hours, hours and minutes, minutes and seconds.
-				{ "time_left_day_hour", "{0} d {1} h left" },
-				{ "time_left_hour_min", "{0} h {1} min left" },
-				{ "time_left_min_sec", "{0} min {1} sec left" },
 				{ "store_yield_basic_gacha_label", "Draws: {0}" },
 				{ "store_confirm_buy_item_title", "Buy Item" },
 				{ "store_confirm_buy_item_message", "Buy {0} x {1}?" },

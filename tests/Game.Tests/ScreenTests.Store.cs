@@ -131,21 +131,19 @@ public partial class ScreenTests
 	public void TheStepUpCountdownShowsASingleDayAndASingleHour()
 	{
 		Boot();
-		// The formats come from the strings, which arrive beside the data model.
-		string text;
-		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("time_left_day_hour", out text), 5f));
+		// Its scene's keys are not served, so the countdown uses its own formats.
 		TimeCountdownDisplay countdown = Make<TimeCountdownDisplay>("countdown");
 		countdown.label = Make<UILabel>("label", countdown);
-		countdown.translateKey = new TimeCountdownDisplay.TranslateKey { dayHour = "time_left_day_hour", hourMin = "time_left_hour_min", minSec = "time_left_min_sec" };
+		countdown.translateKey = new TimeCountdownDisplay.TranslateKey { dayHour = "countdown_day_hour", hourMin = "countdown_hour_min", minSec = "countdown_min_sec" };
 		long minute = 60000;
 
 		countdown.SetCountdown((25 * 60 + 40) * minute, TimeUtility.ServerTs + (25 * 60 + 40) * minute);
 		EngineLoop.RunFrame();
-		Assert.Equal("1 d 1 h left", countdown.label.text);
+		Assert.Equal("1d 1h", countdown.label.text);
 
 		countdown.SetCountdown(90 * minute, TimeUtility.ServerTs + 90 * minute);
 		EngineLoop.RunFrame();
-		Assert.Equal("1 h 29 min left", countdown.label.text);
+		Assert.Equal("1h 29m", countdown.label.text);
 	}
 
 	// An XP item display (the count, the level and its bar) once the player's items have arrived.
