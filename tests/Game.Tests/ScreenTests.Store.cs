@@ -127,6 +127,25 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.Characters["guardian"].Level == 2, 5f));
 	}
 
+	[Fact]
+	public void TheStepUpCountdownShowsASingleDayAndASingleHour()
+	{
+		Boot();
+		// Its scene's keys are not served, so the countdown uses its own formats.
+		TimeCountdownDisplay countdown = Make<TimeCountdownDisplay>("countdown");
+		countdown.label = Make<UILabel>("label", countdown);
+		countdown.translateKey = new TimeCountdownDisplay.TranslateKey { dayHour = "countdown_day_hour", hourMin = "countdown_hour_min", minSec = "countdown_min_sec" };
+		long minute = 60000;
+
+		countdown.SetCountdown((25 * 60 + 40) * minute, TimeUtility.ServerTs + (25 * 60 + 40) * minute);
+		EngineLoop.RunFrame();
+		Assert.Equal("1d 1h", countdown.label.text);
+
+		countdown.SetCountdown(90 * minute, TimeUtility.ServerTs + 90 * minute);
+		EngineLoop.RunFrame();
+		Assert.Equal("1h 29m", countdown.label.text);
+	}
+
 	// An XP item display (the count, the level and its bar) once the player's items have arrived.
 	static CharacterXpItemDisplay XpItemDisplay()
 	{
