@@ -116,7 +116,7 @@ public partial class ScreenTests
 			planets.rows.scroller.contents.GetComponentInChildren<ReferenceKey>().SendMessage("OnClick");
 			Assert.True(EngineLoop.RunUntil(() => NavStack.current is PartyMatchMakingController.NavEntry, 5f));
 			party = party ?? PartyScreen(1);
-			Assert.True(EngineLoop.RunUntil(() => PartyMatchMakingManager.Instance.memberCount == 1, 5f));
+			Assert.True(EngineLoop.RunUntil(() => PartyMatchMakingManager.Instance.memberCount == 1 && NavStack.IsPopValid(), 5f));
 			NavStack.RequestPop();
 			Assert.True(EngineLoop.RunUntil(() => planets.gameObject.activeSelf, 5f));
 
