@@ -296,13 +296,17 @@ namespace GameServer
 				strings["gacha_" + gacha.GachaId + "_title"] = words(gacha.GachaId) + " Gacha";
 				strings["gacha_" + gacha.GachaId + "_description"] = "Spin for new suits.";
 			}
-			// The served missions leave their mode unset: its keys read "mission_mode_0" and "0_time_almost_up".
+			// Each mission's title and blurb; its mode's name and the HUD's lines of the mode: the key
+			// wave's count of enemies left, and the time running out.
 			foreach (Mission mission in model.Missions.Values)
 			{
+				string mode = mission.Mode.ToString();
 				strings["mission_" + mission.MissionId + "_title"] = words(mission.MissionId);
 				strings["mission_" + mission.MissionId + "_blurb"] = "Defeat every wave.";
-				strings["mission_mode_" + mission.Mode.ToString().ToLower()] = mission.Mode == 0 ? "Mission" : mission.Mode.ToString();
-				strings[mission.Mode + "_time_almost_up"] = "Time is almost up!";
+				strings["mission_mode_" + mode.ToLower()] = words(mode.CamelCaseToUnderscore());
+				strings[mode + "_wave_progress_remaining"] = "{0} enemies left";
+				strings[mode + "_wave_progress_last"] = "One enemy left";
+				strings[mode + "_time_almost_up"] = "Time is almost up!";
 			}
 			foreach (MissionWave wave in model.MissionWaveList)
 			{

@@ -105,7 +105,6 @@ namespace GameServer
 			if (success)
 			{
 				long start = Now() / 1000;
-				connection.Send(new GameInfo { MissionId = match.MissionId, StartTime = start, EndTime = start + missionSeconds, ProgressPercent = 0 });
 				missions.Join(connection, match, start + missionSeconds);
 			}
 		}

@@ -1,7 +1,7 @@
 // Game server stand-in: what mission play adds to the data model. Two enemies (each a character,
 // its skin and its strike): drones, which the first default planet's missions send in a pair, and
-// a brute that fells a hero a blow, alone on the other planets. A map and a wave for every mission,
-// which has no bots (the stand-in makes none). The planets' unlocks by mastery, the class
+// a brute that fells a hero a blow, alone on the other planets. A map, a wave and a mode for every
+// mission, which has no bots (the stand-in makes none). The planets' unlocks by mastery, the class
 // advantages that scale damage, a bracket of event points by rank, the celebration time before the
 // results, and the generic effects list that every skin needs for a mission to load (empty: there
 // are no effects).
@@ -31,6 +31,13 @@ namespace GameServer
 				m.Maps[mission.MapId] = new MissionMap { MapAsset = mission.MapId };
 				m.MissionWaveList.Add(new MissionWave(mission.WaveGroupId, mission.WaveGroupId + "_1", new List<string> { drones ? "drone1" : "brute1" },
 					drones ? 2 : 1, 1, 0, "arena", SpawnType.Random, WaveType.EnemyWave));
+				// The drones' missions are assaults, won when their wave is down; the brute's (the
+				// tutorial's among them) are boss battles.
+				mission.Mode = drones ? MissionMode.Assault : MissionMode.BossBattle;
+				if (drones)
+				{
+					m.MissionTriggerList.Add(new MissionTrigger { WaveGroupId = mission.WaveGroupId, TargetType = TriggerTargetType.WinMission, TriggerValue = mission.WaveGroupId + "_1" });
+				}
 			}
 
 			// At each of two mastery levels the default planets but the last, then the last as its

@@ -87,6 +87,7 @@ namespace GameServer
 			lock (this)
 			{
 				this.endTime = endTime;
+				connection.Send(Info());
 				Player player = new Player { connection = connection, playerId = connection.playerId };
 				foreach (CharacterState member in match.Squads[connection.playerId])
 				{
@@ -348,10 +349,8 @@ namespace GameServer
 				{
 					owner.defeats++;
 				}
-				int down = enemies.FindAll(it => !it.alive).Count;
-				long start = endTime - GamePort.missionSeconds;
-				Send(new GameInfo { MissionId = match.MissionId, StartTime = start, EndTime = endTime, ProgressPercent = 100 * down / enemies.Count });
-				if (down == enemies.Count)
+				Send(Info());
+				if (enemies.TrueForAll(it => !it.alive))
 				{
 					End(true);
 				}
@@ -450,6 +449,20 @@ namespace GameServer
 			}
 			Server.Log("game: game {0} ends, {1}", match.GameId, success ? "won" : "lost");
 			Send(ends);
+		}
+
+		/// <summary>
+		/// The mission's times and progress: the share of its wave that is down, and each wave's
+		/// count of enemies still standing (before the wave comes in, all of them).
+		/// </summary>
+		private GameInfo Info()
+		{
+			int down = enemies.FindAll(it => !it.alive).Count;
+			return new GameInfo
+			{
+				MissionId = match.MissionId, StartTime = endTime - GamePort.missionSeconds, EndTime = endTime, ProgressPercent = 100 * down / wave.UnitCount,
+				WaveProgress = new Dictionary<string, int> { { wave.WaveId, wave.UnitCount - down } },
+			};
 		}
 
 		private Unit NewUnit(string skinId, Player owner, Vector3 position)

@@ -200,6 +200,40 @@ public partial class MissionTests : BootedTests
 	}
 
 	[Fact]
+	public void TheMatchupScreenShowsTheSquadsBoostAndInPlayTheHudCountsTheAssaultsWaveDown()
+	{
+		Boot();
+		MinigameSceneController.GotoPlanet((PlanetId)"rocky");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene", 10f));
+		// As its scene holds it: a slot's portrait, its boost label in its box, its class boosts'
+		// template in a grid in their row.
+		MatchupController.Slot slot = null;
+		Build<MatchupController>(new GameObject("MatchupSubscreen"), it => it.slots = new[] { slot = Fill(new MatchupController.Slot
+		{
+			charDisplay = Build<UIWidget>(it.gameObject).gameObject.AddComponent<CharacterInfoDisplay>(),
+			eventBoostLabel = Build<UILabel>(Build<UIWidget>(it.gameObject).gameObject, label => label.text = "x{0}"),
+			classBoostTemplate = Template<UISprite>(Build<UIWidget>(it.gameObject), "classBoost").GetComponent<UISprite>(),
+		}, it.transform, 2) });
+		slot.charDisplay.previewIconProxy = Build<UISpriteProxy>(slot.charDisplay.gameObject);
+		BuildCoreGameScene();
+
+		// The new player's squad wears one of the season's boost suits.
+		Assert.True(EngineLoop.RunUntil(() => slot.eventBoostLabel.processedText == "x2", 10f));
+		Assert.True(slot.eventBoostLabel.transform.parent.gameObject.activeSelf);
+		Assert.False(slot.eventBoostNone.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Playing && Enemies().Length == 2, 20f));
+
+		// Three strikes at one drone fell it; the other is the last of the wave that wins the mission.
+		IntentEntity hero = EntityManager.Instance.GetPlayerEntity(), drone = Enemies()[0];
+		for (int i = 0; i < 3; i++)
+		{
+			SessionManager.Instance.SendGameMessage(new PlayerIntent { EntityId = hero.entityId, TargetId = drone.entityId });
+		}
+		Assert.True(EngineLoop.RunUntil(() => Subscreen<GUIOverlayController>.Instance.missionStatus.text == "One enemy left", 10f));
+		Assert.Single(Enemies());
+	}
+
+	[Fact]
 	public void OnceTheUdpHandshakeIsDoneTheHerosIntentsGoOverItToTheMission()
 	{
 		StartMission("rocky", 3);
@@ -364,7 +398,8 @@ public partial class MissionTests : BootedTests
 		Assert.True(EngineLoop.RunUntil(() => Singleton<TranslateManager>.Instance.TryGet("mission_already_ended_title", out _), 5f));
 		// The server's last word on the game: it ended a second ago.
 		long now = SessionManager.Instance.ServerTime.Now().Value / 1000;
-		SessionManager.Instance.UpdateGameInfo(new GameInfo { MissionId = GameManager.Instance.CurrentGameInfo.MissionId, StartTime = now - 300, EndTime = now - 1 });
+		GameInfo last = GameManager.Instance.CurrentGameInfo;
+		SessionManager.Instance.UpdateGameInfo(new GameInfo { MissionId = last.MissionId, StartTime = now - 300, EndTime = now - 1, WaveProgress = last.WaveProgress });
 
 		SessionManager.Instance.OnApplicationPause(false);
 		EngineLoop.RunFrame();
