@@ -38,8 +38,9 @@ namespace GameServer
 			warehouse[AssetId.MakeIdForSharedFeature(StartupManager.Feature.CoreGame).warehouseName] = Encoding.UTF8.GetBytes("feature bundle");
 			// Blank placeholders (no art exists), by path, of what the screens and a mission's load
 			// ask for: the icon and preview atlases of the characters, their classes' icon atlas, the
-			// currencies' icon atlases, the heroes' skills atlases, each skin's model, each mission's
-			// arena and preview atlas, the generic effects, the store's panels and the gacha adverts.
+			// currencies' icon atlases, the heroes' skills atlases and the generic one (an empty
+			// skill slot's icon), each skin's model, each mission's arena and preview atlas, the
+			// generic effects, the store's panels and the gacha adverts.
 			// A model holds the components that the entity pool and the entities read from it and
 			// nothing else: a rigidbody, a collider, an animator and the character shader controller
 			// (the engine stand-in gives a loaded object the components its bundle names).
@@ -53,7 +54,7 @@ namespace GameServer
 				blank(model.Characters[skin.CharacterId].ClassIcon.assetName.fullPath);
 				bundles[skin.GameModelPath] = "Rigidbody\nCapsuleCollider\nAnimator\nCharacterShaderController";
 			}
-			foreach (string hero in model.CharacterDefaults.Keys)
+			foreach (string hero in model.CharacterDefaults.Keys.Concat(new[] { "Generic" }))
 			{
 				blank(string.Format("Assets/Asset Bundles/Heroes/{0}/{0} skills Atlas.prefab", hero));
 			}
@@ -238,6 +239,18 @@ namespace GameServer
 				{ "gallery_event_points", "{0} EP" },
 				{ "gallery_level_header", "{0}: ranks {1} to {2}" },
 				{ "gallery_selected_tier", "{0} Rewards" },
+				// The event screen's popups for a boost suit that the player has but doesn't wear,
+				// and for one to get, by the season's message types.
+				{ "event_details_notEquiped_title", "Not in Your Team" },
+				{ "event_details_notEquiped_message", "Add this suit to your team for the event bonus." },
+				{ "event_details_generic_title", "Play to Get It" },
+				{ "event_details_generic_message", "Win missions to get this suit." },
+				{ "event_details_gachaPremium_title", "In the Premium Gacha" },
+				{ "event_details_gachaPremium_message", "Spin the premium gacha for this suit." },
+				{ "event_details_eventPrizes_title", "An Event Prize" },
+				{ "event_details_eventPrizes_message", "Earn event points to win this suit." },
+				{ "profile_load_account_title", "Account Loaded" },
+				{ "profile_load_account_body", "Another account was loaded. The game quits to switch to it." },
 				{ "leaderboard_promoteBar_text", "Promotion" },
 				{ "leaderboard_demoteBar_text", "Demotion" },
 				{ "time_to_next_be", "Next in {0}" },
@@ -411,6 +424,7 @@ namespace GameServer
 				{
 					CharacterSkin skin = new CharacterSkin(id + k, id, "Heroes/" + id + k, (Rarity)k, 0.5, EnemyTargetType.Enemy, skills);
 					skin.ModelAsset = "Heroes/" + id + k + "/" + id + k;
+					skin.IconSprite = skin.SkinId + "_icon";
 					m.Skins[skin.SkinId] = skin;
 				}
 				m.CharacterDefaults[id] = new CharacterDefault
@@ -471,7 +485,7 @@ namespace GameServer
 				BoostSkins = new List<string> { "striker1", "guardian2", "scout2" }, EventURL = "https://example.com/events/default",
 				BoostSkinsMessageType = new List<BoostSkinsMessageTypes> { BoostSkinsMessageTypes.generic, BoostSkinsMessageTypes.gachaPremium, BoostSkinsMessageTypes.eventPrizes },
 			};
-			m.Tiers["bronze"] = new Tier { TierId = "bronze", TierName = "tier_bronze_name", TierRank = 1 };
+			m.Tiers["bronze"] = new Tier { TierId = "bronze", TierName = "Bronze", TierRank = 1 };
 			for (int day = 1; day <= 5; day++)
 			{
 				m.DailyLoginBonuses[day.ToString()] = new DailyLoginBonus(day.ToString(), RewardType.Currency, day == 5 ? DataModelConstants.Asc : DataModelConstants.Iso8, day == 5 ? 10 : 100 * day);
@@ -507,6 +521,7 @@ namespace GameServer
 			m.ArraySettings["eventSuitBoost"] = new List<string> { "1", "2", "3", "4", "5" };
 			MissionContent.AddTo(m);
 			StoreContent.AddTo(m);
+			EventContent.AddTo(m);
 			return m;
 		}
 	}

@@ -74,6 +74,7 @@ namespace GameServer
 			};
 			CharacterSkin skin = new CharacterSkin(id + "1", id, "Enemies/" + id + "1", Rarity.R1, 0, EnemyTargetType.Enemy, new List<string> { strike.SkillId });
 			skin.ModelAsset = "Enemies/" + id + "1/" + id + "1";
+			skin.IconSprite = skin.SkinId + "_icon";
 			m.Skins[skin.SkinId] = skin;
 		}
 	}
