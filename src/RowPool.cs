@@ -33,6 +33,7 @@ public class RowPool : MonoBehaviour
 	readonly Dictionary<UIWidget, int> typeOf = new Dictionary<UIWidget, int>();
 	readonly List<float> starts = new List<float>();
 	readonly List<float> sizes = new List<float>();
+	bool layOutAgain;
 
 	public bool isReady
 	{
@@ -88,7 +89,11 @@ public class RowPool : MonoBehaviour
 		return row;
 	}
 
-	/// <summary>Asks the source for every row again and lays them out one after another.</summary>
+	/// <summary>
+	/// Asks the source for every row again and lays them out one after another. A refresh that gets
+	/// no row is laid out again once, at the end of the frame: a source may hold its rows back while
+	/// it rebuilds them (LeaderboardRewardDataSource.TierButton).
+	/// </summary>
 	public void Refresh()
 	{
 		if (source == null)
@@ -121,7 +126,17 @@ public class RowPool : MonoBehaviour
 			sizes.Add(size);
 			offset += size;
 		}
+		layOutAgain = starts.Count == 0;
 		scroller.SyncBounds();
+	}
+
+	void LateUpdate()
+	{
+		if (layOutAgain)
+		{
+			Refresh();
+			layOutAgain = false;
+		}
 	}
 
 	public void JumpToRow(int row, ScrollPosition position = ScrollPosition.Center)
