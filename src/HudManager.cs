@@ -109,8 +109,12 @@ public class HudManager : MonoBehaviour
 		GameManager.Instance.GameStarted -= OnGameStart;
 		SessionManager.Instance.gameResponseProcessor.MissionEnded -= OnMissionEnd;
 
-		EntityManager.Instance.EntityCreated -= SetupNewEntity;
-		EntityManager.Instance.EntityDestroyed -= DestroyEntityUI;
+		// An EntityManager destroyed first takes its events, and these handlers, with it.
+		if (EntityManager.Instance != null)
+		{
+			EntityManager.Instance.EntityCreated -= SetupNewEntity;
+			EntityManager.Instance.EntityDestroyed -= DestroyEntityUI;
+		}
 
 		// Added at the end of SetupSquadButtons, which may not have run yet; removing a handler
 		// that was never added does nothing.

@@ -135,7 +135,7 @@ public class TimeCountdownDisplay : MonoBehaviour
 
 			label.text = string.Format(this.hourMinLeft, hours, mins);
 		}
-		else if(mins > 1 || secs > 1)
+		else if(mins > 0 || secs > 0)
 		{
 			label.text = string.Format(this.minSecLeft, mins, secs);
 		}

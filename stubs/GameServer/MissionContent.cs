@@ -1,10 +1,10 @@
 // Game server stand-in: what mission play adds to the data model. Two enemies (each a character,
 // its skin and its strike): drones, which the first default planet's missions send in a pair, and
-// a brute that fells a hero a blow, alone on the other planets. A map, a wave and a mode for every
-// mission, which has no bots (the stand-in makes none). The planets' unlocks by mastery, the class
-// advantages that scale damage, a bracket of event points by rank, the celebration time before the
-// results, and the generic effects list that every skin needs for a mission to load (empty: there
-// are no effects).
+// a boss, the brute, that fells a hero a blow, alone on the other planets. A map, a wave and a
+// mode for every mission, which has no bots (the stand-in makes none). The planets' unlocks by
+// mastery, the class advantages that scale damage, a bracket of event points by rank, the
+// celebration time before the results, and the generic effects list that every skin needs for a
+// mission to load (empty: there are no effects).
 using System.Collections.Generic;
 
 using TaltaDor.DataModel;
@@ -15,8 +15,8 @@ namespace GameServer
 	{
 		public static void AddTo(Model m)
 		{
-			AddEnemy(m, "drone", CharacterClass.Tactician, 4, 30, 2);
-			AddEnemy(m, "brute", CharacterClass.Bruiser, 200, 200, 3);
+			AddEnemy(m, "drone", CharacterType.NormalEnemy, CharacterClass.Tactician, 4, 30, 2);
+			AddEnemy(m, "brute", CharacterType.BossEnemy, CharacterClass.Bruiser, 200, 200, 3);
 			foreach (CharacterSkin skin in m.Skins.Values)
 			{
 				if (skin.VfxGeneric == null)
@@ -64,7 +64,7 @@ namespace GameServer
 		}
 
 		/// <summary>An enemy character with one skin and one strike, which has a reach of two.</summary>
-		private static void AddEnemy(Model m, string id, CharacterClass characterClass, double damage, double stamina, double speed)
+		private static void AddEnemy(Model m, string id, CharacterType characterType, CharacterClass characterClass, double damage, double stamina, double speed)
 		{
 			Skill strike = new Skill
 			{
@@ -76,7 +76,7 @@ namespace GameServer
 			m.Skills[strike.SkillId] = strike;
 			m.Characters[id] = new Character
 			{
-				CharacterId = id, CharacterClass = characterClass, CharacterType = CharacterType.NormalEnemy, Affinity = DamageAffinity.Tech,
+				CharacterId = id, CharacterClass = characterClass, CharacterType = characterType, Affinity = DamageAffinity.Tech,
 				BaseDamage = damage, BaseStamina = stamina, Speed = speed, KnockbackResistance = 1, AutoAttackSkills = new List<string> { strike.SkillId },
 			};
 			CharacterSkin skin = new CharacterSkin(id + "1", id, "Enemies/" + id + "1", Rarity.R1, 0, EnemyTargetType.Enemy, new List<string> { strike.SkillId });

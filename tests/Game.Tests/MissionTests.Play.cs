@@ -200,6 +200,36 @@ public partial class MissionTests : BootedTests
 	}
 
 	[Fact]
+	public void TheFrozenPlanetsBruteHasTheBossBarAndIndicatorAndFellingItWinsTheMission()
+	{
+		Boot();
+		// A brute that one strike fells.
+		game.server.content.model.Characters["brute"].BaseStamina = 1;
+		bool? won = null;
+		MinigameSceneController.GotoPlanet((PlanetId)"frozen");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CoreGameScene", 10f));
+		BuildCoreGameScene();
+		// The boss bar's name label and the target indicators, as the scene file holds them.
+		GameObject bossTemplate = UnityEngine.Object.FindObjectOfType<GUIGameImp>().bossEntityTemplate;
+		GalleniaCommon.BossStatusIcon bossIcon = bossTemplate.GetComponent<GalleniaCommon.BossStatusIcon>();
+		bossIcon.nameLabel = Build<UILabel>(bossTemplate);
+		Build<TargetIndicatorManager>(GameObject.Find("CoreGameScene"), it => it.bossIndicatorCount = 1);
+		Assert.True(EngineLoop.RunUntil(() => GameManager.Instance.CurrentGameStatus == GameManager.GameStatus.Playing
+			&& EntityManager.Instance.activeEntities.Count == 2, 20f));
+		SessionManager.Instance.gameResponseProcessor.MissionEnded += success => won = success;
+
+		IntentEntity brute = EntityManager.Instance.GetAllActiveEntities().Single(it => it.type == IntentEntity.Type.BossEnemy);
+		GalleniaCommon.BossStatusIcon bar = UnityEngine.Object.FindObjectsOfType<GalleniaCommon.BossStatusIcon>().Single(it => it.myEntity == brute);
+		Assert.Equal("Brute", bar.nameLabel.text);
+		TargetIndicator indicator = UnityEngine.Object.FindObjectsOfType<TargetIndicator>().Single(it => it.target == brute.transform);
+		Assert.Equal(EntityManager.Instance.GetPlayerEntity().transform, indicator.origin);
+
+		SessionManager.Instance.SendGameMessage(new PlayerIntent { EntityId = EntityManager.Instance.GetPlayerEntity().entityId, TargetId = brute.entityId });
+		Assert.True(EngineLoop.RunUntil(() => won != null, 10f));
+		Assert.True(won.Value);
+	}
+
+	[Fact]
 	public void TheMatchupScreenShowsTheSquadsBoostAndInPlayTheHudCountsTheAssaultsWaveDown()
 	{
 		Boot();
@@ -249,9 +279,9 @@ public partial class MissionTests : BootedTests
 	}
 
 	[Fact]
-	public void InASessionsSecondMissionOneSkillSendsOneIntent()
+	public void InASessionsSecondMissionOneSkillSendsOneIntentAndTheHudCountsTheWave()
 	{
-		StartMission("frozen", 2);
+		StartMission("rocky", 3);
 		GameManager.Instance.OnQuitButton();
 		StandardPopupDataModel ask = (StandardPopupDataModel)PopupManager.CurrentPopupDM;
 		PopupManager.Hide(ask);
@@ -260,8 +290,17 @@ public partial class MissionTests : BootedTests
 		// The scene file's root controller takes the scene, the standing hero with it, as it goes.
 		UnityEngine.Object.Destroy(GameObject.Find("CoreGameScene"));
 
-		StartMission("frozen", 2);
+		StartMission("rocky", 3);
 		short hero = EntityManager.Instance.GetPlayerEntity().entityId;
+		// The first mission's HUD let go of the game manager as it went, so this one's counts the wave
+		// as a drone falls to three strikes.
+		IntentEntity drone = Enemies()[0];
+		for (int i = 0; i < 3; i++)
+		{
+			SessionManager.Instance.SendGameMessage(new PlayerIntent { EntityId = hero, TargetId = drone.entityId });
+		}
+		Assert.True(EngineLoop.RunUntil(() => Subscreen<GUIOverlayController>.Instance.missionStatus.text == "One enemy left", 10f));
+
 		// The stand-in casts the skill once for each intent that names the hero.
 		int casts = 0;
 		SessionManager.Instance.gameResponseProcessor.AddHandler(GameConstants.moduleId, TaltaDor.Game.MessageType.EventList,

@@ -128,7 +128,7 @@ public partial class ScreenTests
 	}
 
 	[Fact]
-	public void TheStepUpCountdownShowsASingleDayAndASingleHour()
+	public void TheStepUpCountdownShowsASingleDayASingleHourAndASingleMinute()
 	{
 		Boot();
 		// Its scene's keys are not served, so the countdown uses its own formats.
@@ -144,6 +144,11 @@ public partial class ScreenTests
 		countdown.SetCountdown(90 * minute, TimeUtility.ServerTs + 90 * minute);
 		EngineLoop.RunFrame();
 		Assert.Equal("1h 29m", countdown.label.text);
+
+		countdown.SetCountdown(61000, TimeUtility.ServerTs + 61000);
+		EngineLoop.RunFrame();
+		Assert.Equal("1m 1s", countdown.label.text);
+		Assert.True(countdown.gameObject.activeSelf);
 	}
 
 	// An XP item display (the count, the level and its bar) once the player's items have arrived.
