@@ -112,7 +112,7 @@ public class AchievementManager : MonoBehaviour
 		}
 		
 		Dictionary<string, int> delta = CreateDelta(_currentProgress, profile.TrackedStats);
-		_currentProgress = new Dictionary<string, int>(profile.TrackedStats);
+		_currentProgress = new Dictionary<string, int>(profile.TrackedStats ?? _currentProgress);
 		
 		if (initial == true) // ignore the very first tracked stat data
 		{
@@ -124,6 +124,10 @@ public class AchievementManager : MonoBehaviour
 			foreach (KeyValuePair<string, int> entry in delta)
 			{
 				string groupId = GetTrackedStatGroupId(entry.Key);
+				if(string.IsNullOrEmpty(groupId))
+				{
+					continue;
+				}
 				string rankId = GetCurrentRankId(entry.Key);
 				AchievementDefinition achievement = GetAchievementDefinition(groupId, rankId);
 				ProgressChanged.Invoke(entry.Key, rankId, entry.Value, achievement.Value);
