@@ -301,7 +301,9 @@ public class AnalyticsReporting : Singleton<AnalyticsReporting> {
         eventData["instance_id"] = instanceId;
         eventData["created_at"] = timestamp;
 
-        eventData["game_id"] = matchResult.GameId;
+        if (matchResult != null) {
+            eventData["game_id"] = matchResult.GameId;
+        }
 
         eventData["be_spent"] = beSpent;
 
@@ -310,15 +312,19 @@ public class AnalyticsReporting : Singleton<AnalyticsReporting> {
 
         eventData["time_taken"] = matchmakingEndTime - matchmakingStartTime;
 
-        eventData["mission_id"] = matchResult.MissionId;
+        if (matchResult != null) {
+            eventData["mission_id"] = matchResult.MissionId;
+        }
         // Mission mode here comes from whatever mission LoadLevelStartEvent last resolved, because
         // this mission is looked up only at level load.
         eventData["mission_mode"] = mission == null ? "unknown" : mission.Mode.ToString();
-        eventData["mission_level"] = matchResult.MissionLevel;
-        eventData["bucket_level"] = matchResult.BucketLevel;
-        eventData["group_level_min"] = matchResult.GroupLevelMin;
-        eventData["group_level_max"] = matchResult.GroupLevelMax;
-        eventData["group_level_avg"] = matchResult.GroupLevelAvg;
+        if (matchResult != null) {
+            eventData["mission_level"] = matchResult.MissionLevel;
+            eventData["bucket_level"] = matchResult.BucketLevel;
+            eventData["group_level_min"] = matchResult.GroupLevelMin;
+            eventData["group_level_max"] = matchResult.GroupLevelMax;
+            eventData["group_level_avg"] = matchResult.GroupLevelAvg;
+        }
         eventData["player_num"] = playersNum;
         
         ReportGameEvent(CategoryId.COREGAME, EventId.MATCHMAKINGEND, eventData);
@@ -956,7 +962,7 @@ public class AnalyticsReporting : Singleton<AnalyticsReporting> {
 
         // Only slots present in both lists are compared, so a squad that merely grows or shrinks
         // does not trigger a team edit event.
-        int listCompareCount = Math.Min(oldSuitList.Count, newProfile.Squad.Count);
+        int listCompareCount = Math.Min(oldSuitList.Count, newSuitList.Count);
         bool foundChanges = false;
         
         for (int i = 0; i < listCompareCount; i++) {
