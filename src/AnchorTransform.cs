@@ -61,8 +61,8 @@ public class AnchorTransform : MonoBehaviour {
 			// the correct side.
 			if((masterPointInViewport.z < 0) && (!masterCamera.isOrthoGraphic))
 			{
-				masterPointInViewport.x *= -1.0f;
-				masterPointInViewport.y *= -1.0f;
+				masterPointInViewport.x = 1.0f - masterPointInViewport.x;
+				masterPointInViewport.y = 1.0f - masterPointInViewport.y;
 			}
 			
 			if(forceDepth == DepthMode.Absolute)
