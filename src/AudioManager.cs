@@ -270,7 +270,7 @@ public class AudioManager : UnityEngine.MonoBehaviour
             }
         }
         else
-            Log.Warning("Audio: Cannot find '{0}' for '{1}'", soundGroupId, (owner != null ? owner.parent.name : "null") );
+            Log.Warning("Audio: Cannot find '{0}' for '{1}'", soundGroupId, (owner != null ? (owner.parent != null ? owner.parent.name : owner.name) : "null") );
     }
 
     /// <summary>
