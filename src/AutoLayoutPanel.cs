@@ -35,7 +35,7 @@ public class AutoLayoutPanel : UISprite
 		uvArea.x = mSprite.x - mSprite.paddingLeft;
 		// Rect in texture pixels including padding, y measured from the texture bottom to match UV
 		// space.
-		uvArea.y = tex.height - (mSprite.y - mSprite.paddingBottom + mSprite.height);
+		uvArea.y = tex.height - (mSprite.y + mSprite.paddingBottom + mSprite.height);
 		uvArea.z = uvArea.x + mSprite.width + mSprite.paddingLeft + mSprite.paddingRight;
 		uvArea.w = uvArea.y + mSprite.height + mSprite.paddingTop + mSprite.paddingBottom;
 		if (uvArea.z < uvArea.x) return;
