@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Gives each boss its own marker, up to the number of markers. Markers are reused in round-robin
-/// order.
+/// order, skipping any still held by a live boss.
 /// </summary>
 public class BossIndicatorGroup : TargetIndicatorGroup
 {
@@ -66,6 +66,8 @@ public class BossIndicatorGroup : TargetIndicatorGroup
         }
         else if(intentEntity.type == IntentEntity.Type.BossEnemy && _indicators.Count >= _bosses.Count + 1)
         {
+            while(_indicatorIndexByInstanceId.ContainsValue(_indicatorIndex))
+                _indicatorIndex = (_indicatorIndex + 1) % _indicatorCount;
             var indicator = _indicators[_indicatorIndex].GetComponentInChildren<TargetIndicator>();
             if(indicator != null)
             {
