@@ -75,7 +75,7 @@ public class CamScrollerUtils : MonoBehaviour {
 		}
 		else	// just do a ray hitting on the z plane of the scroller bounds
 		{
-			Ray r = camera.ViewportPointToRay(Vector3.zero);				// left is 0
+			Ray r = scrollerCam.ViewportPointToRay(Vector3.zero);				// left is 0
 			Vector3 planePos = corners[1];
 			float planeDist = planePos.z - camTransform.position.z;
 			// Perspective: the left viewport ray reaches the bounds' plane at x offset inc, so the
