@@ -66,9 +66,9 @@ public class CharacterDiffDisplay : MonoBehaviour
 
             if ( !languages.TryGet( string.Format("diff_stat_{0}", statEntry.key.ToString().CamelCaseToUnderscore() ), out label ) )
             {
-                // Positive differences get a leading plus; with this format a difference of
-                // exactly zero prints as an empty string.
-                label = "{0:+#;#}";
+                // Positive differences get a leading plus and negative ones a minus; with this
+                // format a difference of exactly zero prints as a lone "+".
+                label = "{0:+#;-#}";
             }
 
             float diffStat = newStat-oldStat;
