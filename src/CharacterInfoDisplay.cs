@@ -99,6 +99,7 @@ public class CharacterInfoDisplay : MonoBehaviour
 		// skin's own rarity.
 		characterRarity = aChar.Rarity;
 		useCharacterRarity = true;
+		useAdvertStats = false;
 
 		SetValues(aChar);
 	}
