@@ -41,10 +41,17 @@ public class CharacterXpItemDisplay : MonoBehaviour
 
     public void SetCharacter(CharacterId characterId)
     {
-        // GetXpItemForCharacterId returns null when no item matches the character's class, and
-        // curItem is dereferenced right after.
+        // GetXpItemForCharacterId returns null when no item matches the character's class.
         curItem = GetXpItemForCharacterId(characterId);
         curcharacterId = characterId;
+        if (curItem == null)
+        {
+            itemLeft = 0;
+            if (xpBar != null && levelLabel != null)
+                SetXpAndLevel(curcharacterId);
+            OnXpItemMapUpdate();
+            return;
+        }
         itemId = curItem.XpItemId;
         if (CharacterXpItemManager.Instance.playerXpItemMap != null)
             CharacterXpItemManager.Instance.playerXpItemMap.TryGetValue(curItem.XpItemId, out itemLeft);
@@ -129,7 +136,7 @@ public class CharacterXpItemDisplay : MonoBehaviour
             return;
         }
 
-        if (xpItemMap != null)
+        if (xpItemMap != null && curItem != null)
         {
             if (!xpItemMap.TryGetValue(curItem.XpItemId, out itemLeft))
             {
