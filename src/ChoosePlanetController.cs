@@ -26,6 +26,7 @@ public class ChoosePlanetController : MySubscreen<ChoosePlanetController>, RowPo
 
     List<Entry> list;
     Dictionary<string, MissionProgress> playerProgress;
+    Coroutine resetRoutine;
 
     public class NavEntry : BaseNavEntry
     {
@@ -86,8 +87,11 @@ public class ChoosePlanetController : MySubscreen<ChoosePlanetController>, RowPo
         Log.Debug("HardReset()");
         // Stops any running Reset loop first so only one loop rebuilds the list and waits for the
         // season change.
-        StopAllCoroutines();
-        StartCoroutine(Reset());
+        if(resetRoutine != null)
+        {
+            StopCoroutine(resetRoutine);
+        }
+        resetRoutine = StartCoroutine(Reset());
     }
 
     IEnumerator Reset()
