@@ -160,6 +160,7 @@ public class ChoosePlanetOld : ChoosePlanetController
 			var target = FindTransform(i);
 			if(target == null)
 				continue;
+			target.gameObject.SetActive(true);
 
 			var key = target.GetComponentInChildren<ReferenceKey>();
 			var display = target.GetComponentInChildren<PlanetInfoDisplay>();
@@ -169,6 +170,11 @@ public class ChoosePlanetOld : ChoosePlanetController
 			var planet = list[i];
 			key.key = i.ToString();
 			display.SetPlanet(planet);
+		}
+		for(int i = list.Length; i < slots.Length; ++i)
+		{
+			if(slots[i] != null)
+				slots[i].gameObject.SetActive(false);
 		}
 	}
 
