@@ -46,11 +46,15 @@ public class CinemaSequencer : MonoBehaviour
 			return;
 		}
 
-		// Runs before registration, so a finished or empty Sequencer never reaches the manager or
-		// its group.
+		// Runs before registration, so a finished or empty Sequencer never reaches the manager; it
+		// still reports readiness to its group so siblings are not held back.
 		if (stepPrefabs.Length == 0 || shouldDestroy)
 		{
 			Log.Debug("{0} '{1}' destroying at start", GetType().Name, name);
+			if (group != null)
+			{
+				group.SequencerIsReady(this);
+			}
 			Destroy(gameObject);
 			return;
 		}
@@ -67,7 +71,7 @@ public class CinemaSequencer : MonoBehaviour
 		}
 
 		// Reporting readiness removes this Sequencer from the group's pending list; a Sequencer
-		// that returned early above never reports, so its group never becomes ready.
+		// that returned early for a missing id never reports, so its group never becomes ready.
 		if (group != null)
 		{
 			group.SequencerIsReady(this);
