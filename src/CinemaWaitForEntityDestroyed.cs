@@ -45,6 +45,14 @@ public class CinemaWaitForEntityDestroyed : CinemaAction
         }
     }
     
+    void OnDestroy()
+    {
+        if (EntityManager.Instance != null)
+        {
+            EntityManager.Instance.EntityDestroyed -= HandleEntityDestroyed;
+        }
+    }
+    
     public
     override IEnumerator Run()
     {
