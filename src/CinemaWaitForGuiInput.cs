@@ -68,9 +68,8 @@ public class CinemaWaitForGuiInput : CinemaAction
         // reach other widgets.
         UICamera.StartBlockingInput();
 
-        // Only touch input is checked; WaitForClick is never called, so mouse clicks do not end
-        // the wait.
-        while (!WaitForTap())
+        // Both touch input and mouse clicks are checked; either one ends the wait.
+        while (!WaitForTap() && !WaitForClick())
         {
             yield return null;
         }
