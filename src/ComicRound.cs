@@ -149,9 +149,6 @@ public class ComicRound : ExtendedSprite {
 		drawStart = stepAngle;
 		stepAngle += sectorAngle;
 		SubdivideFill(drawStart, stepAngle, spec, verts, uvs, cols);
-		drawStart = stepAngle;
-		stepAngle += sectorAngle;
-		SubdivideFill(drawStart, stepAngle, spec, verts, uvs, cols);
 		
 	}
 	
@@ -205,7 +202,7 @@ public class ComicRound : ExtendedSprite {
 		
 		Vector2 dim = outer.size;
 		// Ramanujan's perimeter approximation for an ellipse; radii 50 and 50 give about 314.
-		var bigCircumference = Mathf.PI * 2.0f * (3.0f * (dim.x + dim.y) - Mathf.Sqrt((3.0f * dim.x + dim.y) * (dim.x + 3.0f * dim.y)));
+		var bigCircumference = Mathf.PI * (3.0f * (dim.x + dim.y) - Mathf.Sqrt((3.0f * dim.x + dim.y) * (dim.x + 3.0f * dim.y)));
 		bigCircumference = bigCircumference * arcAngle / 360.0f;
 		// Always at least one sector; for example a 314-unit full ring with segmentLength 25 gives
 		// 12 sectors of 30 degrees.
@@ -287,7 +284,7 @@ public class ComicRound : ExtendedSprite {
 		inner.uvSize = new Vector2(outer.uvSize.x - thickness / t.width, outer.uvSize.y - thickness / t.height);
 		
 		Vector2 dim = outer.size;
-		var bigCircumference = Mathf.PI * 2.0f * (3.0f * (dim.x + dim.y) - Mathf.Sqrt((3.0f * dim.x + dim.y) * (dim.x + 3.0f * dim.y)));
+		var bigCircumference = Mathf.PI * (3.0f * (dim.x + dim.y) - Mathf.Sqrt((3.0f * dim.x + dim.y) * (dim.x + 3.0f * dim.y)));
 		// Unlike OutlineCircle_scale, segment size here scales with pixel density, and the angle
 		// is a fraction of a full turn rather than of the arc.
 		bigCircumference /= pixelDensity;
