@@ -18,8 +18,8 @@ public class ConeOfEffect : MonoBehaviour
 		if(material == null)
 		{
 			material = new Material(Shader.Find("Transparent/Diffuse"));
-			// The Color components here are above 1 and are not scaled down.
-			material.color = new Color(255, 255, 0, 64);			
+			// The Color32 byte components here are scaled to the 0-1 range on conversion.
+			material.color = new Color32(255, 255, 0, 64);			
 		}
 
 		mesh = new Mesh();
