@@ -19,8 +19,10 @@ public class CounteractScale : MonoBehaviour {
     scale.x = 1f / scale.x;
     scale.y = 1f / scale.y;
     scale.z = 1f / scale.z;
-    // Only z is compared, so a change on x or y alone is not applied.
-    if (!Mathf.Approximately(mTrans.localScale.z, scale.z)) {
+    // Every axis is compared, so a change on any one of them is applied.
+    if (!Mathf.Approximately(mTrans.localScale.x, scale.x) ||
+        !Mathf.Approximately(mTrans.localScale.y, scale.y) ||
+        !Mathf.Approximately(mTrans.localScale.z, scale.z)) {
       mTrans.localScale = scale;
     }
   }

@@ -38,7 +38,7 @@ public class SceneScriptTests : IDisposable {
     }
 
     [Fact]
-    public void CounteractScaleIgnoresAChangeOnXAlone() {
+    public void CounteractScaleFollowsAChangeOnXAlone() {
         GameObject parent = new GameObject("parent");
         GameObject child = new GameObject("child");
         child.transform.parent = parent.transform;
@@ -48,7 +48,7 @@ public class SceneScriptTests : IDisposable {
         parent.transform.localScale = new Vector3(4f, 1f, 1f);
         EngineLoop.RunFrame();
 
-        Assert.Equal(1f, child.transform.localScale.x);
+        Assert.Equal(0.25f, child.transform.localScale.x);
     }
 
     [Fact]
