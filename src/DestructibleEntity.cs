@@ -30,12 +30,15 @@ public class DestructibleEntity : IntentEntity
     public override void OnPrefabInstantiated()
     {
         destructibleStates = GetComponentInChildren<DestructibleStates>();
-        // A missing component is logged, but the next line still dereferences it.
+        // A missing component is logged and the model object is left unset.
         if (destructibleStates == null)
         {
             Log.Error("Destructible component not found on _in_game_model.prefab for {0}", typeId);
         }
-        modelObject = destructibleStates.gameObject;
+        else
+        {
+            modelObject = destructibleStates.gameObject;
+        }
 
         base.OnPrefabInstantiated();
     }
@@ -53,10 +56,10 @@ public class DestructibleEntity : IntentEntity
         else
         {
             destructibleStates.OnModelDelivered();
-        }
 
-        // The subscription is made on every model delivery, even after the error branch.
-        StaminaChanged += destructibleStates.OnStaminaChanged;
+            // The subscription is made on every model delivery that finds the component.
+            StaminaChanged += destructibleStates.OnStaminaChanged;
+        }
     }
 
     private void HandleStateChanged(GameObject oldObject, GameObject newObject)
