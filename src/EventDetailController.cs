@@ -214,6 +214,8 @@ public class EventDetailController : MySubscreen<EventDetailController>
 			availableChar = 0;
 			for (int i = 0; i < characters.Count; i++)
 			{
+				// A slot that gets no skin below stays None, so the sort never moves it ahead.
+				characters[i].charState = CharDisplay.Availability.None;
 				// Only the first BoostSkins.Count portraits get a skin; a skin id missing from the
 				// model leaves the slot unchanged.
 				if (i < s.BoostSkins.Count)
@@ -250,9 +252,9 @@ public class EventDetailController : MySubscreen<EventDetailController>
 				}
 				else
 				{
-					// This branch runs when i is past the end of BoostSkins, so reading
-					// BoostSkins[i] here throws.
-					Log.Error(" EventDetail: Bad skinId {0}", s.BoostSkins[i]);
+					// This branch runs when i is past the end of BoostSkins, so the slot
+					// index is logged instead of a skin id.
+					Log.Error(" EventDetail: No boosted skin for slot {0}", i);
 					characters[i].character.gameObject.SetActive(false);
 				}
 			}
@@ -274,9 +276,10 @@ public class EventDetailController : MySubscreen<EventDetailController>
 					} 
 				}
 				
-				// Assumes every slot has a suit, which requires each slot to have gone through
-				// ChangeChar.
-				characters[i].character.SetSuit(characters[i].suit.SkinId);
+				// Only slots that have gone through ChangeChar have a suit; the others are
+				// skipped.
+				if (characters[i].suit != null)
+					characters[i].character.SetSuit(characters[i].suit.SkinId);
 			}
 	}
 	
