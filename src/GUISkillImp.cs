@@ -25,6 +25,7 @@ public class GUISkillImp : GUISkillInterface
 	public float coverUseAnim = 1;
 
 	private string skillId = string.Empty;
+	private bool hasSkill = true;
 	public override void SetSkillId(string skillId)
 	{
 		this.skillId = skillId;
@@ -55,6 +56,7 @@ public class GUISkillImp : GUISkillInterface
 
 				this.healthBar.gameObject.SetActive(true);
 				this.border.SetActive(true);
+				this.hasSkill = true;
 				this.SetEnabled (true);
 			}
 			else
@@ -64,6 +66,7 @@ public class GUISkillImp : GUISkillInterface
 
 				this.healthBar.gameObject.SetActive(false);
 				this.border.SetActive(false);
+				this.hasSkill = false;
 				this.SetEnabled(false);
 			}
 		}
@@ -110,9 +113,9 @@ public class GUISkillImp : GUISkillInterface
 		}
 		else
 		{
-			// No timer is pending, so all cooldown visuals are reset and the button re-enabled.
+			// No timer is pending, so all cooldown visuals are reset and the button re-enabled if it holds a skill.
 			AbortTimer();
-			SetEnabled(true);
+			SetEnabled(this.hasSkill);
 		}
 	}
 
