@@ -23,7 +23,9 @@ public abstract class GUISkillInterface : MonoBehaviour
 
     protected void CallSkillChosen()
     {
-        // Throws if no SkillChosen handler is attached, because the event has no default handler.
-        SkillChosen(this);
+        // Does nothing if no SkillChosen handler is attached, because the event has no default handler.
+        Callback handler = SkillChosen;
+        if (handler != null)
+            handler(this);
     }
 }
