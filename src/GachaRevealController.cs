@@ -479,6 +479,8 @@ public class GachaRevealController : MySubscreen<GachaRevealController>
         {
             ret.back = new Page.Side();
         }
+        ClearSide(ret.front);
+        ClearSide(ret.back);
         // Both sides start as the cover texture until a reward is rendered onto them.
         ret.front.texture = coverTexture;
         ret.back.texture = coverTexture;
