@@ -96,8 +96,8 @@ public class Gestalt : Singleton<Gestalt> {
 		}
 
 		//copy back settings.
-		//NOTE that this will shorten the array, 
-		//effectively padding the end of the array with zeros
+		//NOTE that this builds a shorter array holding only the unique entries
+		src = new Platform[platCheck.Count];
 		platCheck.Keys.CopyTo(src, 0);
 
 		//sort the result so that the current platform is always first
@@ -106,9 +106,17 @@ public class Gestalt : Singleton<Gestalt> {
 		// entries may change.
 		System.Array.Sort<Platform>(src, delegate(Platform x, Platform y) 
 		                            {
+			if (x == y)
+			{
+				return 0;
+			}
 			if (x == myPlatform)
 			{
 				return -1;
+			}
+			if (y == myPlatform)
+			{
+				return 1;
 			}
 			return 0;
 		});
