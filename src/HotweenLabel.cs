@@ -18,6 +18,7 @@ public class HotweenLabel : MonoBehaviour {
   }
 
   protected void To(float time, float from, float to) {
+    HOTween.Kill(this);
     value = from;
     // HOTween animates the public field "value" by name, so renaming it breaks the tween silently.
     HOTween.To(this, time, new TweenParms().Prop("value", to).OnUpdate(() => {
