@@ -69,6 +69,7 @@ public class InputManager : PerSceneSingleton<InputManager>
 		if (isAiming() && Time.time > automaticSkillFireTime)
 		{
 			SkillButtonPressed(aimingSkillId, Vector3.up);
+			AimCancel(aimingSkillId);
 			aimingSkillId = null;
 		}
 
