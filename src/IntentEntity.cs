@@ -550,7 +550,7 @@ public abstract class IntentEntity : UnityEngine.MonoBehaviour {
             movement.RotateTo(UnityEngine.Quaternion.LookRotation(targetFacing), 0.1f);
         }
 
-        StartCoroutine(AwaitSkillReadyTime(e));
+        StartCoroutine("AwaitSkillReadyTime", e);
     }
 
     /// <summary>
