@@ -143,6 +143,10 @@ public class MySubscreen<T> : Subscreen<T> where T : MonoBehaviour
             // Shows the existing instance or loads it first, then activates it and sends OnReady
             // with this entry.
             WaitForScene(myScene).SetDoneProc(delegate(Future<T> result) {
+                if (result.value == null)
+                {
+                    return;
+                }
                 result.value.gameObject.SetActive(true);
                 result.value.gameObject.SendMessage("OnReady", this, SendMessageOptions.DontRequireReceiver);
             });
