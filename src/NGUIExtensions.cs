@@ -166,8 +166,8 @@ public class UIAutoLayout : UIWidget {
 			case Attribute.leading:
 			case Attribute.center:
 			case Attribute.trailing:
-				// The amount is a delta, but it is compared against the absolute position.
-				if (Mathf.Approximately(amount, w.transform.localPosition.x)) {
+				// The amount is a delta; a zero delta leaves the position alone.
+				if (Mathf.Approximately(amount, 0f)) {
 					return; // Early out to avoid unnecessary updates
 				}
 
@@ -190,7 +190,7 @@ public class UIAutoLayout : UIWidget {
 			case Attribute.leading:
 			case Attribute.center:
 			case Attribute.trailing:
-				if (Mathf.Approximately(amount, w.transform.localPosition.y)) {
+				if (Mathf.Approximately(amount, 0f)) {
 					return; // Early out to avoid unnecessary updates			
 				}
 
