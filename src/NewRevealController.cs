@@ -310,7 +310,7 @@ public class NewRevealController : GachaRevealController {
     // copies that are still alive do not overlap.
     offscreen = template.transform.parent.InstantiateAsChild(template.transform).FindComponent<RevealSubcontroller>();
     offscreen.gameObject.name = string.Format("{0}. offscreen content", curContentIndex);
-    offscreen.transform.localPosition = offscreenSpot * curContentIndex;
+    offscreen.transform.localPosition = offscreenSpot * (curContentIndex + 1);
     offscreen.gameObject.SetActive(true);
     offscreen.Reset();
         
