@@ -43,7 +43,8 @@ public class OpeningSplashSceneController : SceneController<OpeningSplashSceneMo
     /// </summary>
     public override void Awake()
     {
-        spinner = GetComponentInChildren<Animation>().gameObject;
+        Animation spinnerAnim = GetComponentInChildren<Animation>();
+        spinner = spinnerAnim != null ? spinnerAnim.gameObject : null;
         if (spinner != null)
         {
             spinner.SetActive(false);
