@@ -141,7 +141,7 @@ public class PartyMatchMakingController : MySubscreen<PartyMatchMakingController
         foreach ( var slot in slots ) {
           slot.ShowSpinner();
         }
-      } else {
+      } else if ( playNowButton != null ) {
         playNowButton.SetActive(true);
       }
 
@@ -176,8 +176,8 @@ public class PartyMatchMakingController : MySubscreen<PartyMatchMakingController
 
     _partyStatus = PartyStatus.WaitingForInvites;
     foreach ( var slot in slots ) {
-      // The local player's own slot keeps its details; only the other slots show a spinner.
-      if ( slot.playerId != Singleton<SessionManager>.Instance.localPlayerId ) {
+      // Occupied slots keep their details; only the free slots show a spinner.
+      if ( slot.playerId == 0 ) {
         slot.ShowSpinner();
       }
     }
