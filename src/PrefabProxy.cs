@@ -63,6 +63,7 @@ public class PrefabProxy : BaseProxy<GameObject>
 			assetPath = other.assetPath;
 			other.assetPath = string.Empty;
 			loadCompleted = true;
+			isReady = true;
 		}
 		else if (other != null)
 		{
