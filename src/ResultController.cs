@@ -363,6 +363,7 @@ public class ResultController : MySubscreen<ResultController>
                 int value1;
                 if (situation.DamageDone.TryGetValue(long.Parse(slot.playerId), out value1)) slot.value = value1;
                 else Debug.LogError("Couldnt find rewards");
+                if (rankVals.IndexOf(slot.value) < 0) slot.value = 0;
                 
                 slot.rankSprite.gameObject.SetActive(false);
 
