@@ -87,9 +87,9 @@ public class RevealNewSuit : RevealSubcontroller {
       skillId = skin.SkillIds[0];
       CharacterState userCharacter;
       if (profile.Characters.TryGetValue(character.CharacterId, out userCharacter)) {
-        // Strips the "_lv" suffix to get the skill family; a skill id without "_lv" gives
-        // Substring a length of -1 and throws.
-        string family = skillId.Substring(0, skillId.LastIndexOf("_lv"));
+        // Strips the "_lv" suffix to get the skill family; a skill id without "_lv" is
+        // used whole as its family.
+        string family = skillId.LastIndexOf("_lv") >= 0 ? skillId.Substring(0, skillId.LastIndexOf("_lv")) : skillId;
         foreach ( string knownSkillId in userCharacter.Skills) {
           if ( knownSkillId.Contains(family) ) {
             skillId = knownSkillId;
@@ -174,7 +174,7 @@ public class RevealNewSuit : RevealSubcontroller {
       if ( oldSkillDisplay != null ) {
         if ( skin.SkillIds.Count > 0 ) {
           skillId = skin.SkillIds[0];
-          string family = skillId.Substring(0, skillId.LastIndexOf("_lv"));
+          string family = skillId.LastIndexOf("_lv") >= 0 ? skillId.Substring(0, skillId.LastIndexOf("_lv")) : skillId;
           foreach ( string knownSkillId in oldCharacterState.Skills) {
             if ( knownSkillId.Contains(family) ) {
               skillId = knownSkillId;
