@@ -52,6 +52,8 @@ public class RewardsController : MySubscreen<RewardsController>, RowPool.DataSou
 
     private List<NotificationData> source;
 
+    private bool markedAsRead;
+
     private Profile player;
 
     /// <summary>
@@ -75,6 +77,7 @@ public class RewardsController : MySubscreen<RewardsController>, RowPool.DataSou
         if (null == messages || messages.Count == 0) return;
 
         source = new List<NotificationData>(messages.Count);
+        markedAsRead = false;
 
         foreach (var message in messages)
         {
@@ -142,11 +145,12 @@ public class RewardsController : MySubscreen<RewardsController>, RowPool.DataSou
 
     /// <summary>
     /// Clears all shown notifications on the server in one request and reports each reward to
-    /// analytics; runs on confirm and again on destroy, so both paths may send it.
+    /// analytics; runs on confirm or on destroy, and sends only on the first of these.
     /// </summary>
     void MarkAllAsRead()
     {
-        if (source == null) return;
+        if (source == null || markedAsRead) return;
+        markedAsRead = true;
 
         Singleton<SessionManager>.Instance.SendLobbyMessage(new ClearNotificationsRequest(source.ConvertAll(i => i.Id)));
 
