@@ -592,6 +592,12 @@ public class SceneTransitionManager : MonoBehaviour
             {
                 for (var index = pendingNewSceneRoots.Count - 1; index >= 0; index--)
                 {
+                    if (pendingNewSceneRoots[index] == null)
+                    {
+                        pendingNewSceneRoots.RemoveAt(index);
+                        continue;
+                    }
+
                     pendingNewSceneRoots[index].gameObject.BroadcastMessage(kPumpTransition, SendMessageOptions.DontRequireReceiver);
                 }
 			}
@@ -631,6 +637,8 @@ public class SceneTransitionManager : MonoBehaviour
 
         foreach (SceneControllerBase o in allNewSceneRoots)
         {
+            if (o == null)
+                continue;
             o.gameObject.SetActive(true);
             o.gameObject.BroadcastMessage(kWarmTransitionIn, SendMessageOptions.DontRequireReceiver);
         }
@@ -649,11 +657,14 @@ public class SceneTransitionManager : MonoBehaviour
             LightmapSettings.lightmaps = lightmaps;
             foreach (SceneControllerBase o in allNewSceneRoots)
             {
+                if (o == null)
+                    continue;
                 Renderer[] allRenderers = o.transform.GetComponentsInChildren<Renderer>();
                 foreach (Renderer cur in allRenderers)
                 {
-                    // Only indices above 0 are shifted, so renderers at index 0 keep it.
-                    if (cur.lightmapIndex > 0)
+                    // Only indices above 0 that point into the lightmaps are shifted, so renderers at
+                    // index 0 and the reserved no-lightmap markers keep theirs.
+                    if (cur.lightmapIndex > 0 && cur.lightmapIndex < lightmapTransitionOutCount + newLightmapCount)
                     {
                         cur.lightmapIndex -= lightmapTransitionOutCount;
                     }
@@ -688,6 +699,8 @@ public class SceneTransitionManager : MonoBehaviour
         
         foreach (SceneControllerBase o in allNewSceneRoots)
         {
+            if (o == null)
+                continue;
             o.gameObject.BroadcastMessage(kBeginTransitionIn, SendMessageOptions.DontRequireReceiver);
         }
     }
@@ -713,6 +726,8 @@ public class SceneTransitionManager : MonoBehaviour
     {
         foreach (SceneControllerBase o in allNewSceneRoots)
         {
+            if (o == null)
+                continue;
             o.gameObject.BroadcastMessage(kEndTransitionIn, SendMessageOptions.DontRequireReceiver);
         }
 
