@@ -391,12 +391,14 @@ public class SessionManager : Singleton<SessionManager>
 
         SceneHelper.searchPaths = DataModel.GetStringArraySetting(Model.Setting.sceneSearchPaths);
        
+		#if UNITY_ANDROID
         if (IsClientObsolete("minimumClientVersionAndroid"))
         {
             StartCoroutine(ShowUpdateRequired());
 			newDatamodelDownloading = false;
             yield break;
         }
+		#endif
         if (IsClientObsolete("minimumClientVersion"))
         {
             StartCoroutine(ShowUpdateRequired());
@@ -500,7 +502,7 @@ public class SessionManager : Singleton<SessionManager>
         }
 
         Log.Warning("Force update message shown: {0} needed, {1} current",
-                    DataModel.StringSettings["minimumClientVersion"],
+                    DataModel.StringSettings.ContainsKey("minimumClientVersion") ? DataModel.StringSettings["minimumClientVersion"] : null,
                     AppConfig.clientVersion);
         PopupManager.Show(Modals.One("update_required",
                 delegate
