@@ -24,6 +24,7 @@ public class SpecialEffectItemShake : SpecialEffectItem
 		
 		// See if this shake is active.
 		bool active = true;
+		magnitudeScaling = 1.0f;
 		if(!isLocalPlayer)
 		{
 			if(activationCondition == ActiveType.PlayerOnly)
