@@ -120,8 +120,13 @@ public class StepUpGachaDisplay : MonoBehaviour {
                 grid.cellWidth = bonusItemTemplate.GetComponent<UIWidget>().width;
                 grid.cellHeight = bonusItemTemplate.GetComponent<UIWidget>().height;
 
-                // A new bonus item is added to the grid on each call without removing earlier
-                // ones.
+                // Bonus items left from an earlier call are removed before the new one is added.
+                foreach (Transform child in container) {
+                    if (child.gameObject != bonusItemTemplate) {
+                        child.gameObject.SetActive(false);
+                        Destroy(child.gameObject);
+                    }
+                }
                 var bucketItem = container.InstantiateAsChild(bonusItemTemplate);
                 bucketItem.GetComponent<BonusItemDisplay>().SetItem(guarantee.GachaBucketId);
                 bucketItem.name = string.Format("item{0:00}", 0);
