@@ -19,7 +19,7 @@ public class WebView_NGUI : UIWidget
 	public int slowFramerate = 15;
 	/// <summary>
 	/// Frame rate restored when the view hides; overwritten with the current target when the view
-	/// is created.
+	/// is created while the game is not slowed down.
 	/// </summary>
 	int savedFramerate = 60;
 
@@ -107,11 +107,13 @@ public class WebView_NGUI : UIWidget
 			return;
 		}
 
-		savedFramerate = Application.targetFrameRate;
+		if (!(slowDownUnity && viewVisible)) {
+			savedFramerate = Application.targetFrameRate;
+		}
 
 		webView = WVOFactory.getWebViewObject ();
-		// Starts hidden; visibility follows ViewVisible once a transition or the setter shows it.
-		webView.SetVisibility (false);
+		// Starts with the current ViewVisible state; later changes follow the setter.
+		webView.SetVisibility (viewVisible);
 		webView.transform.parent = transform;
 		DimensionsChanged ();
 
