@@ -199,12 +199,17 @@ public class StoreController : MySubscreen<StoreController>
 			owner.premiumModelCamera.gameObject.SetActive(false);
 			owner.basicModelCamera.gameObject.SetActive(false);
 			yield return StartCoroutine(SceneHelper.DoTransitionOut(new GameObject[]{owner.tabBar, owner.curTab}, null));
-			ready.value.gameObject.SetActive(true);
-			ready.value.Reset();
+			// A reveal scene that failed to load is skipped; the results below still show.
+			if (ready.value != null) {
+				ready.value.gameObject.SetActive(true);
+				ready.value.Reset();
+			}
 			yield return new WaitForSeconds(0.3f);
 			owner.StopBlockingInput();
-			yield return StartCoroutine(ready.value.ShowGachaResponse(response));
-			ready.value.gameObject.SetActive(false);
+			if (ready.value != null) {
+				yield return StartCoroutine(ready.value.ShowGachaResponse(response));
+				ready.value.gameObject.SetActive(false);
+			}
 			StartCoroutine(SceneHelper.DoTransitionIn(new GameObject[]{ parent }, null));
 			// Restores normal time after the reveal, in case it changed the time scale.
 			Time.timeScale = 1f;
