@@ -32,6 +32,14 @@ public class CinemaWaitForEntitySpawn : CinemaAction
             Log.Error("{0} '{1}' can't wait for 'None' entity", GetType().Name, name);
         }
     }
+
+    void OnDestroy()
+    {
+        if (EntityManager.Instance != null)
+        {
+            EntityManager.Instance.EntityCreated -= HandleEntityCreated;
+        }
+    }
         
     public
     override IEnumerator Run ()
