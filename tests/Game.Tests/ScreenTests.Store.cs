@@ -141,11 +141,13 @@ public partial class ScreenTests
 		EngineLoop.RunFrame();
 		Assert.Equal("1d 1h", countdown.label.text);
 
-		countdown.SetCountdown(90 * minute, TimeUtility.ServerTs + 90 * minute);
+		// Half a second short of the whole value, so a frame's time (at most a third of a second)
+		// keeps the shown fields the same.
+		countdown.SetCountdown(90 * minute - 500, TimeUtility.ServerTs + 90 * minute - 500);
 		EngineLoop.RunFrame();
 		Assert.Equal("1h 29m", countdown.label.text);
 
-		countdown.SetCountdown(61000, TimeUtility.ServerTs + 61000);
+		countdown.SetCountdown(61500, TimeUtility.ServerTs + 61500);
 		EngineLoop.RunFrame();
 		Assert.Equal("1m 1s", countdown.label.text);
 		Assert.True(countdown.gameObject.activeSelf);
