@@ -30,9 +30,10 @@ public partial class ScreenTests
 		GameObject root = new GameObject("EventSubscreen");
 		root.SetActive(false);
 		EventDetailController screen = root.AddComponent<EventDetailController>();
-		// Each portrait's icons sit on its button, named by its place, which sends OnErrorIcon.
+		// Each portrait's icons sit on its button, named by its place, which sends OnErrorIcon. Four
+		// portraits for the season's three boost suits.
 		screen.characters = new List<EventDetailController.CharDisplay>();
-		for (int i = 1; i <= 3; i++)
+		for (int i = 1; i <= 4; i++)
 		{
 			GameObject icons = Button(i.ToString(), screen, root, "OnErrorIcon");
 			screen.characters.Add(new EventDetailController.CharDisplay
@@ -61,10 +62,12 @@ public partial class ScreenTests
 		root.SetActive(true);
 		root.SendMessage("OnReady");
 
-		// Worn in the squad, owned, not owned; the bonus for one boost suit in the squad is lit.
-		Assert.Equal(new[] { "striker1", "guardian2", "scout2" }, screen.characters.ConvertAll(it => it.character.suitId.Value));
+		// Worn in the squad, owned, not owned, and the spare portrait hidden; the bonus for one
+		// boost suit in the squad is lit.
+		Assert.Equal(new[] { "striker1", "guardian2", "scout2" }, screen.characters.Take(3).Select(it => it.character.suitId.Value));
 		Assert.Equal(new[] { (true, false, false), (false, true, false), (false, false, true) },
-			screen.characters.ConvertAll(it => (it.border.activeSelf, it.inCollectionIcon.activeSelf, it.noneIcon.activeSelf)));
+			screen.characters.Take(3).Select(it => (it.border.activeSelf, it.inCollectionIcon.activeSelf, it.noneIcon.activeSelf)));
+		Assert.False(screen.characters[3].character.gameObject.activeSelf);
 		Assert.Equal(new[] { 1f, 0.5f, 0.5f }, screen.bonusMultiplierEnteries.Skip(1).Select(it => it.alpha));
 		Assert.Equal("x2", screen.bonusMultiplierEnteries[1].text);
 		// The top rank's rewards: the event prize suit, then ASC.

@@ -273,6 +273,8 @@ public partial class ScreenTests
 		ServerProfile(session).TrackedStats["wins"] = 1;
 		Profile profile = session.UserProfile;
 		profile.TrackedStats["wins"] = 1;
+		// A stat that no achievement tracks leaves the profile update to go on.
+		profile.TrackedStats["unlisted"] = 1;
 		session.SetProfile(profile);
 		Assert.Equal(1, AchievementManager.Instance.GetTotalClaimables());
 		AchievementInfo card = Make<AchievementInfo>("card");
@@ -501,6 +503,9 @@ public partial class ScreenTests
 		int energy = session.UserProfile.GetBattleEnergy();
 		ChoosePlanetController planets = PlanetScreen();
 		planets.gameObject.SetActive(true);
+		// A data model update while the screen's Start still waits.
+		EngineLoop.RunFrame();
+		planets.SendMessage("DBUpdated", session.DataModel);
 
 		Assert.True(EngineLoop.RunUntil(() => planets.rows.scroller.camera.enabled, 5f));
 		ReferenceKey[] listed = planets.rows.scroller.contents.GetComponentsInChildren<ReferenceKey>();
@@ -683,8 +688,18 @@ public partial class ScreenTests
 		sequencer.stepPrefabs = new[] { stepOne.AddComponent<CinemaSequenceStep>(), stepTwo.AddComponent<CinemaSequenceStep>() };
 		CinemaSceneFocusRequirement focus = Make<CinemaSceneFocusRequirement>("focus", sequencer);
 		focus.enabled = false;
+		// In a group beside a sequence with no steps, which must not hold it back.
+		GameObject tutorial = new GameObject("tutorial");
+		tutorial.SetActive(false);
+		root.transform.parent = tutorial.transform;
+		CinemaSequencer empty = Make<CinemaSequencer>("empty", tutorial.transform);
+		empty.sequenceId = "empty";
+		empty.stepPrefabs = new CinemaSequenceStep[0];
+		CinemaSequencerGroup group = tutorial.AddComponent<CinemaSequencerGroup>();
 		root.SetActive(true);
+		tutorial.SetActive(true);
 		EngineLoop.RunFrames(2);
+		Assert.True(group.isReady);
 		Assert.False(cinema.isAnySequencerRunning);
 
 		focus.enabled = true;
