@@ -84,11 +84,15 @@ public partial class FrameworkTests
 		SceneTransitionTranslate slide = panel.AddComponent<SceneTransitionTranslate>();
 		slide.amount = new Vector3(0, 100, 0);
 		slide.duration = 0.5f;
+		// A second such root, destroyed before its slide reports, must not hold the move up.
+		GameObject gone = (GameObject)UnityEngine.Object.Instantiate(root);
 
 		root.AddComponent<SceneControllerBase>();
+		gone.AddComponent<SceneControllerBase>();
 		EngineLoop.RunFrames(2);
 		Assert.True(SceneTransitionManager.IsTransitioning());
 		Assert.True(panel.transform.localPosition.y < 100);
+		UnityEngine.Object.Destroy(gone);
 
 		Assert.True(EngineLoop.RunUntil(() => !SceneTransitionManager.IsTransitioning(), 5f));
 		Assert.Equal(new Vector3(0, 100, 0), panel.transform.localPosition);

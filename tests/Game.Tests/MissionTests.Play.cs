@@ -227,6 +227,10 @@ public partial class MissionTests : BootedTests
 		SessionManager.Instance.SendGameMessage(new PlayerIntent { EntityId = EntityManager.Instance.GetPlayerEntity().entityId, TargetId = brute.entityId });
 		Assert.True(EngineLoop.RunUntil(() => won != null, 10f));
 		Assert.True(won.Value);
+		// A lowest score of 1 (under 10) still ranks its player and shows the event points.
+		ResultController results = Subscreen<ResultController>.Instance;
+		Assert.True(EngineLoop.RunUntil(() => results.gameObject.activeInHierarchy && !string.IsNullOrEmpty(results.slots[0].eP.text), 5f));
+		Assert.Equal("200 EP", results.slots[0].eP.text);
 	}
 
 	[Fact]

@@ -326,6 +326,26 @@ public partial class ScreenTests
 	}
 
 	[Fact]
+	public void TheSiteScreenShowsItsPageInTheWebViewAndHidingItRestoresTheFrameRate()
+	{
+		Boot();
+		int normal = Application.targetFrameRate;
+		GameObject root = new GameObject("SiteScene");
+		root.SetActive(false);
+		SiteController site = root.AddComponent<SiteController>();
+		site.title = Make<UILabel>("title", site);
+		site.web = Make<WebView_NGUI>("web", site);
+		// As the screen's nav entry shows it: made active and told OnReady, before the view's Start.
+		root.SetActive(true);
+		root.SendMessage("OnReady", new SiteController.NavEntry { siteCode = "site_faq", defaultAddress = "https://example.com/faq" });
+		EngineLoop.RunFrame();
+
+		Assert.True(site.web.WebView.visibility);
+		root.SetActive(false);
+		Assert.Equal(normal, Application.targetFrameRate);
+	}
+
+	[Fact]
 	public void HomesBadgesFollowTheNotificationsAndClaimableAchievementsAndATabPushesItsScreen()
 	{
 		SessionManager session = Boot();
