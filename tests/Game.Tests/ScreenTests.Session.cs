@@ -273,6 +273,8 @@ public partial class ScreenTests
 		ServerProfile(session).TrackedStats["wins"] = 1;
 		Profile profile = session.UserProfile;
 		profile.TrackedStats["wins"] = 1;
+		// A stat that no achievement tracks leaves the profile update to go on.
+		profile.TrackedStats["unlisted"] = 1;
 		session.SetProfile(profile);
 		Assert.Equal(1, AchievementManager.Instance.GetTotalClaimables());
 		AchievementInfo card = Make<AchievementInfo>("card");
@@ -321,6 +323,26 @@ public partial class ScreenTests
 		Assert.True(EngineLoop.RunUntil(() => leaderboard.row.pointsLabel.text == "250", 5f));
 		Assert.Equal("#1", leaderboard.row.rankLabel.text);
 		Assert.Equal(ServerProfile(session).GamerTag ?? session.localPlayerId.ToString(), leaderboard.row.nameLabel.text);
+	}
+
+	[Fact]
+	public void TheSiteScreenShowsItsPageInTheWebViewAndHidingItRestoresTheFrameRate()
+	{
+		Boot();
+		int normal = Application.targetFrameRate;
+		GameObject root = new GameObject("SiteScene");
+		root.SetActive(false);
+		SiteController site = root.AddComponent<SiteController>();
+		site.title = Make<UILabel>("title", site);
+		site.web = Make<WebView_NGUI>("web", site);
+		// As the screen's nav entry shows it: made active and told OnReady, before the view's Start.
+		root.SetActive(true);
+		root.SendMessage("OnReady", new SiteController.NavEntry { siteCode = "site_faq", defaultAddress = "https://example.com/faq" });
+		EngineLoop.RunFrame();
+
+		Assert.True(site.web.WebView.visibility);
+		root.SetActive(false);
+		Assert.Equal(normal, Application.targetFrameRate);
 	}
 
 	[Fact]
@@ -501,6 +523,9 @@ public partial class ScreenTests
 		int energy = session.UserProfile.GetBattleEnergy();
 		ChoosePlanetController planets = PlanetScreen();
 		planets.gameObject.SetActive(true);
+		// A data model update while the screen's Start still waits.
+		EngineLoop.RunFrame();
+		planets.SendMessage("DBUpdated", session.DataModel);
 
 		Assert.True(EngineLoop.RunUntil(() => planets.rows.scroller.camera.enabled, 5f));
 		ReferenceKey[] listed = planets.rows.scroller.contents.GetComponentsInChildren<ReferenceKey>();
@@ -683,8 +708,18 @@ public partial class ScreenTests
 		sequencer.stepPrefabs = new[] { stepOne.AddComponent<CinemaSequenceStep>(), stepTwo.AddComponent<CinemaSequenceStep>() };
 		CinemaSceneFocusRequirement focus = Make<CinemaSceneFocusRequirement>("focus", sequencer);
 		focus.enabled = false;
+		// In a group beside a sequence with no steps, which must not hold it back.
+		GameObject tutorial = new GameObject("tutorial");
+		tutorial.SetActive(false);
+		root.transform.parent = tutorial.transform;
+		CinemaSequencer empty = Make<CinemaSequencer>("empty", tutorial.transform);
+		empty.sequenceId = "empty";
+		empty.stepPrefabs = new CinemaSequenceStep[0];
+		CinemaSequencerGroup group = tutorial.AddComponent<CinemaSequencerGroup>();
 		root.SetActive(true);
+		tutorial.SetActive(true);
 		EngineLoop.RunFrames(2);
+		Assert.True(group.isReady);
 		Assert.False(cinema.isAnySequencerRunning);
 
 		focus.enabled = true;
