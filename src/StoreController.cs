@@ -101,14 +101,14 @@ public class StoreController : MySubscreen<StoreController>
 			while (!contentParent.gameObject.activeInHierarchy) {
 				yield return 0;
 			}
-			int num = 0;
+			int pathIndex = 0;
 			// Creates one panel per prefab path, so contents[i] matches prefabPaths[i]. Callers
 			// rely on this when they index their offer lists.
 			contents = HierarchyExtensions.CreateOrInstantiateAsTemplate(advertTemplate, prefabPaths.Length, "item{0:00}");
 			foreach (GameObject go in contents) {
 				PrefabProxy p = go.GetComponentInChildren<PrefabProxy>();
-				p.ChangeAsset(prefabPaths[num]);
-				num++;
+				p.ChangeAsset(prefabPaths[pathIndex]);
+				pathIndex++;
 				// Loads the panels one at a time. Later layout steps see fully loaded widgets.
 				yield return owner.StartCoroutine(p.WaitForLoad());
 			}
@@ -135,11 +135,11 @@ public class StoreController : MySubscreen<StoreController>
 					widget.width = advertPane.width;
 					widget.height = advertPane.height;
 				}
-				UIGrid componentInChildren = contentParent.GetComponentInChildren<UIGrid>();
-				if (componentInChildren != null) {
-					componentInChildren.cellWidth = advertPane.width;
-					componentInChildren.cellHeight = advertPane.height;
-					componentInChildren.Reposition();
+				UIGrid grid = contentParent.GetComponentInChildren<UIGrid>();
+				if (grid != null) {
+					grid.cellWidth = advertPane.width;
+					grid.cellHeight = advertPane.height;
+					grid.Reposition();
 				}
 			}
 
@@ -214,7 +214,7 @@ public class StoreController : MySubscreen<StoreController>
 			// Restores normal time after the reveal, in case it changed the time scale.
 			Time.timeScale = 1f;
 			GameObject[] items = HierarchyExtensions.CreateOrInstantiateAsTemplate(template, response.Rewards.Count, "item{0:00}");
-			int num = 0;
+			int rewardIndex = 0;
 			GameObject[] array = items;
 			for (int i = 0; i < array.Length; i++) {
 				GameObject go = array[i];
@@ -226,10 +226,10 @@ public class StoreController : MySubscreen<StoreController>
 				if (resLink == null) {
 					continue;
 				}
-				// num advances only for items that have a StoreResultItem, so rewards are assigned
+				// rewardIndex advances only for items that have a StoreResultItem, so rewards are assigned
 				// in order to those items alone.
-				resLink.SetResult(response.Rewards[num]);
-				num++;
+				resLink.SetResult(response.Rewards[rewardIndex]);
+				rewardIndex++;
 			}
 			
 			UIGrid grid = parent.GetComponentInChildren<UIGrid>();
@@ -305,7 +305,7 @@ public class StoreController : MySubscreen<StoreController>
 	/// Maps each tab group that has been opened to its setup proc. A key means the group has been
 	/// filled once, and the proc is replayed to refresh it.
 	/// </summary>
-	private Dictionary<GameObject, Action> hasProfile = new Dictionary<GameObject, Action>(6);
+	private Dictionary<GameObject, Action> tabSetupProcs = new Dictionary<GameObject, Action>(6);
 
 	public GameObject tabBar;
 
@@ -431,7 +431,7 @@ public class StoreController : MySubscreen<StoreController>
 		gachas.Sort((TaltaDor.DataModel.Gacha x, TaltaDor.DataModel.Gacha y) => x.DisplayOrder.CompareTo(y.DisplayOrder));
 		
 		// The join keeps the gacha DisplayOrder sequence and drops offers that have no matching
-		// gacha. The result is the list the panels are built from, so the index num lines up with
+		// gacha. The result is the list the panels are built from, so the index offerIndex lines up with
 		// it.
 		offers = gachas.Join(offers, (TaltaDor.DataModel.Gacha g) => g.GachaId, (BasicGachaOffer o) => o.Basics.GachaId, (TaltaDor.DataModel.Gacha g, BasicGachaOffer o) => o).ToList();
 		
@@ -440,14 +440,14 @@ public class StoreController : MySubscreen<StoreController>
 		yield return StartCoroutine(basicGacha.Fill(prefabList.ToArray(), this));
 		
 		Profile player = Singleton<SessionManager>.Instance.UserProfile;
-		int num = 0;
+		int offerIndex = 0;
 		foreach (GameObject go in basicGacha.contents) {
 			BasicGachaDisplay bgd = go.GetComponentInChildren<BasicGachaDisplay>();
 			if (bgd != null) {
-				bgd.SetOffer(offers[num], player, this.purchaseTracker).SetDoneProc(OnBasicPlayerChoice);
+				bgd.SetOffer(offers[offerIndex], player, this.purchaseTracker).SetDoneProc(OnBasicPlayerChoice);
 				AnchorBasicModel(bgd.modelDisplay);
 			}
-			num++;
+			offerIndex++;
 		}
 		yield return 0;
 		basicGacha.Show();
@@ -565,7 +565,7 @@ public class StoreController : MySubscreen<StoreController>
 		yield return StartCoroutine(itemStore.Fill(prefabList.ToArray(), this));
 		
 		Profile player = Singleton<SessionManager>.Instance.UserProfile;
-		int num = 0;
+		int offerIndex = 0;
 		foreach (GameObject go in itemStore.contents) {
 			// Template children are re-enabled so that every panel shows its full contents.
 			foreach (Transform child in go.transform) {
@@ -573,9 +573,9 @@ public class StoreController : MySubscreen<StoreController>
 			}
 			ItemStoreDisplay issd = go.GetComponentInChildren<ItemStoreDisplay>();
 			if (issd != null) {
-				issd.SetOffer(offers[num], player, this.purchaseTracker).SetDoneProc(new Future<PurchaseTracker>.DoneProc(OnItemPurchase));
+				issd.SetOffer(offers[offerIndex], player, this.purchaseTracker).SetDoneProc(new Future<PurchaseTracker>.DoneProc(OnItemPurchase));
 			}
-			num++;
+			offerIndex++;
 		}
 		yield return 0;
 		itemStore.Show();
@@ -621,16 +621,16 @@ public class StoreController : MySubscreen<StoreController>
 		yield return StartCoroutine(currencyPurchase.Fill(prefabList.ToArray(), this));
 		
 		Profile player = Singleton<SessionManager>.Instance.UserProfile;
-		int num = 0;
+		int offerIndex = 0;
 		foreach (GameObject go in currencyPurchase.contents) {
 			foreach (Transform child in go.transform) {
 				child.gameObject.SetActive(true);
 			}
 			CurrencyStoreDisplay csd = go.GetComponentInChildren<CurrencyStoreDisplay>();
 			if (csd != null) {
-				csd.SetOffer(offers[num], player, this.purchaseTracker).SetDoneProc(OnCurrencyPurchase);
+				csd.SetOffer(offers[offerIndex], player, this.purchaseTracker).SetDoneProc(OnCurrencyPurchase);
 			}
-			num++;
+			offerIndex++;
 		}
 		yield return 0;
 		currencyPurchase.Show();
@@ -652,14 +652,14 @@ public class StoreController : MySubscreen<StoreController>
 		this.curTab = group;
 		// Only groups that have been opened before are turned off here. Groups never opened stay
 		// as Awake left them.
-		foreach (KeyValuePair<GameObject, Action> pair in hasProfile) {
+		foreach (KeyValuePair<GameObject, Action> pair in tabSetupProcs) {
 			pair.Key.SetActive(pair.Key == group);
 		}
 		group.SetActive(true);
 		// Setup runs only the first time a group is opened. Later reopenings keep the panels
 		// already filled.
-		if (!hasProfile.ContainsKey(group)) {
-			hasProfile[group] = setupProc;
+		if (!tabSetupProcs.ContainsKey(group)) {
+			tabSetupProcs[group] = setupProc;
 			setupProc();
 		}
 	}
@@ -700,7 +700,7 @@ public class StoreController : MySubscreen<StoreController>
 		}
 		Action proc;
 		// Replays the current tab's setup so its panels show the refreshed offers.
-		if (this.hasProfile.TryGetValue(this.curTab, out proc)) {
+		if (this.tabSetupProcs.TryGetValue(this.curTab, out proc)) {
 			this.curTab.SetActive(true);
 			proc();
 		}
