@@ -528,20 +528,20 @@ public class AudioManager : UnityEngine.MonoBehaviour
         }
 
         // instantiate the prefab and find the dynamic sound group creator
-        UnityEngine.GameObject promoter = UnityEngine.Object.Instantiate(prefab) as UnityEngine.GameObject;
+        UnityEngine.GameObject prefabInstance = UnityEngine.Object.Instantiate(prefab) as UnityEngine.GameObject;
         DynamicSoundGroupCreator instance = null;
 
         // See if the instance was set properly
-        if (promoter != null)
+        if (prefabInstance != null)
         {
             // Rename the instance if a name was given
             if (!string.IsNullOrEmpty(instanceName))
             {
-                promoter.name = instanceName;
+                prefabInstance.name = instanceName;
             }
 
             // find the type of component of interest
-            instance = promoter.GetComponentInChildren<DynamicSoundGroupCreator>();
+            instance = prefabInstance.GetComponentInChildren<DynamicSoundGroupCreator>();
         }
 
         return instance;

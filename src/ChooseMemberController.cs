@@ -288,11 +288,11 @@ public class ChooseMemberController : MonoBehaviour
 		var refer = sender.GetComponent<ReferenceKey>();
 		// The key maps back into list, which must keep the sort order used when the keys were
 		// written.
-		var backup = int.Parse(refer.key);
+		var index = int.Parse(refer.key);
 
-		Log.Debug("User selected index {0}", backup);
+		Log.Debug("User selected index {0}", index);
 
-		var choice = list[backup];
+		var choice = list[index];
 		if (!player.Characters.ContainsKey(choice.Value))
 		{
 			// Locked heroes only show a notice; selection and highlight stay as they were.
@@ -306,7 +306,7 @@ public class ChooseMemberController : MonoBehaviour
 
 		selected = choice;
 		charInfo.SetCharacter(selected, player);
-		highlight.position = FindTransform(backup).position;
+		highlight.position = FindTransform(index).position;
         charXpItem.SetCharacter(selected);
 	}
 

@@ -89,29 +89,29 @@ public class ComicRound : ExtendedSprite {
 	public void SimpleCircleFill (BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols) {
 		// Readying data and preventing redundant calculations.
 		var drawingDims = drawingDimensions;
-		Spec center;
+		Spec spec;
 		// Angles are measured from +y toward +x, because CalcEllipseEdgeAt uses sin for x and cos
 		// for y.
-		center.center = new Vector3((drawingDims.x + drawingDims.z) * 0.5f, (drawingDims.y + drawingDims.w) * 0.5f);
-		center.uvCenter = mOuterUV.center;
-		center.uvSize = new Vector2(mOuterUV.width* 0.5f, mOuterUV.height * 0.5f);
-		center.theColor = simpleBufferColor;
+		spec.center = new Vector3((drawingDims.x + drawingDims.z) * 0.5f, (drawingDims.y + drawingDims.w) * 0.5f);
+		spec.uvCenter = mOuterUV.center;
+		spec.uvSize = new Vector2(mOuterUV.width* 0.5f, mOuterUV.height * 0.5f);
+		spec.theColor = simpleBufferColor;
 		
 		// size holds half-extents, so a 100 by 60 widget gives radii 50 and 30.
-		center.size = new Vector3(drawingDims.z - center.center.x, drawingDims.w - center.center.y);
+		spec.size = new Vector3(drawingDims.z - spec.center.x, drawingDims.w - spec.center.y);
 		
 		// Now that we have the first point in, we can start writing out points for the actual circle mesh.
-		AddPointFromSpec(-45f, center, verts, uvs, cols);
-		AddPointFromSpec(45f, center, verts, uvs, cols);
+		AddPointFromSpec(-45f, spec, verts, uvs, cols);
+		AddPointFromSpec(45f, spec, verts, uvs, cols);
 		
-		AddPointFromSpec(135f, center, verts, uvs, cols);
-		AddPointFromSpec(225f, center, verts, uvs, cols);
+		AddPointFromSpec(135f, spec, verts, uvs, cols);
+		AddPointFromSpec(225f, spec, verts, uvs, cols);
 		
 		// 315 degrees is the same point as -45, so the four spans together close the ellipse.
-		SubdivideFill(-45f, 45f, center, verts, uvs, cols);
-		SubdivideFill(45f, 135f, center, verts, uvs, cols);
-		SubdivideFill(135f, 225f, center, verts, uvs, cols);
-		SubdivideFill(225f, 315f, center, verts, uvs, cols);
+		SubdivideFill(-45f, 45f, spec, verts, uvs, cols);
+		SubdivideFill(45f, 135f, spec, verts, uvs, cols);
+		SubdivideFill(135f, 225f, spec, verts, uvs, cols);
+		SubdivideFill(225f, 315f, spec, verts, uvs, cols);
 	}
 	
 	private void SubdivideFill (float startAngle, float endAngle, Spec spec, BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols) {

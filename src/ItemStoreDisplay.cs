@@ -125,7 +125,7 @@ public class ItemStoreDisplay : MonoBehaviour {
             
             // The confirm message reads the yield name back from yieldNameLabel, so that label
             // must be assigned before a purchase is tried.
-            var cancelWorkflow = Modals.CancelOk(
+            var confirmPopup = Modals.CancelOk(
                 "store_confirm_buy_item",
                 delegate() {    // Confirmed!
                     Singleton<SessionManager>.Instance.LobbyServerConnection.SendServerMessageAsync( 
@@ -140,16 +140,16 @@ public class ItemStoreDisplay : MonoBehaviour {
                     offer.RewardValue,
                     yieldNameLabel.text));
             // Inject ourselves inside the info message so we get respawned when we need to
-            cancelWorkflow.scene = SceneRegistry.Scene.ConfirmItemPurchase;
+            confirmPopup.scene = SceneRegistry.Scene.ConfirmItemPurchase;
             // Runs when the confirm popup is built, and again if it is respawned, so its cost
             // display always shows this offer's price.
-            cancelWorkflow.extraSetup += (parent, theModel) => {
+            confirmPopup.extraSetup += (parent, theModel) => {
                 var display = parent.FindComponent<CurrencyCostDisplay>();
                 if(display != null) {
                     display.SetCost((TaltaDor.Profile.CurrencyId)offer.CostId, offer.Value);
                 }
             };
-            PopupManager.Show(cancelWorkflow);
+            PopupManager.Show(confirmPopup);
         }, delegate(PurchaseEvent myEvent, TaltaDor.DataModel.Currency currencyInfo) {
             UICamera.StopBlockingInput();
             var translate = PerSceneSingleton<TranslateScene>.Instance;

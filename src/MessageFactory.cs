@@ -227,13 +227,13 @@ public class MessageFactory : MonoBehaviour {
 
         type = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(receiveBuffer, 0)); // Big-endian
 
-        int refreshHeight = messageLength - messageFrameSize;
+        int bodyLength = messageLength - messageFrameSize;
 
         totalRead = 0;
-        while (totalRead < refreshHeight) {
+        while (totalRead < bodyLength) {
             // Reads at most 512 bytes per call and loops until the whole body is in.
-            int updateHeight = Math.Min(512, refreshHeight - totalRead);
-            int read = ns.Read(receiveBuffer, totalRead, updateHeight);
+            int chunkLength = Math.Min(512, bodyLength - totalRead);
+            int read = ns.Read(receiveBuffer, totalRead, chunkLength);
             if (read <= 0) {
                 Log.Warning("TCP: Connection closed while reading message body");
                 throw new Exception("TCP: Connection closed while reading message body");

@@ -248,10 +248,10 @@ public class MissionLoadManager : Singleton<MissionLoadManager>
             yield return 0;
         }
 
-        foreach (DynamicSoundGroupCreator profile in this.arenaParent.GetComponentsInChildren<DynamicSoundGroupCreator>())
+        foreach (DynamicSoundGroupCreator soundGroupCreator in this.arenaParent.GetComponentsInChildren<DynamicSoundGroupCreator>())
         {
             // Load map sound banks
-            profile.CreateItems();
+            soundGroupCreator.CreateItems();
             // Make this interruptable by the game, just in case.
             yield return 0;
         }
@@ -519,9 +519,9 @@ public class MissionLoadManager : Singleton<MissionLoadManager>
         if (matchResult.Squads == null)
         {
             TaltaDor.Profile.Profile userProfile = SessionManager.Instance.UserProfile;
-            foreach(string roster in userProfile.Squad)
+            foreach(string characterId in userProfile.Squad)
             {
-                this.LoadCharacterState(userProfile.Characters[roster]);
+                this.LoadCharacterState(userProfile.Characters[characterId]);
             }
             this.LoadBotSquads(1);
         }

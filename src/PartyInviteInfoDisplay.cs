@@ -97,9 +97,9 @@ public class PartyInviteInfoDisplay : MonoBehaviour
         // Both lists must be non-empty; only the first active skin id is used for the portrait,
         // and an unknown skin leaves the previous icon.
         if (leaderPortraitIcon != null && details.Squad.Count > 0 && details.ActiveSkinIds.Count > 0) {
-          TaltaDor.DataModel.CharacterSuitId squad = (TaltaDor.DataModel.CharacterSuitId)details.ActiveSkinIds[0];
+          TaltaDor.DataModel.CharacterSuitId suitId = (TaltaDor.DataModel.CharacterSuitId)details.ActiveSkinIds[0];
           TaltaDor.DataModel.CharacterSkin suit;
-          if (TaltaDor.DataModel.Model.Instance.Skins.TryGetValue(squad.Value, out suit)) {
+          if (TaltaDor.DataModel.Model.Instance.Skins.TryGetValue(suitId.Value, out suit)) {
             leaderPortraitIcon.ChangeAsset(suit.Icon);
           }
         }

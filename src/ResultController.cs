@@ -268,8 +268,8 @@ public class ResultController : MySubscreen<ResultController>
         
         Log.Debug("ResultController has been given the following situation:{0}", situation.ToDebugString());
 
-        HideSubscreenOnLoad unused = GetComponentInChildren<HideSubscreenOnLoad>();
-        if (unused != null) unused.Show();
+        HideSubscreenOnLoad hideOnLoad = GetComponentInChildren<HideSubscreenOnLoad>();
+        if (hideOnLoad != null) hideOnLoad.Show();
 
         // Every combatant in the damage table gets a slot so the animation below can look its
         // score up by id; excess combatants are logged and dropped.
