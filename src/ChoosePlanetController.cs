@@ -224,7 +224,7 @@ public class ChoosePlanetController : MySubscreen<ChoosePlanetController>, RowPo
             startFrom = list[list.Count-1].row;
         }
 
-        for(short i = (short)startFrom; i < dbMissions.Count; ++i)
+        for(short i = startFrom; i < dbMissions.Count; ++i)
         {
             var mission = dbMissions[i];
             if(mission.SeasonId != currentSeasonId)

@@ -256,7 +256,7 @@ public class DeathUIController : MySubscreen<DeathUIController>
         Action onChoice = () => {
             // Choices are 1-based and map onto consecutive enum values starting at Revive1BE,
             // so choice 2 yields Revive1BE + 1.
-            response.Succeed((GUIGameInterface.LocalPlayerAnswer)(GUIGameInterface.LocalPlayerAnswer.Revive1BE + (choice-1)));
+            response.Succeed(GUIGameInterface.LocalPlayerAnswer.Revive1BE + (choice-1));
             Close();
         };
         // The answer is only sent if the popup helper invokes onChoice, which lets it intercept

@@ -73,7 +73,7 @@ public class UIAutoLayout : UIWidget {
 		// Subtract leading/trailing, subtract spacers from width, adjust according to item frame by child count
 		totalSpace -= (leadingEdge + trailingEdge - betweenItems);
 		totalSpace /= children.Length;
-		int newItemFrameSize = (int)Mathf.RoundToInt(totalSpace) - betweenItems;
+		int newItemFrameSize = Mathf.RoundToInt(totalSpace) - betweenItems;
 
 		if (newItemFrameSize == wasSize && force == false) {
 			return;

@@ -99,7 +99,7 @@ public static class NGUIExtras
 		}
 
 		// Paging step equals one page width, since every page was just sized to the visible area.
-		scroller.pageAt = (int)scrollerVisibleArea.width;
+		scroller.pageAt = scrollerVisibleArea.width;
 
 		scrollerVisibleArea.ExpandWidthToFillParent (parent);
 			

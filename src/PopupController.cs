@@ -33,7 +33,7 @@ public class PopupController : MonoBehaviour
 
     protected virtual void AdjustCameraAndPosition()
     {
-        Camera camera = GetComponent<Camera>() as Camera;
+        Camera camera = GetComponent<Camera>();
         
         if(camera == null) return;
         

@@ -68,7 +68,7 @@ public class ResultController : MySubscreen<ResultController>
             {
                 return;
             }
-            int amt = int.Parse(((object[])e.parms)[0].ToString());
+            int amt = int.Parse(e.parms[0].ToString());
             valueLabel.transform.localPosition = new Vector3(oriPosX + Random.Range(-amt, amt), valueLabel.transform.localPosition.y, valueLabel.transform.localPosition.z);
         }
 
@@ -79,9 +79,9 @@ public class ResultController : MySubscreen<ResultController>
         public void Enlarge(TweenEvent e)
         {
             CustomEnlarge(
-                float.Parse(((object[])e.parms)[0].ToString()),
-                float.Parse(((object[])e.parms)[1].ToString()),
-                int.Parse(((object[])e.parms)[2].ToString())
+                float.Parse(e.parms[0].ToString()),
+                float.Parse(e.parms[1].ToString()),
+                int.Parse(e.parms[2].ToString())
                 );
         }
 
@@ -108,13 +108,13 @@ public class ResultController : MySubscreen<ResultController>
 
         public void Shrink(TweenEvent e)
         {
-            float shrinkSpeed = float.Parse(((object[])e.parms)[0].ToString());
+            float shrinkSpeed = float.Parse(e.parms[0].ToString());
 
             HOTween.To(valueLabel.transform, shrinkSpeed,
                 new TweenParms()
                     .Prop("localScale", oriScale)
                     .Ease(EaseType.EaseInOutBounce)
-                    .OnComplete(RankAnim, shrinkSpeed, ((object[])e.parms)[1].ToString()));
+                    .OnComplete(RankAnim, shrinkSpeed, e.parms[1].ToString()));
         }
 
         /// <summary>
@@ -125,8 +125,8 @@ public class ResultController : MySubscreen<ResultController>
         public void RankAnim(TweenEvent e)
         {
 
-            float time = float.Parse(((object[])e.parms)[0].ToString());
-            int startingScale = int.Parse(((object[])e.parms)[1].ToString());
+            float time = float.Parse(e.parms[0].ToString());
+            int startingScale = int.Parse(e.parms[1].ToString());
 
             rankSprite.gameObject.SetActive(true);
 

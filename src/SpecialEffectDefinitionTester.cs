@@ -168,7 +168,7 @@ public class SpecialEffectDefinitionTester : MonoBehaviour
 				entityGameObject.transform.localPosition = Vector3.zero;
 				entityGameObject.transform.localRotation = Quaternion.identity;
 				
-				HOTween.To(entityGameObject.transform, (float)activationTimeInMilliseconds / 1000.0f,
+				HOTween.To(entityGameObject.transform, activationTimeInMilliseconds / 1000.0f,
 				           new TweenParms().Prop("localPosition", new Vector3(0, 0, stepInDistance)).Ease(EaseType.Linear)
 				           .OnComplete(delegate() { Log.Debug("Completed step-in"); }));
 			}

@@ -58,7 +58,7 @@ public class StartupManager : Singleton<StartupManager>
 		// The frame rate is set before any manager is created, so they all start under the 60 fps
 		// target.
 		Application.targetFrameRate = targetFrameRate;
-		Screen.sleepTimeout = ( int )( SleepTimeout.NeverSleep );
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		Log.Setup();
 		
