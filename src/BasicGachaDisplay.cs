@@ -201,8 +201,7 @@ public class BasicGachaDisplay : MonoBehaviour
     {
         Singleton<SessionManager>.Instance.SaveProfile();
 
-        PurchaseTracker     parent = parentTracker;
-        PurchaseTracker     purchaseResponse = new PurchaseTracker(PurchaseEvent.UserChoseSmallBasicGachaOffer, (TaltaDor.Profile.CurrencyId)offer.SmallOption.CurrencyId, offer.SmallOption.Cost, parent);
+        PurchaseTracker     purchaseResponse = new PurchaseTracker(PurchaseEvent.UserChoseSmallBasicGachaOffer, (TaltaDor.Profile.CurrencyId)offer.SmallOption.CurrencyId, offer.SmallOption.Cost, parentTracker);
         purchaseResponse.specificId = offer.Basics.GachaId;
 
         if (TestFakeSpin())
@@ -227,8 +226,7 @@ public class BasicGachaDisplay : MonoBehaviour
     {
         Singleton<SessionManager>.Instance.SaveProfile();
 
-        PurchaseTracker     parent = parentTracker;
-        PurchaseTracker     purchaseResponse = new PurchaseTracker(PurchaseEvent.UserChoseLargeBasicGachaOffer, (TaltaDor.Profile.CurrencyId)offer.LargeOption.CurrencyId, offer.LargeOption.Cost, parent);
+        PurchaseTracker     purchaseResponse = new PurchaseTracker(PurchaseEvent.UserChoseLargeBasicGachaOffer, (TaltaDor.Profile.CurrencyId)offer.LargeOption.CurrencyId, offer.LargeOption.Cost, parentTracker);
         purchaseResponse.specificId = offer.Basics.GachaId;
 
         if (TestFakeSpin())

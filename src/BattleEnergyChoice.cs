@@ -68,9 +68,8 @@ public class BattleEnergyChoice:MonoBehaviour
 				//More than you have, but less than what you can have with BE items
 				string body = string.Format(PerSceneSingleton<TranslateScene>.Instance.Get("use_be_item_message"), have, requestAmount - have, item);
 				
-				string _body = body;
 				// Choosing yes runs succeedCallback, so the caller must use up the items.
-				PopupManager.Show(Modals.NoYes("use_be_item", () => succeedCallback(), customMessage: _body));
+				PopupManager.Show(Modals.NoYes("use_be_item", () => succeedCallback(), customMessage: body));
 			}
 		} else {
 			succeedCallback();

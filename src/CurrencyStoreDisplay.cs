@@ -136,8 +136,7 @@ public class CurrencyStoreDisplay : MonoBehaviour
     /// </summary>
     public IEnumerator MakePurchase()
     {
-        PurchaseTracker     parent = parentTracker;
-        PurchaseTracker     purchaseTracker = new PurchaseTracker(PurchaseEvent.UserChoseCurrencyOffer, (TaltaDor.Profile.CurrencyId)offer.CostCurrencyId, offer.Cost, parent);
+        PurchaseTracker     purchaseTracker = new PurchaseTracker(PurchaseEvent.UserChoseCurrencyOffer, (TaltaDor.Profile.CurrencyId)offer.CostCurrencyId, offer.Cost, parentTracker);
         purchaseTracker.specificId = originalOffer.sku;
 
         int blockId = LoadingPopupManager.Block();

@@ -491,14 +491,13 @@ public abstract class IntentEntity : UnityEngine.MonoBehaviour {
         // Only an entity still alive updates stamina here, so a second despawn cannot overwrite
         // despawnDamage.
         if (oldVal > 0) { 
-            float argOldVal = oldVal;
             int newVal = e.Stamina;
             stats.SetStat(EntityStatId.Stamina, newVal);
             if (StaminaChanged != null) {
-                StaminaChanged(this, argOldVal, newVal, stats.GetStatMaximum(EntityStatId.Stamina));
+                StaminaChanged(this, oldVal, newVal, stats.GetStatMaximum(EntityStatId.Stamina));
             }
             if (newVal == 0) {
-                despawnDamage = argOldVal; //How much damage did this entity take before despawning
+                despawnDamage = oldVal; //How much damage did this entity take before despawning
             }
         }
 

@@ -108,13 +108,11 @@ public class ItemStoreDisplay : MonoBehaviour {
 
         // The parent tracker is passed to the new tracker as its parent, linking this choice to
         // the screen that opened the store.
-        var deepTracker = parentTracker;
-
         var myTracker = new PurchaseTracker(
             PurchaseEvent.UserChoseCurrencyItemOffer,
             (TaltaDor.Profile.CurrencyId)offer.CostId,
             offer.Value,
-            deepTracker);
+            parentTracker);
         myTracker.specificId = offer.ItemId;
 
         // Input stays blocked until ValidatePurchase calls back on either path; both callbacks

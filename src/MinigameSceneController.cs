@@ -127,8 +127,7 @@ public class MinigameSceneController : SceneController<MinigameSceneController.M
             // would.
             if (model == null || model.isMultiplayer)
             {
-                var localMissionId = missionId;
-                var request = new ForcedMatchRequest(mission.PlanetId, localMissionId, boost);
+                var request = new ForcedMatchRequest(mission.PlanetId, missionId, boost);
                 SessionManager.Instance.LobbyServerConnection.SendServerMessageAsync(request);
                 AnalyticsReporting.Instance.MatchMakingStartEvent((PlanetId)mission.PlanetId);
             }

@@ -17,13 +17,9 @@ public class Modals: StandardPopupDataModel {
             _message = PerSceneSingleton<TranslateScene>.Instance.Get(message);
             _buttonLabel = PerSceneSingleton<TranslateScene>.Instance.Get(buttonLabel);
         }
-        string __buttonLabel = _buttonLabel;
-        var __buttonAction = buttonAction;
         
         // The left button is left empty, giving a single-button popup.
-        var newModel= StandardPopupDataModel.Full(_title, _message, null, null, __buttonLabel, __buttonAction);
-        
-        return newModel;
+        return StandardPopupDataModel.Full(_title, _message, null, null, _buttonLabel, buttonAction);
     }
 
     public static StandardPopupDataModel One(string localizationCode, Action buttonAction = null) {
@@ -56,9 +52,7 @@ public class Modals: StandardPopupDataModel {
         }
         
         // No sits on the left and Yes on the right, matching the cancel-then-ok order of Full.
-        var newModel = StandardPopupDataModel.Full(title, customMessage, noLabel, noAction, yesLabel, yesAction);
-        
-        return newModel;
+        return StandardPopupDataModel.Full(title, customMessage, noLabel, noAction, yesLabel, yesAction);
     }
 
     public static StandardPopupDataModel CancelOk(string localizationCode, Action okAction, Action cancelAction = null, string customMessage = null) {
@@ -79,8 +73,6 @@ public class Modals: StandardPopupDataModel {
             ts.TryGet("default_cancel_label", out cancelLabel);
         }
         
-        var newModel = StandardPopupDataModel.Full(title, customMessage, cancelLabel, cancelAction, okLabel, okAction);
-
-        return newModel;
+        return StandardPopupDataModel.Full(title, customMessage, cancelLabel, cancelAction, okLabel, okAction);
     }
 }

@@ -219,12 +219,11 @@ public class StepUpGachaDisplay : MonoBehaviour {
         // Save new gacha status
         Singleton<SessionManager>.Instance.SaveProfile();
 
-        var deepTracker = parentTracker;
         var myTracker = new PurchaseTracker(
             PurchaseEvent.UserChoseStepUpGachaOffer,
             (CurrencyId)offer.CcyOption.CurrencyId,
             offer.CcyOption.Cost,
-            deepTracker);
+            parentTracker);
         myTracker.specificId = offer.Basics.GachaId;
 
         // While TestFakeSpin is on, the purchase succeeds without checking funds or telling the

@@ -215,9 +215,8 @@ public class StoreController : MySubscreen<StoreController>
 			Time.timeScale = 1f;
 			GameObject[] items = HierarchyExtensions.CreateOrInstantiateAsTemplate(template, response.Rewards.Count, "item{0:00}");
 			int rewardIndex = 0;
-			GameObject[] array = items;
-			for (int i = 0; i < array.Length; i++) {
-				GameObject go = array[i];
+			for (int i = 0; i < items.Length; i++) {
+				GameObject go = items[i];
 				Animation a = go.GetComponent<Animation>();
 				if (a != null) {
 					a.GotoStart(null);
