@@ -254,7 +254,7 @@ public class MessageFactory : MonoBehaviour {
         totalRead = s.Receive(receiveBuffer);
         BytesReceived += totalRead;
 
-        if (totalRead < 4) {
+        if (totalRead < messageFrameSize) {
             Log.Warning("UDP: Could not read message type");
             throw new Exception("UDP: Could not read message type");
         }
@@ -263,12 +263,12 @@ public class MessageFactory : MonoBehaviour {
         // offset 0 of its own buffer for parsing.
         int type = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(receiveBuffer, 0)); // Big-endian
 
-        int bytesInBuffer = totalRead - 4;
+        int bytesInBuffer = totalRead - messageFrameSize;
         if (bytesInBuffer > datagramReceiveBuffer.Length) {
             Log.Warning("UDP: Message size exceeded");
             throw new Exception("UDP: Message size exceeded");
         }
-        Buffer.BlockCopy(receiveBuffer, 4, datagramReceiveBuffer, 0, bytesInBuffer);
+        Buffer.BlockCopy(receiveBuffer, messageFrameSize, datagramReceiveBuffer, 0, bytesInBuffer);
 
         return CreateMessage(type, totalRead, ref datagramReceiveBuffer);
     }
