@@ -65,7 +65,7 @@ public class AudioManager : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// (URDNOTE-1877) Creates a DSGC instance and sets its parent to the specified Transform
+    /// Creates a DSGC instance and sets its parent to the specified Transform
     /// </summary>
     /// <param name="prefab"></param>
     /// <param name="parent"></param>
@@ -206,7 +206,7 @@ public class AudioManager : UnityEngine.MonoBehaviour
             return;
         }
 
-        // URDNOTE-2303 apply music volume when playing
+        // apply music volume when playing
         MasterAudio.PlaylistMasterVolume = this._musicVolume;
 
         // Play playlist if it exists
@@ -255,7 +255,7 @@ public class AudioManager : UnityEngine.MonoBehaviour
             return;
         }
 
-        // URDNOTE-2025: strip off the "sfx_" prefix
+        // strip off the "sfx_" prefix
         string soundGroupId = this.RemoveSfxPrefix(soundGroupIdentifier);
 
         if (MasterAudio.SoundGroupExists(soundGroupId))
@@ -307,7 +307,7 @@ public class AudioManager : UnityEngine.MonoBehaviour
             return;
         }
 
-        // URDNOTE-2025: strip off the "sfx_" prefix
+        // strip off the "sfx_" prefix
         string soundGroupId = this.RemoveSfxPrefix(soundGroupIdentifier);
 
         if (MasterAudio.SoundGroupExists(soundGroupId))
@@ -337,7 +337,7 @@ public class AudioManager : UnityEngine.MonoBehaviour
 
          }
 
-        // URDNOTE-2025: strip off the "sfx_" prefix
+        // strip off the "sfx_" prefix
         string unprefixed = this.RemoveSfxPrefix(soundGroupIdentifier);
 
         if (MasterAudio.SoundGroupExists(unprefixed))

@@ -18,7 +18,7 @@ public class RarityIcons : MonoBehaviour
 	
 	/// <summary>
 	/// The tooltip labels; prefer CharacterInfoDisplay instead!
-    /// As of DO-5160, only one max level text appears, not two.
+    /// Only one max level text appears, not two.
 	/// </summary>
 	[System.ObsoleteAttribute("Use CharacterInfoDisplay instead")]
 	public UILabel maxLevel;

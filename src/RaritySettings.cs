@@ -21,14 +21,14 @@ public class RaritySettings : PerSceneSingleton<RaritySettings>
 	/// <summary>
 	/// The on icon sprite name. In bottom.atlas
 	/// 
-	/// As of DO-5160, unused in Character Info screen
+	/// Unused in Character Info screen
 	/// </summary>
 	public string onIcon = "icon_rarity_on";
 	
 	/// <summary>
 	/// The off icon sprite name. In bottom.atlas.
 	/// 
-	/// As of DO-5160, unused in Character Info screen
+	/// Unused in Character Info screen
 	/// </summary>
 	public string offIcon = "icon_rarity_off";
 	
