@@ -87,9 +87,7 @@ public class RevealNewSuit : RevealSubcontroller {
       skillId = skin.SkillIds[0];
       CharacterState userCharacter;
       if (profile.Characters.TryGetValue(character.CharacterId, out userCharacter)) {
-        // Strips the "_lv" suffix to get the skill family; a skill id without "_lv" is
-        // used whole as its family.
-        string family = skillId.LastIndexOf("_lv") >= 0 ? skillId.Substring(0, skillId.LastIndexOf("_lv")) : skillId;
+        string family = SkillFamily(skillId);
         foreach ( string knownSkillId in userCharacter.Skills) {
           if ( knownSkillId.Contains(family) ) {
             skillId = knownSkillId;
@@ -174,7 +172,7 @@ public class RevealNewSuit : RevealSubcontroller {
       if ( oldSkillDisplay != null ) {
         if ( skin.SkillIds.Count > 0 ) {
           skillId = skin.SkillIds[0];
-          string family = skillId.LastIndexOf("_lv") >= 0 ? skillId.Substring(0, skillId.LastIndexOf("_lv")) : skillId;
+          string family = SkillFamily(skillId);
           foreach ( string knownSkillId in oldCharacterState.Skills) {
             if ( knownSkillId.Contains(family) ) {
               skillId = knownSkillId;
@@ -209,6 +207,15 @@ public class RevealNewSuit : RevealSubcontroller {
     }
   }
   
+  /// <summary>
+  /// The skill family: the id without its "_lv" suffix; a skill id without "_lv" is used whole as
+  /// its family.
+  /// </summary>
+  static string SkillFamily(string skillId) {
+    int suffix = skillId.LastIndexOf("_lv");
+    return suffix >= 0 ? skillId.Substring(0, suffix) : skillId;
+  }
+
   public void AllowContinue() {
     allowContinue = true;
     
