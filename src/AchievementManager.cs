@@ -11,7 +11,7 @@ public class AchievementManager : MonoBehaviour
 	// types
 	// -------------------------------------------------------------------------
 	
-	public enum ClaimResponseStatus { Disabled, Ready, Pending, InvalidGroupOrAchievementId }
+	public enum ClaimResponseStatus { Disabled, Ready, Pending, InvalidGroupOrAchievementId, Busy }
 	public delegate void ClaimResponseDelegate(string groupId, string rankId, bool claimSuccess);
 	public delegate void ProgressChangedDelegate(string trackedStatId, string rankId, int current, int max);
 	
@@ -308,7 +308,7 @@ public class AchievementManager : MonoBehaviour
 		if(_claimResponseStatus != ClaimResponseStatus.Ready)
 		{
 			Log.Warning("{0} denied claim request for '{1}': {2}", GetType().Name, achievementId, _claimResponseStatus);
-			return _claimResponseStatus;
+			return _claimResponseStatus == ClaimResponseStatus.Pending ? ClaimResponseStatus.Busy : _claimResponseStatus;
 		}
 		
 		_claimResponseStatus = ClaimResponseStatus.Pending;
@@ -325,6 +325,7 @@ public class AchievementManager : MonoBehaviour
 		if(!response.Success) 
 		{
 			Log.Error("{0}: {1} failed for '{2}'", GetType().Name, typeof(ClaimAchievementRewardResponse).Name, _achievementId);
+			ClaimResponse.Invoke(_groupId, _achievementId, false);
 			ResetAchievementClaim();
 			return;
 		}

@@ -290,12 +290,21 @@ public partial class ScreenTests
 
 		bool? granted = null;
 		AchievementManager.Instance.ClaimResponse += (group, rank, success) => granted = success;
+		// A claim that the server refuses lifts the card's block.
+		ServerProfile(session).TrackedStats["wins"] = 0;
 		card.ClaimButtonTap();
-		// One claim at a time.
-		Assert.Equal(AchievementManager.ClaimResponseStatus.Pending, AchievementManager.Instance.SendClaimRequest("wins", "first_wins"));
+		Assert.True(EngineLoop.RunUntil(() => granted != null, 5f));
+		Assert.False(granted);
+		Assert.False(UICamera.IsBlockingInput());
+		ServerProfile(session).TrackedStats["wins"] = 1;
+		granted = null;
+		card.ClaimButtonTap();
+		// One claim at a time: a second tap is turned away and blocks nothing more.
+		card.ClaimButtonTap();
 
 		Assert.True(EngineLoop.RunUntil(() => granted != null, 5f));
 		Assert.True(granted);
+		Assert.False(UICamera.IsBlockingInput());
 		Assert.Contains("first_wins", ServerProfile(session).AchievementProgress);
 		// The client's profile has the claim and its reward at once.
 		Assert.True(EngineLoop.RunUntil(() => session.UserProfile.AchievementProgress.Contains("first_wins"), 5f));
