@@ -82,8 +82,6 @@ public class CinemaManager : MonoBehaviour
 
 		currentSectionId = string.Empty;
 
-		LoadFromLocal();
-
 		// A stored value of 1 disables sequencing; any other stored value, or no key at all,
 		// leaves it enabled.
 		disableAllSequencers = PlayerPrefs.HasKey(cinematicsDisableKey) ? PlayerPrefs.GetInt(cinematicsDisableKey) == 1 : false;
@@ -94,9 +92,10 @@ public class CinemaManager : MonoBehaviour
 		}
 
 		// Persistence follows the disable flag, overriding the inspector value, so a disabled
-		// tutorial neither loads nor saves progress. This runs after LoadFromLocal, so the load
-		// above still used the inspector value.
+		// tutorial neither loads nor saves progress.
 		disablePersistence = disableAllSequencers;
+
+		LoadFromLocal();
 
 		if (disablePersistence || disableAllSequencers)
 		{

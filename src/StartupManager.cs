@@ -77,10 +77,8 @@ public class StartupManager : Singleton<StartupManager>
 		// It held the tutorial's, the party's and the audio managers too, which the screens reach by
 		// their Instance.
 		// Its CinemaManager mapped the FTUE's sections, the first and then the last, to the
-		// tutorial's scene, and kept the completed ones on the device (persistence on, the release
-		// value).
+		// tutorial's scene; it keeps the completed ones on the device while the tutorial is on.
 		CinemaManager cinema = globalsPrefab.AddComponent<CinemaManager>();
-		cinema.disablePersistence = false;
 		cinema.sceneMap = new[]
 		{
 			new CinemaManager.CinematicSectionScene { sectionType = CinemaManager.CinematicSectionScene.Type.FTUE, sectionId = cinema.FirstFtueSectionId, sceneId = SceneRegistry.Scene.Tutorial1Scene },
