@@ -67,13 +67,13 @@ public class MissionRewardsOld : MissionRewardsController
 		{
 			var oldChar = OldDisplayFor(go[i]);
 			var newChar = NewDisplayFor(go[i]);
-			// Slots lacking either display are skipped here and in the second pass, so
-			// modelDisplays can hold fewer entries than the squad.
+			var animators = new List<GameObject>();
+			modelDisplays.Add(animators);
+			// Slots lacking either display are skipped here and in the second pass; they keep an
+			// empty entry so modelDisplays stays indexed by squad slot.
 			if(oldChar == null || newChar == null)
 				continue;
 			
-			var animators = new List<GameObject>();
-			modelDisplays.Add(animators);
 
 			newChar.SetCharacter(squadIds[i], newProfile);
 			oldChar.SetCharacter(squadIds[i], oldProfile);
