@@ -148,11 +148,6 @@ public partial class RewardsInboxController : Subscreen<RewardsInboxController> 
 		Singleton<StartupManager>.Instance.Callback(() => {
 			oldProfile = Singleton<SessionManager>.Instance.GetCachedProfile();
 			newProfile = Singleton<SessionManager>.Instance.UserProfile;
-			// newProfile is replaced by a profile built from generated test end-game data, so the
-			// shown changes do not come from the session.
-			var t = SessionManager.MakeTestEndGameData();
-			
-			newProfile = SessionManager.MakeTestUpdatedProfile(t);
 						
 			Model situation = new Model();
 			StartCoroutine(Display(situation));
