@@ -259,9 +259,7 @@ public class BasicGachaDisplay : MonoBehaviour
         UICamera.StopBlockingInput ();
         TranslateScene translator = PerSceneSingleton<TranslateScene>.Instance;		
         string not_enough_head = string.Format("gacha_not_enough_{0}", currencyInfo.CurrencyId);
-        // The message key is translated twice: the first lookup yields another key, which is then
-        // translated into the format string.
-        string message = string.Format(translator.Get(translator.Get(not_enough_head + "_message")), currencyInfo.name.ToLower());
+        string message = string.Format(translator.Get(not_enough_head + "_message"), currencyInfo.name.ToLower());
         string title = string.Format(translator.Get(not_enough_head + "_title"), currencyInfo.name);
         string close = translator.Get("default_cancel_label");
         string add = translator.Get(not_enough_head + "_add_label");

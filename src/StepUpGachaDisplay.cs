@@ -244,9 +244,7 @@ public class StepUpGachaDisplay : MonoBehaviour {
     void OnNotEnough(PurchaseEvent myEvent, TaltaDor.DataModel.Currency currencyInfo) {
         var translate = PerSceneSingleton<TranslateScene>.Instance;
         var noCurrencyKey = string.Format("gacha_not_enough_{0}", currencyInfo.CurrencyId);
-        // The message key is translated twice: the first lookup gives another key, and its
-        // translation is used as the format.
-        var msg = string.Format(translate.Get(translate.Get(noCurrencyKey + "_message")), currencyInfo.name.ToLower());
+        var msg = string.Format(translate.Get(noCurrencyKey + "_message"), currencyInfo.name.ToLower());
         var headingMsg = string.Format(translate.Get(noCurrencyKey + "_title"), currencyInfo.name);
         var cancelText = translate.Get("default_cancel_label");
         var addText = translate.Get(noCurrencyKey + "_add_label");
