@@ -74,7 +74,6 @@ public class MissionRewardsOld : MissionRewardsController
 			if(oldChar == null || newChar == null)
 				continue;
 			
-
 			newChar.SetCharacter(squadIds[i], newProfile);
 			oldChar.SetCharacter(squadIds[i], oldProfile);
 			// The new bar starts at the old progress so the tween climbs from the pre-mission
